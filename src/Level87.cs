@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Log lines here say Level118, not Level87, so search the console by that text.
+/// </summary>
+public class Level87 : MonoBehaviour
+{
+    public void OnLevelLoad()
+    {
+        print("Level118 Loaded");
+    }
+
+    public void OnLevelStart()
+    {
+        print("Level118 Started");
+    }
+
+    public void OnLevelFailed()
+    {
+        print("Level118 Failed");
+    }
+
+    public void OnLevelComplete()
+    {
+        print("Level118 Completed");
+    }
+}

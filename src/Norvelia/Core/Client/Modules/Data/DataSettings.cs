@@ -1,0 +1,7 @@
+namespace Norvelia.Core.Client.Modules.Data
+{
+	/// <summary>
+	/// Carries only the shared module fields.
+	/// </summary>
+	public class DataSettings : ModuleSettings { }
+}

@@ -1,0 +1,9 @@
+namespace Norvelia.Core.Client.Modules.Transactions
+{
+	/// <summary>
+	/// Carries only the shared module fields.
+	/// </summary>
+	public class TransactionsSettings : ModuleSettings
+	{
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Secret item that saves its ID to the player's inventory on the first pickup.
+/// </summary>
+public class SecretItemScript : MonoBehaviour {
+	public int ID;
+	public AudioClip sActivate;
+	
+	private Transform CachedTransform;
+	private bool HasActivated;
+	
+	void Start () {
+		CachedTransform = transform;
+	}
+	
+	void OnTriggerEnter(Collider obj) {
+		if (!HasActivated) {
+			// Set before the player check, so a non-player entering first uses the item up for
+			// good.
+			HasActivated = true;
+			if (obj.gameObject.GetComponent<CEPlayer>() != null) {
+				Player.AddItem(ID, false);
+				// Saved immediately, so the item is kept even if the level is not finished.
+				Player.Save();
+
+				CritterEscape.PlaySound (sActivate, 1.0f);
+				Player.Object.DoTriforceAnimTemp (CachedTransform);
+			}
+		}
+	}
+}
