@@ -1,13 +1,14 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using YouforgotCore;
 using UnityEngine.UI;
 
 public class CEPlayer : CECharacter 
 {
 	// Animation Constants
 	public enum AnimationStates {IDLE, RUN, WALK, ATTACK, DEATH}
+	// Costume ids (Player.ActiveCostume); the Magician is not burned by fire pits
+	public enum Costume {Magician = 3}
 	
 	#region Public Properties
 	
@@ -183,7 +184,7 @@ public class CEPlayer : CECharacter
 
 		// In line-draw mode the camera is driven elsewhere, so it is not pointed at the critter
 		// here.
-		if (Player.ControlScheme != CritterEscape.ControlSchemes.LineDraw)
+		if (Player.ControlScheme != CritterEscape.ControlSchemes.PathDrawing)
 		{
 			Camera.main.GetComponent<CameraController>().SetTarget(CachedTransform, false);
 		}
@@ -251,7 +252,7 @@ public class CEPlayer : CECharacter
 			IdleCounter = 0;
 		}
 
-		if(CritterEscape.GameplayActive && !Encumbered() && Player.ControlScheme == CritterEscape.ControlSchemes.LineDraw) {
+		if(CritterEscape.GameplayActive && !Encumbered() && Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing) {
 			bool failed = true;
 			// Grab Destiniations from the Line Drawer
 			if(!CritterEscape.ActiveLineDrawer.isDrawing) {
@@ -1652,7 +1653,7 @@ public class CEPlayer : CECharacter
 		if (CritterEscape.CameraController != null)
 			CritterEscape.CameraController.AnimateTriforceZoom();
 
-		if(Player.ControlScheme == CritterEscape.ControlSchemes.LineDraw) {
+		if(Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing) {
 			CritterEscape.ActiveLineDrawer.Path.Clear();
 			CritterEscape.ActiveLineDrawer.CamTarget.GetComponent<Renderer>().enabled = false;
 			CritterEscape.ActiveLineDrawer.UpdateCritterPath();
@@ -1681,7 +1682,7 @@ public class CEPlayer : CECharacter
 		FacePoint(Camera.main.transform.position);
 		
 		
-		if(Player.ControlScheme == CritterEscape.ControlSchemes.LineDraw) { 
+		if(Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing) { 
 			CritterEscape.ActiveLineDrawer.Path.Clear();
 			CritterEscape.ActiveLineDrawer.CamTarget.GetComponent<Renderer>().enabled = false;
 			CritterEscape.ActiveLineDrawer.UpdateCritterPath();
@@ -1719,7 +1720,7 @@ public class CEPlayer : CECharacter
 		if (CritterEscape.CameraController != null)
 			CritterEscape.CameraController.AnimateZoomToCritter(3f);
 
-		if(Player.ControlScheme == CritterEscape.ControlSchemes.LineDraw) {
+		if(Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing) {
 			CritterEscape.ActiveLineDrawer.Path.Clear();
 			CritterEscape.ActiveLineDrawer.CamTarget.GetComponent<Renderer>().enabled = false;
 			CritterEscape.ActiveLineDrawer.UpdateCritterPath();
@@ -1971,7 +1972,7 @@ public class CEPlayer : CECharacter
 
 			// Line-draw and chapter 6 movement is a plain move; other schemes nudge along
 			// obstacles so the critter does not stick on walls.
-			if (Player.ControlScheme == CritterEscape.ControlSchemes.LineDraw || Player.CurrentChapter == 6)
+			if (Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing || Player.CurrentChapter == 6)
 			{
 				CC.Move(lookPosition * (Speed + BonusSpeed) * SpeedMod * Time.deltaTime);
 			} 

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using Norvelia.Core.Client;
-using Norvelia.Core.Client.Control;
-using Norvelia.Core.Client.Serialization;
 using Norvelia.Core.Client.Utilities;
 
 /// <summary>

@@ -151,7 +151,7 @@ public class HUD : BaseMenu
         Pause_Muted.enabled = Player.Muted;
 
         // Prepare the help menu
-        if (Player.ControlScheme == CritterEscape.ControlSchemes.Draw)
+        if (Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing)
         {
             Help_Draw1.SetActive(true);
             Help_Draw2.SetActive(true);

@@ -251,13 +251,13 @@ public class Initializer : MonoBehaviour
         {
             if (GUI.Button(ResizeGUI(390f, 90f, 300f, 40f), "Email - Create", style_button))
             {
-                isReady = false; cachedLogin = new LoginInfo() { Email = login_email, Password = login_password, Method = (int)AuthenticationMethods.EMAIL };
+                isReady = false; cachedLogin = new LoginInfo() { Email = login_email, Password = login_password, Method = (int)AuthenticationMethods.Email };
                 Accounts.Create(login_email, login_password, OnLogin);
             }
             if (GUI.Button(ResizeGUI(390f, 140f, 300f, 40f), "Email - Login", style_button))
             {
                 isReady = false;
-                cachedLogin = new LoginInfo() { Email = login_email, Password = login_password, Method = (int)AuthenticationMethods.EMAIL };
+                cachedLogin = new LoginInfo() { Email = login_email, Password = login_password, Method = (int)AuthenticationMethods.Email };
                 Accounts.Login(login_email, login_password, OnLogin);
             }
         }
@@ -271,14 +271,14 @@ public class Initializer : MonoBehaviour
         if (GUI.Button(ResizeGUI(390f, 190f, 300f, 40f), "Device - Create", style_button))
         {
             isReady = false;
-            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.DEVICE };
-            Accounts.Create(AuthenticationMethods.DEVICE, OnLogin);
+            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.Device };
+            Accounts.Create(AuthenticationMethods.Device, OnLogin);
         }
         if (GUI.Button(ResizeGUI(390f, 240f, 300f, 40f), "Device - Login", style_button))
         {
             isReady = false;
-            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.DEVICE };
-            Accounts.Login(AuthenticationMethods.DEVICE, OnLogin);
+            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.Device };
+            Accounts.Login(AuthenticationMethods.Device, OnLogin);
         }
 
         GUI.Label(ResizeGUI(700f, 30f, 300f, 20f), "Custom Login Identifier:", style_text);
@@ -292,13 +292,13 @@ public class Initializer : MonoBehaviour
             if (GUI.Button(ResizeGUI(700f, 90f, 300f, 40f), "Custom - Create", style_button))
             {
                 isReady = false;
-                cachedLogin = new LoginInfo() { Token = login_custom, Method = (int)AuthenticationMethods.CUSTOM };
+                cachedLogin = new LoginInfo() { Token = login_custom, Method = (int)AuthenticationMethods.Custom };
                 Accounts.Create(login_custom, OnLogin);
             }
             if (GUI.Button(ResizeGUI(700f, 140f, 300f, 40f), "Custom - Login", style_button))
             {
                 isReady = false;
-                cachedLogin = new LoginInfo() { Token = login_custom, Method = (int)AuthenticationMethods.CUSTOM };
+                cachedLogin = new LoginInfo() { Token = login_custom, Method = (int)AuthenticationMethods.Custom };
                 Accounts.Login(login_custom, OnLogin);
             }
         }
@@ -312,14 +312,14 @@ public class Initializer : MonoBehaviour
         if (GUI.Button(ResizeGUI(700f, 190f, 300f, 40f), "Facebook - Create", style_button))
         {
             isReady = false;
-            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.FACEBOOK };
-            Accounts.Create(AuthenticationMethods.FACEBOOK, OnLogin);
+            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.Facebook };
+            Accounts.Create(AuthenticationMethods.Facebook, OnLogin);
         }
         if (GUI.Button(ResizeGUI(700f, 240f, 300f, 40f), "Facebook - Login", style_button))
         {
             isReady = false;
-            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.FACEBOOK };
-            Accounts.Login(AuthenticationMethods.FACEBOOK, OnLogin);
+            cachedLogin = new LoginInfo() { Method = (int)AuthenticationMethods.Facebook };
+            Accounts.Login(AuthenticationMethods.Facebook, OnLogin);
         }
     }
 
@@ -370,11 +370,11 @@ public class Initializer : MonoBehaviour
         login_email = GUI.TextField(ResizeGUI(760f, 120f, 240f, 20f), login_email, style_box);
         login_password = GUI.PasswordField(ResizeGUI(760f, 150f, 240f, 20f), login_password, '*', style_box);
 
-        if (currentSession.Bindings.Contains((int)AuthenticationMethods.EMAIL))
+        if (currentSession.Bindings.Contains((int)AuthenticationMethods.Email))
         {
             if (GUI.Button(ResizeGUI(700f, 185f, 300f, 40f), "Unbind Email", style_button))
             {
-                Accounts.Unbind(AuthenticationMethods.EMAIL, OnLoginUnbound);
+                Accounts.Unbind(AuthenticationMethods.Email, OnLoginUnbound);
             }
         }
         else
@@ -385,33 +385,33 @@ public class Initializer : MonoBehaviour
             }
         }
 
-        if (currentSession.Bindings.Contains((int)AuthenticationMethods.FACEBOOK))
+        if (currentSession.Bindings.Contains((int)AuthenticationMethods.Facebook))
         {
             if (GUI.Button(ResizeGUI(700f, 235f, 300f, 40f), "Unbind Facebook", style_button))
             {
-                Accounts.Unbind(AuthenticationMethods.FACEBOOK, OnLoginUnbound);
+                Accounts.Unbind(AuthenticationMethods.Facebook, OnLoginUnbound);
             }
         }
         else
         {
             if (GUI.Button(ResizeGUI(700f, 235f, 300f, 40f), "Bind Facebook", style_button))
             {
-                Accounts.Bind(AuthenticationMethods.FACEBOOK, OnLoginBound);
+                Accounts.Bind(AuthenticationMethods.Facebook, OnLoginBound);
             }
         }
 
-        if (currentSession.Bindings.Contains((int)AuthenticationMethods.DEVICE))
+        if (currentSession.Bindings.Contains((int)AuthenticationMethods.Device))
         {
             if (GUI.Button(ResizeGUI(700f, 285f, 300f, 40f), "Unbind Device", style_button))
             {
-                Accounts.Unbind(AuthenticationMethods.DEVICE, OnLoginUnbound);
+                Accounts.Unbind(AuthenticationMethods.Device, OnLoginUnbound);
             }
         }
         else
         {
             if (GUI.Button(ResizeGUI(700f, 285f, 300f, 40f), "Bind Device", style_button))
             {
-                Accounts.Bind(AuthenticationMethods.DEVICE, OnLoginBound);
+                Accounts.Bind(AuthenticationMethods.Device, OnLoginBound);
             }
         }
     }
@@ -481,7 +481,7 @@ public class Initializer : MonoBehaviour
     {
         Log("Login Response returned with status [{0}]", response.Status.ToString());
 
-        if (response.Status == Norvelia.Manager.ResponseTypes.Success)
+        if (response.Status == Norvelia.Manager.ResponseTypes.SUCCESS)
         {
             if (cachedLogin != null)
             {
@@ -511,7 +511,7 @@ public class Initializer : MonoBehaviour
     {
         Log("Logout Response returned with status [{0}]", response.ToString());
 
-        if (response == Norvelia.Manager.ResponseTypes.Success)
+        if (response == Norvelia.Manager.ResponseTypes.SUCCESS)
         {
             cachedAccount = null;
             Data.Utils.DeleteLocal("login", OnLoginInfoDeleted);
@@ -601,10 +601,10 @@ public class Initializer : MonoBehaviour
             default:
                 Accounts.Login((AuthenticationMethods)info.Method, OnLogin);
                 break;
-            case AuthenticationMethods.CUSTOM:
+            case AuthenticationMethods.Custom:
                 Accounts.Login(info.Token, OnLogin);
                 break;
-            case AuthenticationMethods.EMAIL:
+            case AuthenticationMethods.Email:
                 Accounts.Login(info.Email, info.Password, OnLogin);
                 break;
         }

@@ -1,30 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Every level hook here is empty, so this level adds no behaviour at any stage.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level105 : MonoBehaviour
 {
-	public void OnLevelLoad()
-	{
+    public void OnLevelLoad()
+    {
+        print("Level105 Loaded");
+    }
 
-	}
+    /// <summary>
+    /// Called after fade in, transition into level is complete
+    /// </summary>
+    public void OnLevelStart()
+    {
+        print("Level105 Started");
+    }
 
-	/// <summary>
-	/// Called after fade in, transition into level is complete
-	/// </summary>
-	public void OnLevelStart()
-	{
+    public void OnLevelFailed()
+    {
+        print("Level105 Failed");
+    }
 
-	}
-
-	public void OnLevelFailed()
-	{
-
-	}
-
-	public void OnLevelComplete()
-	{
-
-	}
+    public void OnLevelComplete()
+    {
+        print("Level105 Completed");
+    }
 }

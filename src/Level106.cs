@@ -1,33 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Each hook only prints a console message; none of them changes game state.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level106 : MonoBehaviour
 {
-	public void OnLevelLoad()
-	{
+    public void OnLevelLoad()
+    {
+        print("Level106 Loaded");
+    }
 
-        print("Level107 Loaded");
-	}
+    /// <summary>
+    /// Called after fade in, transition into level is complete
+    /// </summary>
+    public void OnLevelStart()
+    {
+        print("Level106 Started");
+    }
 
-	/// <summary>
-	/// Called after fade in, transition into level is complete
-	/// </summary>
-	public void OnLevelStart()
-	{
+    public void OnLevelFailed()
+    {
+        print("Level106 Failed");
+    }
 
-        print("Level107 Started");
-	}
-
-	public void OnLevelFailed()
-	{
-
-        print("Level107 Failed");
-	}
-
-	public void OnLevelComplete()
-	{
-        print("Level107 Completed");
-	}
+    public void OnLevelComplete()
+    {
+        print("Level106 Completed");
+    }
 }

@@ -1,33 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Each hook only prints a console message; none of them changes game state.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level107 : MonoBehaviour
 {
-	public void OnLevelLoad()
-	{
+    public void OnLevelLoad()
+    {
+        print("Level107 Loaded");
+    }
 
-        print("Level108 Loaded");
-	}
+    /// <summary>
+    /// Called after fade in, transition into level is complete
+    /// </summary>
+    public void OnLevelStart()
+    {
+        print("Level107 Started");
+    }
 
-	/// <summary>
-	/// Called after fade in, transition into level is complete
-	/// </summary>
-	public void OnLevelStart()
-	{
+    public void OnLevelFailed()
+    {
+        print("Level107 Failed");
+    }
 
-        print("Level108 Started");
-	}
-
-	public void OnLevelFailed()
-	{
-
-        print("Level108 Failed");
-	}
-
-	public void OnLevelComplete()
-	{
-        print("Level108 Completed");
-	}
+    public void OnLevelComplete()
+    {
+        print("Level107 Completed");
+    }
 }

@@ -1,30 +1,29 @@
 using UnityEngine;
 
 /// <summary>
-/// Every level hook here is empty, so this level adds no behaviour at any stage.
+/// Per-level hooks; this level logs start, fail and complete, while load does nothing.
 /// </summary>
 public class Level108 : MonoBehaviour
 {
-	public void OnLevelLoad()
-	{
+    public void OnLevelLoad()
+    {
+    }
 
-	}
+    /// <summary>
+    /// Called after fade in, transition into level is complete
+    /// </summary>
+    public void OnLevelStart()
+    {
+        print("Level108 Started");
+    }
 
-	/// <summary>
-	/// Called after fade in, transition into level is complete
-	/// </summary>
-	public void OnLevelStart()
-	{
+    public void OnLevelFailed()
+    {
+        print("Level108 Failed");
+    }
 
-	}
-
-	public void OnLevelFailed()
-	{
-
-	}
-
-	public void OnLevelComplete()
-	{
-
-	}
+    public void OnLevelComplete()
+    {
+        print("Level108 Completed");
+    }
 }

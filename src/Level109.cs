@@ -8,7 +8,7 @@ public class Level109 : MonoBehaviour
 {
     public void OnLevelLoad()
     {
-        print("Level110 Loaded");
+        print("Level109 Loaded");
     }
 
     /// <summary>
@@ -16,16 +16,16 @@ public class Level109 : MonoBehaviour
     /// </summary>
     public void OnLevelStart()
     {
-        print("Level110 Started");
+        print("Level109 Started");
     }
 
     public void OnLevelFailed()
     {
-        print("Level110 Failed");
+        print("Level109 Failed");
     }
 
     public void OnLevelComplete()
     {
-        print("Level110 Completed");
+        print("Level109 Completed");
     }
 }

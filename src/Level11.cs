@@ -1,12 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Load does nothing; the other hooks only print, so this level has no behaviour of its own.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level11 : MonoBehaviour
 {
     public void OnLevelLoad()
     {
+        print("Level11 Loaded");
     }
 
     /// <summary>
@@ -25,6 +26,5 @@ public class Level11 : MonoBehaviour
     public void OnLevelComplete()
     {
         print("Level11 Completed");
-
     }
 }

@@ -7,7 +7,7 @@ public class Level112 : MonoBehaviour
 {
 	public void OnLevelLoad()
 	{
-        print("Level117 Loaded");
+        print("Level112 Loaded");
 	}
 
 	/// <summary>
@@ -15,16 +15,16 @@ public class Level112 : MonoBehaviour
 	/// </summary>
 	public void OnLevelStart()
 	{
-        print("Level117 Started");
+        print("Level112 Started");
 	}
 
 	public void OnLevelFailed()
 	{
-        print("Level117 Failed");
+        print("Level112 Failed");
 	}
 
 	public void OnLevelComplete()
 	{
-        print("Level117 Completed");
+        print("Level112 Completed");
 	}
 }

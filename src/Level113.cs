@@ -8,7 +8,7 @@ public class Level113 : MonoBehaviour
 {
     public void OnLevelLoad()
     {
-        print("Level112 Loaded");
+        print("Level113 Loaded");
     }
 
     /// <summary>
@@ -16,16 +16,16 @@ public class Level113 : MonoBehaviour
     /// </summary>
     public void OnLevelStart()
     {
-        print("Level112 Started");
+        print("Level113 Started");
     }
 
     public void OnLevelFailed()
     {
-        print("Level112 Failed");
+        print("Level113 Failed");
     }
 
     public void OnLevelComplete()
     {
-        print("Level112 Completed");
+        print("Level113 Completed");
     }
 }

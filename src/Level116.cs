@@ -1,33 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// Each hook only prints a console message; none of them changes game state.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level116 : MonoBehaviour
 {
-	public void OnLevelLoad()
-	{
+    public void OnLevelLoad()
+    {
+        print("Level116 Loaded");
+    }
 
-        print("Level115 Loaded");
-	}
+    /// <summary>
+    /// Called after fade in, transition into level is complete
+    /// </summary>
+    public void OnLevelStart()
+    {
+        print("Level116 Started");
+    }
 
-	/// <summary>
-	/// Called after fade in, transition into level is complete
-	/// </summary>
-	public void OnLevelStart()
-	{
+    public void OnLevelFailed()
+    {
+        print("Level116 Failed");
+    }
 
-        print("Level115 Started");
-	}
-
-	public void OnLevelFailed()
-	{
-
-        print("Level115 Failed");
-	}
-
-	public void OnLevelComplete()
-	{
-        print("Level115 Completed");
-	}
+    public void OnLevelComplete()
+    {
+        print("Level116 Completed");
+    }
 }

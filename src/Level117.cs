@@ -8,7 +8,7 @@ public class Level117 : MonoBehaviour
 	public void OnLevelLoad()
 	{
 
-        print("Level116 Loaded");
+        print("Level117 Loaded");
 	}
 
 	/// <summary>
@@ -17,17 +17,17 @@ public class Level117 : MonoBehaviour
 	public void OnLevelStart()
 	{
 
-        print("Level116 Started");
+        print("Level117 Started");
 	}
 
 	public void OnLevelFailed()
 	{
 
-        print("Level116 Failed");
+        print("Level117 Failed");
 	}
 
 	public void OnLevelComplete()
 	{
-        print("Level116 Completed");
+        print("Level117 Completed");
 	}
 }

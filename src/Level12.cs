@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Every level hook here is empty; the class exists only so the level has receivers for them.
+/// Per-level hooks; this level logs start, fail and complete, while load does nothing.
 /// </summary>
 public class Level12 : MonoBehaviour
 {
@@ -14,13 +14,16 @@ public class Level12 : MonoBehaviour
     /// </summary>
     public void OnLevelStart()
     {
+        print("Level12 Started");
     }
 
     public void OnLevelFailed()
     {
+        print("Level12 Failed");
     }
 
     public void OnLevelComplete()
     {
+        print("Level12 Completed");
     }
 }

@@ -7,21 +7,21 @@ public class Level92 : MonoBehaviour
 {
     public void OnLevelLoad()
     {
-        print("Level119 Loaded");
+        print("Level92 Loaded");
     }
 
     public void OnLevelStart()
     {
-        print("Level119 Started");
+        print("Level92 Started");
     }
 
     public void OnLevelFailed()
     {
-        print("Level119 Failed");
+        print("Level92 Failed");
     }
 
     public void OnLevelComplete()
     {
-        print("Level119 Completed");
+        print("Level92 Completed");
     }
 }

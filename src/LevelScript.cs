@@ -45,7 +45,7 @@ public class LevelScript : MonoBehaviour
         // until the player has chosen.
         while (HUD.instance == null) { yield return null; }
         // This check runs after the wait because the dialog may have just set the control scheme.
-        if (Player.ControlScheme == ControlScheme.Lines)
+        if (Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing)
         {
             CritterEscape.ActiveLineDrawer = gameObject.AddComponent<LineDrawer>();
         }

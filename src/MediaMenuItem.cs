@@ -1,6 +1,5 @@
 using UnityEngine;
 using Critters.Gameplay;
-using Critters.Misc;
 using Services;
 
 public class MediaMenuItem : MonoBehaviour 

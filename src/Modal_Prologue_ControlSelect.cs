@@ -41,8 +41,8 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 		Container.transform.localPosition += Vector3.up * 1000f;
 		
 		// Every scheme other than Arrows shows as DPad, so exactly one marker is lit.
-		DPad_Selected.enabled = Player.Data.ControlScheme != (int)ControlSchemes.Arrows;
-		Path_Selected.enabled = Player.Data.ControlScheme == (int)ControlSchemes.Arrows;
+		DPad_Selected.enabled = Player.Data.ControlScheme != (int)CritterEscape.ControlSchemes.PathDrawing;
+		Path_Selected.enabled = Player.Data.ControlScheme == (int)CritterEscape.ControlSchemes.PathDrawing;
 	}
 	
 	IEnumerator Start ()
@@ -94,7 +94,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 	{
 		// The choice is saved before closing, so it persists even if the dialog is destroyed
 		// before onDismissed runs.
-		Player.Data.ControlScheme = (int)ControlSchemes.DPad;
+		Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.DPad;
 		Player.Save();
 
 		DPad_Selected.enabled = true;
@@ -107,7 +107,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 	
 	public void OnButtonTapped_Path ()
 	{
-		Player.Data.ControlScheme = (int)ControlSchemes.Arrows;
+		Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.PathDrawing;
 		Player.Save();
 
 		DPad_Selected.enabled = false;

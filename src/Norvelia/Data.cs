@@ -37,7 +37,7 @@ namespace Norvelia
             // which set the first two to Required.
             Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-            if (response != Manager.ResponseTypes.Ok)
+            if (response != Manager.ResponseTypes.SUCCESS)
             {
                 if (responseHandler != null)
                 {
@@ -77,7 +77,7 @@ namespace Norvelia
         {
             Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-            if (response != Manager.ResponseTypes.Ok)
+            if (response != Manager.ResponseTypes.SUCCESS)
             {
                 if (responseHandler != null)
                 {
@@ -112,7 +112,7 @@ namespace Norvelia
         {
             Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-            if (response != Manager.ResponseTypes.Ok)
+            if (response != Manager.ResponseTypes.SUCCESS)
             {
                 if (responseHandler != null)
                 {
@@ -263,7 +263,7 @@ namespace Norvelia
             {
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -300,7 +300,7 @@ namespace Norvelia
             {
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -331,7 +331,7 @@ namespace Norvelia
             {
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -366,7 +366,7 @@ namespace Norvelia
             {
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -401,7 +401,7 @@ namespace Norvelia
             {
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -522,7 +522,7 @@ namespace Norvelia
                 // answer is always -1.
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -566,7 +566,7 @@ namespace Norvelia
 
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -599,7 +599,7 @@ namespace Norvelia
                 // GetCloudVersion.
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -638,7 +638,7 @@ namespace Norvelia
 
                 Manager.ResponseTypes response = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional, Manager.ValidationOptions.Optional);
 
-                if (response != Manager.ResponseTypes.Ok)
+                if (response != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {

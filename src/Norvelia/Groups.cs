@@ -20,9 +20,9 @@ namespace Norvelia
             /// </summary>
             public static GroupModel GetGroup(string groupId)
             {
-                if (Manager.CurrentGroups.ContainsKey(groupId))
+                if (Core.Client.Modules.Manager.CurrentGroups.ContainsKey(groupId))
                 {
-                    return Manager.CurrentGroups[groupId];
+                    return Core.Client.Modules.Manager.CurrentGroups[groupId];
                 }
                 return null;
             }
@@ -101,7 +101,7 @@ namespace Norvelia
         public static void Join(JoinGroupModel model)
         {
             Manager.ResponseTypes result = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Required);
-            if (result != Manager.ResponseTypes.Success)
+            if (result != Manager.ResponseTypes.SUCCESS)
             {
                 Debug.LogErrorFormat("Unable to join a group. Result [{0}]", result.ToString());
                 return;
@@ -124,12 +124,12 @@ namespace Norvelia
                 Action = 1,
                 UserId = session.Id,
                 Token = session.SessionToken,
-                ApplicationId = Manager.Settings.ApplicationId,
+                ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
                 Instance = string.Empty,
-                Data = Manager.Serialize(model)
+                Data = Core.Client.Modules.Manager.Serialize(model)
             };
             Debug.LogFormat("Requesting to join group: Serialized [{0}]", op.Data);
-            Manager.SendSocketOp(op);
+            Core.Client.Modules.Manager.SendSocketOp(op);
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace Norvelia
         public static void Leave(string groupId)
         {
             Manager.ResponseTypes result = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Required);
-            if (result != Manager.ResponseTypes.Success)
+            if (result != Manager.ResponseTypes.SUCCESS)
             {
                 Debug.LogErrorFormat("Unable to leave a group. Result [{0}]", result.ToString());
                 return;
@@ -157,10 +157,10 @@ namespace Norvelia
                 Action = 4,
                 UserId = session.Id,
                 Token = session.SessionToken,
-                ApplicationId = Manager.Settings.ApplicationId,
+                ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
                 Instance = groupId
             };
-            Manager.SendSocketOp(op);
+            Core.Client.Modules.Manager.SendSocketOp(op);
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace Norvelia
         public static void SendMessage(string groupId, string message, bool includeSelf = false)
         {
             Manager.ResponseTypes result = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Required);
-            if (result != Manager.ResponseTypes.Success)
+            if (result != Manager.ResponseTypes.SUCCESS)
             {
                 Debug.LogErrorFormat("Unable to send message to group. Result [{0}]", result.ToString());
                 return;
@@ -188,11 +188,11 @@ namespace Norvelia
                 Action = !includeSelf ? 2 : 3,
                 UserId = session.Id,
                 Token = session.SessionToken,
-                ApplicationId = Manager.Settings.ApplicationId,
+                ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
                 Instance = groupId,
                 Data = message
             };
-            Manager.SendSocketOp(op);
+            Core.Client.Modules.Manager.SendSocketOp(op);
         }
     }
 }

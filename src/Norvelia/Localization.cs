@@ -83,7 +83,7 @@ namespace Norvelia
             public static void DownloadLanguage(Languages language, Action<bool> responseHandler)
             {
                 Manager.ResponseTypes result = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional);
-                if (result != Manager.ResponseTypes.Success)
+                if (result != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -110,15 +110,15 @@ namespace Norvelia
                     Action = "Localization_Get_App_Strings",
                     UserId = session.Id,
                     Token = session.SessionToken,
-                    ApplicationId = Manager.Settings.ApplicationId,
-                    OrganizationId = Manager.Settings.OrganizationId,
-                    Data = Manager.Serialize(new AppStringsRequestModel
+                    ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
+                    OrganizationId = Core.Client.Modules.Manager.Settings.OrganizationId,
+                    Data = Core.Client.Modules.Manager.Serialize(new AppStringsRequestModel
                     {
-                        ApplicationId = Manager.Settings.ApplicationId,
+                        ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
                         LanguageId = (int)language
                     })
                 };
-                Manager.SendWebOp(op, delegate (bool success, string response)
+                Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
                     // With a null handler nothing in this callback runs, so the strings are
                     // neither applied nor cached.
@@ -131,7 +131,7 @@ namespace Norvelia
                         else
                         {
                             // Process the data for client to use
-                            var data = Manager.Deserialize<LocalizedAppStringsModel>(response);
+                            var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
                             // The new table is live and OnLanguageLoaded has fired before the
                             // save; a failed save still reports false even though the language
                             // switched.
@@ -175,7 +175,7 @@ namespace Norvelia
             public static void DownloadLanguageInfo(Action<bool> responseHandler)
             {
                 Manager.ResponseTypes result = Manager.Validate(Manager.ValidationOptions.Required, Manager.ValidationOptions.Required, Manager.ValidationOptions.Optional);
-                if (result != Manager.ResponseTypes.Success)
+                if (result != Manager.ResponseTypes.SUCCESS)
                 {
                     if (responseHandler != null)
                     {
@@ -202,11 +202,11 @@ namespace Norvelia
                     Action = "Localization_Get_App_Languages",
                     UserId = session.Id,
                     Token = session.SessionToken,
-                    ApplicationId = Manager.Settings.ApplicationId,
-                    OrganizationId = Manager.Settings.OrganizationId,
-                    Data = Manager.Settings.ApplicationId
+                    ApplicationId = Core.Client.Modules.Manager.Settings.ApplicationId,
+                    OrganizationId = Core.Client.Modules.Manager.Settings.OrganizationId,
+                    Data = Core.Client.Modules.Manager.Settings.ApplicationId
                 };
-                Manager.SendWebOp(op, delegate (bool success, string response)
+                Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
                     if (responseHandler != null)
                     {
@@ -217,7 +217,7 @@ namespace Norvelia
                         else
                         {
                             // Process the data for client to use
-                            var data = Manager.Deserialize<List<LanguageModel>>(response);
+                            var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
                             // The list is rebuilt from scratch on each download; a duplicate Id
                             // makes Add throw.
                             LanguageInfo = new Dictionary<Languages, LanguageModel>();

@@ -114,7 +114,7 @@ namespace Norvelia.Core.Client.TCP
 				this.RaiseStateChanged( this.mState );
 			}
 
-			while( this.incomingMessageQueue.Count > 0 )
+			while( this.incomingMessageQueue.CountSafe > 0 )
 			{
 				byte[] msg = incomingMessageQueue.DequeueSafe();
 

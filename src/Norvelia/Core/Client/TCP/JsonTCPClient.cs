@@ -31,7 +31,7 @@ namespace Norvelia.Core.Client.TCP
             try
             {
                 //convert the recieved message into the specified message type
-                var message = Manager.Deserialize<T>(Encoding.UTF8.GetString(msg));
+                var message = Modules.Manager.Deserialize<T>(Encoding.UTF8.GetString(msg));
                 
                 //post the message to the MessageReceived event
                 this.OnMessageRecieved(message);
@@ -50,7 +50,7 @@ namespace Norvelia.Core.Client.TCP
             try
             {
                 //convert the message to a byte[]
-                var serializedMessage = Manager.Serialize(message);
+                var serializedMessage = Modules.Manager.Serialize(message);
 
                 // The base class adds the length prefix. A serialization failure is reported
                 // through OnError instead of being thrown to the caller.

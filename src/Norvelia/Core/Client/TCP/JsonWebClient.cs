@@ -46,7 +46,7 @@ namespace Norvelia.Core.Client.TCP {
     /// </summary>
     protected virtual void ParseMessage(byte[] msg) {
       try {
-        T desMsg = Manager.Deserialize<T>(System.Text.Encoding.UTF8.GetString(msg));
+        T desMsg = Modules.Manager.Deserialize<T>(System.Text.Encoding.UTF8.GetString(msg));
         _onMessageRecieved(desMsg);
       }
       catch (Exception e) {
@@ -60,7 +60,7 @@ namespace Norvelia.Core.Client.TCP {
     /// </summary>
     public void SendMessage(T message) {
       try {
-        string data = Manager.Serialize(message);
+        string data = Modules.Manager.Serialize(message);
         SendMessage(System.Text.Encoding.UTF8.GetBytes(data));
       }
       catch (Exception e) {

@@ -91,7 +91,7 @@ namespace Norvelia.Core.Client.Utilities {
         // Lazily creates the instance. If Manager.instance exists, the component lives on its
         // GameObject; otherwise a standalone object is made that survives scene loads.
         if (_singleton == null) {
-          if (Manager.instance == null) {
+          if (Modules.Manager.instance == null) {
             // we create a ThreadedDelegate GameObject and attach this script on its own if the ThreadedDelegate does not exist in scene
             GameObject obj = new GameObject("Threader");
             DontDestroyOnLoad(obj);
@@ -99,9 +99,9 @@ namespace Norvelia.Core.Client.Utilities {
           }
           // we ensure that the ThreadedDelegate is attached to the Manager always
           else {
-            _singleton = Manager.instance.gameObject.GetComponent<ThreadedDelegate>();
+            _singleton = Modules.Manager.instance.gameObject.GetComponent<ThreadedDelegate>();
             if (_singleton == null)
-              _singleton = Manager.instance.gameObject.AddComponent<ThreadedDelegate>();
+              _singleton = Modules.Manager.instance.gameObject.AddComponent<ThreadedDelegate>();
           }
         }
         return _singleton;
@@ -169,7 +169,7 @@ namespace Norvelia.Core.Client.Utilities {
 
       // Drains everything that was queued at this moment, including items added while draining. An
       // exception from one action escapes FixedUpdate and leaves the rest for the next step.
-      while (mainThreadInvoke.Count > 0) {
+      while (mainThreadInvoke.CountSafe > 0) {
         Action action = mainThreadInvoke.DequeueSafe();
         if (action != null) {
           action.Invoke();

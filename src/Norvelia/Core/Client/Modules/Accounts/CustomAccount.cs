@@ -1,8 +1,8 @@
 using System;
-using Norvelia.Accounts;
+using static Norvelia.Accounts;
 using Norvelia.Core.Shared.Models;
 using Norvelia.Core.Shared.Models.Client;
-using Norvelia.Manager;
+using static Norvelia.Manager;
 using UnityEngine;
 
 namespace Norvelia.Core.Client.Modules.Accounts
@@ -188,7 +188,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
                 // The local binding list is updated only after the server confirms; adding the
                 // same method twice leaves a duplicate entry.
-                Manager.activeSession.Bindings.Add(AuthenticationMethods.Custom);
+                Manager.activeSession.Bindings.Add((int)AuthenticationMethods.Custom);
 
                 if (responseHandler != null)
                     responseHandler(rs);
@@ -242,7 +242,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
                 // The local binding list is changed only on success; Remove drops one matching
                 // entry and does nothing if none exists.
-                Manager.activeSession.Bindings.Remove(AuthenticationMethods.Custom);
+                Manager.activeSession.Bindings.Remove((int)AuthenticationMethods.Custom);
 
                 if (responseHandler != null)
                     responseHandler(new AuthenticationResponseModel

@@ -1,8 +1,8 @@
 using System;
-using Norvelia.Accounts;
+using static Norvelia.Accounts;
 using Norvelia.Core.Shared.Models;
 using Norvelia.Core.Shared.Models.Client;
-using Norvelia.Manager;
+using static Norvelia.Manager;
 using UnityEngine;
 
 
@@ -220,7 +220,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
                 rs.Status = ResponseTypes.SUCCESS;
 
                 // Records the binding locally only after the server accepts it.
-                Manager.activeSession.Bindings.Add(AuthenticationMethods.Device);
+                Manager.activeSession.Bindings.Add((int)AuthenticationMethods.Device);
 
                 if (responseHandler != null)
                     responseHandler(rs);
@@ -274,7 +274,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
                 // Leaves the session itself in place; only the local record of the device binding
                 // is removed.
-                Manager.activeSession.Bindings.Remove(AuthenticationMethods.Device);
+                Manager.activeSession.Bindings.Remove((int)AuthenticationMethods.Device);
 
                 if (responseHandler != null)
                     responseHandler(new AuthenticationResponseModel

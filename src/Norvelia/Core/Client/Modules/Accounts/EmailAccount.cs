@@ -1,5 +1,5 @@
 using System;
-using Norvelia.Accounts;
+using static Norvelia.Accounts;
 using Norvelia.Core.Shared.Models.Client;
 using Norvelia.Core.Shared.Models;
 using Norvelia;

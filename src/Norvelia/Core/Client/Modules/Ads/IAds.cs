@@ -1,6 +1,6 @@
 using System;
 
-using Norvelia.Ads;
+using static Norvelia.Ads;
 
 namespace Norvelia.Core.Client.Modules.Ads
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Norvelia;
-using Norvelia.Ads;
+using static Norvelia.Ads;
 using Norvelia.Core.Client.Utilities;
 
 namespace Norvelia.Core.Client.Modules.Ads {

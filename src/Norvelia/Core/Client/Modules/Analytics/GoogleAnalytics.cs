@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Norvelia.Analytics;
+using static Norvelia.Analytics;
 using Norvelia.Core.Client.Modules.Analytics.Google;
 using Norvelia;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Norvelia.Analytics;
+using static Norvelia.Analytics;
 
 namespace Norvelia.Core.Client.Modules.Analytics
 {

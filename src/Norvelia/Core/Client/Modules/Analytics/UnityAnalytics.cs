@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using System;
 using System.Collections.Generic;
-using Norvelia.Analytics;
+using static Norvelia.Analytics;
 using Norvelia;
 
 namespace Norvelia.Core.Client.Modules.Analytics {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Norvelia.Core.Shared;
 using Norvelia.Core.Shared.Models.Client;
-using Norvelia.Data;
+using static Norvelia.Data;
 
 namespace Norvelia.Core.Client.Modules.Data
 {

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Norvelia.Core.Shared.Models.Client;
 using Norvelia.Core.Shared.Utilities;
-using Norvelia.Data;
+using static Norvelia.Data;
 
 namespace Norvelia.Core.Client.Modules.Data
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Norvelia.Events;
+using static Norvelia.Events;
 
 namespace Norvelia.Core.Client.Modules.Events
 {
