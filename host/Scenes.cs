@@ -1,10 +1,7 @@
 // The host's table: what each scene and each prefab loaded by path holds (only the scripts and the objects their fields reach).
-using System;
-using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -12,13 +9,17 @@ public static class Scenes
         EngineHost.RegisterScene("Initializer", () => new GameObject("Initializer").AddComponent<Initializer>());
         EngineHost.RegisterScene("JsonClientTest", () => new GameObject("JsonClientTest").AddComponent<JsonClientTest>());
 
-        // Level{N}: a root with the LevelN script.
-        foreach (Type level in typeof(Initializer).Assembly.GetTypes().Where(t => Regex.IsMatch(t.Name, @"^Level\d+$") && typeof(MonoBehaviour).IsAssignableFrom(t)))
-        {
-            EngineHost.RegisterScene(level.Name, () => new GameObject(level.Name).AddComponent(level));
-        }
-
-        // The game's UI scenes (UI_Loading, UI_Main, ...) and the prefabs that the code loads by
-        // path (UI\HUD, UI\Modal_*, Prefabs/Player, ...) go here.
+        RegisterStart();
+        RegisterMenus();
+        RegisterLevels();
     }
+
+    /// <summary>UI_Loading, UI_Main and the modals of the start (Scenes.Start.cs).</summary>
+    static partial void RegisterStart();
+
+    /// <summary>The other UI_* menu scenes and their modals (Scenes.Menus.cs).</summary>
+    static partial void RegisterMenus();
+
+    /// <summary>Level{N} and the prefabs a level loads (Scenes.Levels.cs).</summary>
+    static partial void RegisterLevels();
 }
