@@ -10,6 +10,7 @@ public sealed class TestHost : IDisposable
     public readonly string DataPath;
     public readonly Runner Runner;
     readonly StringWriter output = new StringWriter();
+    int mark;
 
     public TestHost(string scene, string dataPath = null)
     {
@@ -23,15 +24,24 @@ public sealed class TestHost : IDisposable
 
     public string Do(string line) { return Runner.Execute(line); }
 
+    /// <summary>Runs real-time frames until text is logged after the end of the last text waited for.</summary>
     public string WaitFor(string text, float seconds = 15f)
     {
-        string seen = Runner.WaitFor(text, seconds);
+        if (!Log.Substring(mark).Contains(text))
+        {
+            Runner.WaitFor(text, seconds);
+        }
+        string seen = Log.Substring(mark);
         Assert.Contains(text, seen);
+        mark += seen.IndexOf(text) + text.Length;
         return seen;
     }
 
+    /// <summary>Ends this run as the app's end would: the SDK is shut down and its session forgotten, so the next run starts as a new process.</summary>
     public void Dispose()
     {
+        Norvelia.Manager.Shutdown();
+        Norvelia.Core.Client.Modules.Manager.activeSession = null;
         Runner.Execute("quit");
     }
 }
