@@ -126,7 +126,16 @@ public class Runner
                 break;
             case "type":
                 int n = int.Parse(words[1]);
-                EngineHost.GuiType(n, line.Substring(line.IndexOf(words[1], words[0].Length) + words[1].Length).Trim());
+                string typed = line.Substring(line.IndexOf(words[1], words[0].Length) + words[1].Length).Trim();
+                InputField field = EngineHost.SceneObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<InputField>()).Where(f => f != null && f.enabled).ElementAtOrDefault(n - 1);
+                if (field != null && !EngineHost.GuiLines().Any(item => item.StartsWith("field ")))
+                {
+                    field.text = typed;
+                }
+                else
+                {
+                    EngineHost.GuiType(n, typed);
+                }
                 Step(1);
                 break;
             case "quit":
@@ -154,13 +163,17 @@ public class Runner
         Step(1);
     }
 
-    /// <summary>Calls a public handler on the active scene scripts, as a tap on the button wired to it would.</summary>
+    /// <summary>
+    /// Calls a public handler on the active scene scripts, as a tap on the button wired to it would. A handler
+    /// without parameter is called on the n-th script that has it (several buttons wired to one handler).
+    /// </summary>
     void CallHandler(string name, string argument)
     {
+        int nth = argument != null && int.TryParse(argument, out int k) ? k : 1;
         foreach (MonoBehaviour script in EngineHost.ActiveBehaviours().Where(b => b.GetType().Assembly != typeof(MonoBehaviour).Assembly))
         {
             MethodInfo method = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1 && m.DeclaringType.Assembly != typeof(MonoBehaviour).Assembly);
-            if (method == null)
+            if (method == null || method.GetParameters().Length == 0 && --nth > 0)
             {
                 continue;
             }
@@ -220,6 +233,11 @@ public class Runner
         if (image != null && image.enabled)
         {
             line.Append(" [image]");
+        }
+        InputField input = go.GetComponent<InputField>();
+        if (input != null && input.enabled)
+        {
+            line.Append(" field \"" + input.text + "\"");
         }
         RawImage raw = go.GetComponent<RawImage>();
         if (raw != null && raw.enabled)

@@ -117,7 +117,7 @@ public class Modal_Settings : MonoBehaviour {
 
   public void OnButtonTapped_DPad()
   {
-    Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.DPad;
+    Player.ControlScheme = CritterEscape.ControlSchemes.DPad;
     Player.Save();
 
     DPad_Selected.enabled = true;
@@ -126,7 +126,7 @@ public class Modal_Settings : MonoBehaviour {
 
   public void OnButtonTapped_Path()
   {
-    Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.PathDrawing;
+    Player.ControlScheme = CritterEscape.ControlSchemes.PathDrawing;
     Player.Save();
 
     DPad_Selected.enabled = false;

@@ -284,6 +284,7 @@ public static class Player
     public static CritterEscape.ControlSchemes ControlScheme
     {
         get { return Data == null ? CritterEscape.ControlSchemes.PathDrawing : (CritterEscape.ControlSchemes)Data.ControlScheme; }
+        set { Data.ControlScheme = (int)value; _data_updated = true; }
     }
 
     /// <summary>

@@ -6,7 +6,7 @@ public class SdkConsoleTests
     [Fact]
     public void ConsoleStartsOfflineAndItsButtonsAnswer()
     {
-        using (var host = new TestHost("Initializer"))
+        using (var host = new GameRun(scene: "Initializer"))
         {
             string start = host.WaitFor("Norvelia Initialized!");
             Assert.Contains("Op [Application_Get_Version] failed", start);
@@ -21,7 +21,7 @@ public class SdkConsoleTests
             Assert.Contains("Login Response returned with status [FAILED_REQUIRES_ONLINE]", host.Do("click Email - Create"));
 
             host.Do("click Schedule Notification");
-            host.WaitFor("Push Received", 10f);
+            host.WaitFor("Push Received");
 
             host.Do("click Shutdown");
             host.Do("wait 1");

@@ -6,13 +6,23 @@ namespace SdkService
 {
     /// <summary>
     /// Languages 1 (English, the Languages enum's value) and 2 (Spanish), with the ids that the game asks
-    /// Localization.Utils.GetString for (Modal_Support: 220-225 report types, 226-231 submit texts).
+    /// Localization.Utils.GetString for (Modal_Support: 220-225 report types, 226-231 submit texts) and the ids
+    /// that LocalizedText shows which the game's own English table (CritterEscape.LocalizedStrings) lacks.
+    /// English is that table plus these.
     /// </summary>
     static class Languages
     {
         static readonly Dictionary<int, string[]> Texts = new Dictionary<int, string[]>
         {
             // id: English, Spanish
+            { 67, new[] { "Perfect!", "¡Perfecto!" } },
+            { 68, new[] { "Escaped!", "¡Escapaste!" } },
+            { 69, new[] { "Great!", "¡Genial!" } },
+            { 166, new[] { "Challenge", "Desafío" } },
+            { 167, new[] { "Enemy", "Enemigo" } },
+            { 168, new[] { "Powerup", "Potenciador" } },
+            { 169, new[] { "Obstacle", "Obstáculo" } },
+            { 170, new[] { "Test", "Prueba" } },
             { 220, new[] { "Bug: the game needs a restart", "Error: el juego necesita reiniciarse" } },
             { 221, new[] { "Game issue: wrong or missing language", "Problema: idioma incorrecto o ausente" } },
             { 222, new[] { "Game issue: other", "Problema: otro" } },
@@ -43,7 +53,9 @@ namespace SdkService
         {
             if (languageId != 1 && languageId != 2) return null;
 
-            return new { Strings = Texts.Select(t => new { Id = t.Key, String = t.Value[languageId - 1] }).ToArray() };
+            var texts = Texts.Select(t => new { Id = t.Key, String = t.Value[languageId - 1] });
+            if (languageId == 1) texts = CritterEscape.LocalizedStrings[0].Select(t => new { Id = t.Key, String = t.Value }).Concat(texts);
+            return new { Strings = texts.ToArray() };
         }
     }
 }

@@ -152,8 +152,11 @@ namespace SdkService
             {
                 for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 {
-                    var path = Path.Combine(dir.FullName, "src", "Resources");
-                    if (Directory.Exists(path)) return path;
+                    // Beside the build (copied with the game) or in the source tree.
+                    foreach (var path in new[] { Path.Combine(dir.FullName, "Resources"), Path.Combine(dir.FullName, "src", "Resources") })
+                    {
+                        if (File.Exists(Path.Combine(path, "Settings", "Core.json"))) return path;
+                    }
                 }
             }
             return null;

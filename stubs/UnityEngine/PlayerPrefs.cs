@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: PlayerPrefs, kept in playerprefs.txt inside Application.persistentDataPath.
+// Part of the stand-in for the Unity engine: PlayerPrefs, kept in the file prefs inside Application.persistentDataPath.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -12,7 +12,8 @@ namespace UnityEngine
     /// </summary>
     public static class PlayerPrefs
     {
-        const string FileName = "playerprefs.txt";
+        // Not a .txt: the game takes any *.txt in persistentDataPath for an old save (LoadingScreen).
+        const string FileName = "prefs";
 
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         static string loadedFrom;
