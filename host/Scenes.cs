@@ -12,6 +12,8 @@ public static partial class Scenes
         RegisterStart();
         RegisterMenus();
         RegisterLevels();
+        RegisterPickups();
+        RegisterEnemies();
     }
 
     /// <summary>UI_Loading, UI_Main and the modals of the start (Scenes.Start.cs).</summary>
@@ -22,4 +24,10 @@ public static partial class Scenes
 
     /// <summary>Level{N} and the prefabs a level loads (Scenes.Levels.cs).</summary>
     static partial void RegisterLevels();
+
+    /// <summary>The prefabs of pickups, power-ups, doors, switches, friendly critters and butterflies (Scenes.Pickups.cs).</summary>
+    static partial void RegisterPickups();
+
+    /// <summary>The prefabs of enemies and traps (Scenes.Enemies.cs).</summary>
+    static partial void RegisterEnemies();
 }
