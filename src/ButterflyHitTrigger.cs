@@ -50,7 +50,7 @@ public class ButterflyHitTrigger : MonoBehaviour
                 NewDeathParticle.transform.position = Owner.transform.position;
 
                 //Release poof if Mighty Muck
-                GameObject newBullet = ResourceManager.GetPrefab("Poof");
+                GameObject newBullet = (GameObject)Instantiate(ResourceManager.GetPrefab("Poof"));
                 newBullet.transform.position = Owner.transform.position;
             }
             else

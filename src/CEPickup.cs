@@ -10,4 +10,15 @@ public class CEPickup : REActor
             Activate (obj.gameObject);
         }
     }
+
+    // Every pickup of the level counts toward the Greedy and Risky challenges.
+    public override void OnInitialized () {
+        base.OnInitialized ();
+        CritterEscape.TotalPickups++;
+    }
+
+    public override void OnActivate (GameObject source) {
+        base.OnActivate (source);
+        CritterEscape.PickupsCollected++;
+    }
 }

@@ -40,7 +40,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 		// The container starts 1000 units above its place and drops back in Start.
 		Container.transform.localPosition += Vector3.up * 1000f;
 		
-		// Every scheme other than Arrows shows as DPad, so exactly one marker is lit.
+		// Every scheme other than PathDrawing shows as DPad, so exactly one marker is lit.
 		DPad_Selected.enabled = Player.Data.ControlScheme != (int)CritterEscape.ControlSchemes.PathDrawing;
 		Path_Selected.enabled = Player.Data.ControlScheme == (int)CritterEscape.ControlSchemes.PathDrawing;
 	}
@@ -94,7 +94,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 	{
 		// The choice is saved before closing, so it persists even if the dialog is destroyed
 		// before onDismissed runs.
-		Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.DPad;
+		Player.ControlScheme = CritterEscape.ControlSchemes.DPad;
 		Player.Save();
 
 		DPad_Selected.enabled = true;
@@ -107,7 +107,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 	
 	public void OnButtonTapped_Path ()
 	{
-		Player.Data.ControlScheme = (int)CritterEscape.ControlSchemes.PathDrawing;
+		Player.ControlScheme = CritterEscape.ControlSchemes.PathDrawing;
 		Player.Save();
 
 		DPad_Selected.enabled = false;

@@ -58,7 +58,7 @@ namespace UnityEngine
         internal override Vector3 LocalExtents { get { return new Vector3(radius, Mathf.Max(height * 0.5f, radius), radius); } }
     }
 
-    /// <summary>An upright capsule; Move moves the object by the motion, nothing blocks it.</summary>
+    /// <summary>An upright capsule; Move moves the object by the motion, only the ground holds it: a move down stops on the top of a solid collider under it.</summary>
     public class CharacterController : Collider
     {
         public Vector3 center { get; set; }
@@ -70,6 +70,16 @@ namespace UnityEngine
 
         public void Move(Vector3 motion)
         {
+            Bounds b = bounds;
+            foreach (Collider c in motion.y < 0f ? FindObjectsOfType<Collider>() : new Collider[0])
+            {
+                Bounds g = c.bounds;
+                if (c != this && c.enabled && !c.isTrigger && g.max.y <= b.min.y + 0.01f && g.max.y > b.min.y + motion.y
+                    && g.min.x < b.max.x && g.max.x > b.min.x && g.min.z < b.max.z && g.max.z > b.min.z)
+                {
+                    motion.y = g.max.y - b.min.y;
+                }
+            }
             transform.position += motion;
         }
     }
