@@ -100,7 +100,7 @@ public static partial class Scenes
     /// <summary>
     /// The critter: CEPlayer on its character controller and seeker, at its Speed of a run; the models it finds by
     /// name (Critter, Hulk, MightyMuck: each animated, with a body renderer), the hat and bones on the
-    /// critter model, the Trailbone its dash trail goes on, and the gas cloud it shows.
+    /// critter model, the Trailbone its dash trail goes on, and the gas cloud it shows while gaseous.
     /// </summary>
     static CEPlayer Critter(string name)
     {
@@ -117,7 +117,9 @@ public static partial class Scenes
         Put<MeshRenderer>(Put<Animation>(player, "Hulk"), "Body");
         Put<MeshRenderer>(Put<Animation>(player, "MightyMuck"), "Body");
         Put<Transform>(player, "Trailbone");
-        player.pGaseous = Put<MeshRenderer>(player, "pGaseous").gameObject;
+        MeshRenderer gas = Put<MeshRenderer>(player, "pGaseous");
+        gas.enabled = false;
+        player.pGaseous = gas.gameObject;
         return player;
     }
 

@@ -255,6 +255,25 @@ public class EnemyTests
     }
 
     [Fact]
+    public void GasDazesTheGuardAndTheScientistAndEachCountsOnce()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            Level(run);
+            run.Eval(() =>
+            {
+                Enemy<NPC_WelkGuard>(new Vector3(2f, 0f, 3f), Vector3.forward);
+                Enemy<NPC_WelkScientist>(new Vector3(-2f, 0f, 3f), Vector3.forward).remote.AddComponent<MeshRenderer>();
+                return "";
+            });
+            run.Do("ActivateGaseous", "wait 1");
+            Assert.Equal("True True 2", run.Eval(() => Guard().Stunned + " " + Scientist().Stunned + " " + CritterEscape.EnemiesGassed));
+            run.Do("wait 4");
+            Assert.Equal("2 False", run.Eval(() => CritterEscape.EnemiesGassed + " " + Player.Object.HasDied));
+        }
+    }
+
+    [Fact]
     public void TheGiantKnocksEnemiesDownAndMightyMuckIsNotCaught()
     {
         using (var run = GameRun.ToMain())
