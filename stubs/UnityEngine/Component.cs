@@ -1,5 +1,4 @@
 // Part of the stand-in for the Unity engine: Component, Behaviour and MonoBehaviour.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -13,10 +12,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 
         public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }

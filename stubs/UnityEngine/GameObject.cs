@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool dontDestroyOnLoad;
         internal readonly bool isAsset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;

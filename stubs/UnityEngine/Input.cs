@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         A = 97,
         D = 100,
         S = 115,
@@ -16,7 +15,7 @@ namespace UnityEngine
         LeftArrow = 276
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -53,7 +52,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> hostKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
-        static HashSet<KeyCode> lastKeys = new HashSet<KeyCode>();
 
         static Vector3 hostMousePosition;
         static bool hostMouseButton;
@@ -91,7 +89,6 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            lastKeys = keys;
             keys = new HashSet<KeyCode>(hostKeys);
 
             lastMouseButton = mouseButton;
@@ -117,8 +114,6 @@ namespace UnityEngine
         //--------------------------------------------------------------------------------------------------------------
         // Game side
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
 
         /// <summary>Horizontal and Vertical from WASD and the arrow keys; no other axis moves (the scroll wheel stays 0).</summary>
         public static float GetAxis(string axisName)

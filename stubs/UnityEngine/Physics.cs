@@ -47,17 +47,6 @@ namespace UnityEngine
         internal override Vector3 LocalExtents { get { return Vector3.one * radius; } }
     }
 
-    /// <summary>Upright (along y) capsule.</summary>
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-
-        internal override Vector3 LocalCenter { get { return center; } }
-        internal override Vector3 LocalExtents { get { return new Vector3(radius, Mathf.Max(height * 0.5f, radius), radius); } }
-    }
-
     /// <summary>An upright capsule; Move moves the object by the motion, only the ground holds it: a move down stops on the top of a solid collider under it.</summary>
     public class CharacterController : Collider
     {
@@ -96,7 +85,6 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics

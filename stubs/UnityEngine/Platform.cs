@@ -27,17 +27,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The screen size in pixels, 1280x720 unless the host sets another.</summary>
+    /// <summary>The screen size in pixels, 1280x720.</summary>
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-
-        public static void HostSetSize(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     /// <summary>
@@ -89,9 +83,9 @@ namespace UnityEngine
         public int time { get { return -1; } }
     }
 
-    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+    public enum FullScreenMovieControlMode { Hidden }
 
-    public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+    public enum FullScreenMovieScalingMode { AspectFill }
 
     public static class Handheld
     {

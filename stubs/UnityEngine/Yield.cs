@@ -23,15 +23,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Yielded, it keeps the coroutine waiting while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
     /// <summary>Yielded, it keeps the coroutine waiting until isDone.</summary>
     public class AsyncOperation : YieldInstruction
     {
