@@ -1,6 +1,5 @@
 // The host's table, levels: Level{N} and the prefabs that a level loads.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -37,23 +36,6 @@ public static partial class Scenes
             Localized(tooltip.ContentPanel.transform, "Label");
             return tooltip.gameObject;
         });
-    }
-
-    /// <summary>A new object named name under parent (none: a root), carrying T.</summary>
-    static T Put<T>(Component parent, string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent != null ? parent.transform : null, false);
-        return go.AddComponent<T>();
-    }
-
-    /// <summary>A LocalizedText with its lists empty, as a scene loads them.</summary>
-    static LocalizedText Localized(Component parent, string name)
-    {
-        LocalizedText label = Put<LocalizedText>(parent, name);
-        label.FormatOverrides = new List<LocalizedText.FormatOverride>();
-        label.SizeOverrides = new List<LocalizedText.FontSizeOverride>();
-        return label;
     }
 
     /// <summary>

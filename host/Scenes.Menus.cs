@@ -1,5 +1,4 @@
 // The host's table, menus: UI_About, UI_Media, UI_Costumes, UI_ChapterSelect, UI_LevelSelect, UI_Tally and the modals they load by path.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,7 +32,7 @@ public static partial class Scenes
         };
         for (int i = 0; i < items.GetLength(0); i++)
         {
-            MediaMenuItem item = MenuParts.Child<MediaMenuItem>(root.transform, "Media_" + items[i, 0]);
+            MediaMenuItem item = Put<MediaMenuItem>(root.transform, "Media_" + items[i, 0]);
             item.MediaId = (string)items[i, 0];
             item.IsVideo = !int.TryParse(item.MediaId, out _);
             item.LevelRequirement = (int)items[i, 1];
@@ -43,123 +42,94 @@ public static partial class Scenes
     static void BuildCostumes()
     {
         CostumeMenu menu = new GameObject("UI_Costumes").AddComponent<CostumeMenu>();
-        menu.Critter = MenuParts.Child<CostumeCritter>(menu.transform, "Critter");
-        menu.Critter.Critter = MenuParts.Child<Animation>(menu.Critter.transform, "Model").gameObject;
+        menu.Critter = Put<CostumeCritter>(menu.transform, "Critter");
+        menu.Critter.Critter = Put<Animation>(menu.Critter.transform, "Model").gameObject;
 
         // The grid entry: the costume's image, the lock and the equipped marker.
-        menu.Template_Costume = MenuParts.Child(MenuParts.Child(menu.transform, "Grid").transform, "Template_Costume");
-        MenuParts.Child<RawImage>(menu.Template_Costume.transform, "Image");
-        MenuParts.Child(menu.Template_Costume.transform, "Locked");
-        MenuParts.Child(menu.Template_Costume.transform, "Equipped").SetActive(false);
+        menu.Template_Costume = Child(Child(menu.transform, "Grid").transform, "Template_Costume");
+        Put<RawImage>(menu.Template_Costume.transform, "Image");
+        Child(menu.Template_Costume.transform, "Locked");
+        Child(menu.Template_Costume.transform, "Equipped").SetActive(false);
 
-        menu.Panel_Info = MenuParts.Child<RectTransform>(menu.transform, "Panel_Info");
-        menu.Text_Name = MenuParts.Label(menu.Panel_Info, "Text_Name");
-        menu.Text_Description = MenuParts.Label(menu.Panel_Info, "Text_Description");
-        menu.Text_BonusDescription = MenuParts.Label(menu.Panel_Info, "Text_BonusDescription");
-        menu.Panel_Locked = MenuParts.Child(menu.Panel_Info, "Panel_Locked");
-        menu.Text_UnlockDescription = MenuParts.Label(menu.Panel_Locked.transform, "Text_UnlockDescription");
-        menu.Text_UnlockProgress = MenuParts.Child<Text>(menu.Panel_Locked.transform, "Text_UnlockProgress");
-        menu.Slider_UnlockProgress = MenuParts.Child<Slider>(menu.Panel_Locked.transform, "Slider_UnlockProgress");
-        menu.Panel_Unlocked = MenuParts.Child(menu.Panel_Info, "Panel_Unlocked");
-        menu.Panel_Unlocked_Equip = MenuParts.Child(menu.Panel_Unlocked.transform, "Panel_Unlocked_Equip");
-        menu.Panel_Unlocked_Equipped = MenuParts.Child(menu.Panel_Unlocked.transform, "Panel_Unlocked_Equipped");
+        menu.Panel_Info = Put<RectTransform>(menu.transform, "Panel_Info");
+        menu.Text_Name = Localized(menu.Panel_Info, "Text_Name");
+        menu.Text_Description = Localized(menu.Panel_Info, "Text_Description");
+        menu.Text_BonusDescription = Localized(menu.Panel_Info, "Text_BonusDescription");
+        menu.Panel_Locked = Child(menu.Panel_Info, "Panel_Locked");
+        menu.Text_UnlockDescription = Localized(menu.Panel_Locked.transform, "Text_UnlockDescription");
+        menu.Text_UnlockProgress = Put<Text>(menu.Panel_Locked.transform, "Text_UnlockProgress");
+        menu.Slider_UnlockProgress = Put<Slider>(menu.Panel_Locked.transform, "Slider_UnlockProgress");
+        menu.Panel_Unlocked = Child(menu.Panel_Info, "Panel_Unlocked");
+        menu.Panel_Unlocked_Equip = Child(menu.Panel_Unlocked.transform, "Panel_Unlocked_Equip");
+        menu.Panel_Unlocked_Equipped = Child(menu.Panel_Unlocked.transform, "Panel_Unlocked_Equipped");
     }
 
     /// <summary>The pages: the chapter 1-3 tiles (2 and 3 unlocked by a rewarded video) and Grassy Hill.</summary>
     static void BuildChapterSelect()
     {
         ChapterSelectMenu menu = new GameObject("UI_ChapterSelect").AddComponent<ChapterSelectMenu>();
-        menu.controller = MenuParts.Child<HorizontalScrollSnap>(menu.transform, "Chapters");
+        menu.controller = Put<HorizontalScrollSnap>(menu.transform, "Chapters");
         for (int id = 1; id <= 3; id++)
         {
-            ChapterSelectMenuChapter tile = MenuParts.Child<ChapterSelectMenuChapter>(menu.controller.transform, "Chapter" + id);
+            ChapterSelectMenuChapter tile = Put<ChapterSelectMenuChapter>(menu.controller.transform, "Chapter" + id);
             tile.ChapterId = id;
-            tile.LockedPanel = MenuParts.Child(tile.transform, "LockedPanel");
+            tile.LockedPanel = Child(tile.transform, "LockedPanel");
             if (id > 1)
             {
-                IAPButton unlock = MenuParts.Child<IAPButton>(tile.LockedPanel.transform, "Unlock_Chapter" + id);
+                IAPButton unlock = Put<IAPButton>(tile.LockedPanel.transform, "Unlock_Chapter" + id);
                 unlock.productId = "chapter" + id;
                 tile.PurchaseButton = unlock.gameObject;
             }
         }
-        Transform grassyHill = MenuParts.Child(menu.controller.transform, "GrassyHill").transform;
-        menu.GrassyHill_Locked = MenuParts.Child(grassyHill, "GrassyHill_Locked");
-        menu.GrassyHill_Item1_Owned = MenuParts.Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item1_Owned");
-        menu.GrassyHill_Item2_Owned = MenuParts.Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item2_Owned");
-        menu.GrassyHill_Item3_Owned = MenuParts.Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item3_Owned");
-        menu.GrassyHill_Butterflies = MenuParts.Child<Text>(grassyHill, "GrassyHill_Butterflies");
+        Transform grassyHill = Child(menu.controller.transform, "GrassyHill").transform;
+        menu.GrassyHill_Locked = Child(grassyHill, "GrassyHill_Locked");
+        menu.GrassyHill_Item1_Owned = Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item1_Owned");
+        menu.GrassyHill_Item2_Owned = Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item2_Owned");
+        menu.GrassyHill_Item3_Owned = Child(menu.GrassyHill_Locked.transform, "GrassyHill_Item3_Owned");
+        menu.GrassyHill_Butterflies = Put<Text>(grassyHill, "GrassyHill_Butterflies");
     }
 
     /// <summary>The panels (pages) are made from PanelTemplate, under the scroll; the level buttons from LevelTemplate.</summary>
     static void BuildLevelSelect()
     {
         LevelSelectMenu menu = new GameObject("UI_LevelSelect").AddComponent<LevelSelectMenu>();
-        menu.Text_Title = MenuParts.Label(menu.transform, "Text_Title");
-        menu.controller = MenuParts.Child<HorizontalScrollSnap>(menu.transform, "Pages");
-        menu.PanelTemplate = MenuParts.Child(menu.controller.transform, "PanelTemplate");
-        LevelSelectMenuLevel level = MenuParts.Child<LevelSelectMenuLevel>(menu.transform, "LevelTemplate");
-        level.LevelText = MenuParts.Child<Text>(level.transform, "LevelText");
+        menu.Text_Title = Localized(menu.transform, "Text_Title");
+        menu.controller = Put<HorizontalScrollSnap>(menu.transform, "Pages");
+        menu.PanelTemplate = Child(menu.controller.transform, "PanelTemplate");
+        LevelSelectMenuLevel level = Put<LevelSelectMenuLevel>(menu.transform, "LevelTemplate");
+        level.LevelText = Put<Text>(level.transform, "LevelText");
         // A star sits in a slot of its own: the bonus chapter hides the outer slots.
-        level.Star1 = MenuParts.Child<Image>(MenuParts.Child(level.transform, "Slot1").transform, "Star1");
-        level.Star2 = MenuParts.Child<Image>(MenuParts.Child(level.transform, "Slot2").transform, "Star2");
-        level.Star3 = MenuParts.Child<Image>(MenuParts.Child(level.transform, "Slot3").transform, "Star3");
+        level.Star1 = Put<Image>(Child(level.transform, "Slot1").transform, "Star1");
+        level.Star2 = Put<Image>(Child(level.transform, "Slot2").transform, "Star2");
+        level.Star3 = Put<Image>(Child(level.transform, "Slot3").transform, "Star3");
         menu.LevelTemplate = level.gameObject;
     }
 
     static void BuildTally()
     {
         TallyMenu menu = new GameObject("UI_Tally").AddComponent<TallyMenu>();
-        menu.Intro = MenuParts.Child<TallyIntro>(menu.transform, "Intro");
-        menu.Intro.Critter = MenuParts.Child<Animation>(menu.Intro.transform, "Critter").gameObject;
-        menu.Text_Chapter = MenuParts.Label(menu.transform, "Text_Chapter");
-        menu.Text_Result = MenuParts.Label(menu.transform, "Text_Result");
+        menu.Intro = Put<TallyIntro>(menu.transform, "Intro");
+        menu.Intro.Critter = Put<Animation>(menu.Intro.transform, "Critter").gameObject;
+        menu.Text_Chapter = Localized(menu.transform, "Text_Chapter");
+        menu.Text_Result = Localized(menu.transform, "Text_Result");
     }
 
     /// <summary>The form (report types, email, report) and the result view.</summary>
     static GameObject BuildSupport()
     {
         Modal_Support modal = new GameObject("Modal_Support").AddComponent<Modal_Support>();
-        modal.RequestForm = MenuParts.Child(modal.transform, "RequestForm").transform;
-        modal.SelectedType = MenuParts.Child<Text>(modal.RequestForm, "SelectedType");
-        modal.DropdownOptions = MenuParts.Child(modal.RequestForm, "DropdownOptions");
+        modal.RequestForm = Child(modal.transform, "RequestForm").transform;
+        modal.SelectedType = Put<Text>(modal.RequestForm, "SelectedType");
+        modal.DropdownOptions = Child(modal.RequestForm, "DropdownOptions");
         // Beside the options panel: Awake hides that panel before it fills the list from the template.
-        modal.Template_SupportType = MenuParts.Child(modal.RequestForm, "Template_SupportType");
-        MenuParts.Child<Text>(modal.Template_SupportType.transform, "Text");
-        modal.RequestEmail = MenuParts.Child<InputField>(modal.RequestForm, "RequestEmail");
-        modal.RequestContent = MenuParts.Child<InputField>(modal.RequestForm, "RequestContent");
-        modal.RequestSubmitted = MenuParts.Child(modal.transform, "RequestSubmitted").transform;
-        modal.SubmittedText = MenuParts.Child<Text>(modal.RequestSubmitted, "SubmittedText");
-        modal.SubmittedSubtext = MenuParts.Child<Text>(modal.RequestSubmitted, "SubmittedSubtext");
+        modal.Template_SupportType = Child(modal.RequestForm, "Template_SupportType");
+        Put<Text>(modal.Template_SupportType.transform, "Text");
+        modal.RequestEmail = Put<InputField>(modal.RequestForm, "RequestEmail");
+        modal.RequestContent = Put<InputField>(modal.RequestForm, "RequestContent");
+        modal.RequestSubmitted = Child(modal.transform, "RequestSubmitted").transform;
+        modal.SubmittedText = Put<Text>(modal.RequestSubmitted, "SubmittedText");
+        modal.SubmittedSubtext = Put<Text>(modal.RequestSubmitted, "SubmittedSubtext");
         return modal.gameObject;
-    }
-
-    #endregion
-
-    #region Helpers
-
-    /// <summary>Builds the parts of the menus' scene objects.</summary>
-    static class MenuParts
-    {
-        public static GameObject Child(Transform parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent, false);
-            return go;
-        }
-
-        public static T Child<T>(Transform parent, string name) where T : Component
-        {
-            return Child(parent, name).AddComponent<T>();
-        }
-
-        /// <summary>A LocalizedText with its lists empty, as a scene loads them.</summary>
-        public static LocalizedText Label(Transform parent, string name)
-        {
-            LocalizedText label = Child<LocalizedText>(parent, name);
-            label.FormatOverrides = new List<LocalizedText.FormatOverride>();
-            label.SizeOverrides = new List<LocalizedText.FontSizeOverride>();
-            return label;
-        }
     }
 
     #endregion

@@ -12,21 +12,12 @@ public static partial class Scenes
         {
             new GameObject("UI_Main").AddComponent<MainMenu>();
             MainIntroTransition intro = new GameObject("MainIntroTransition").AddComponent<MainIntroTransition>();
-            intro.Critter1 = Animated("Critter1", intro);
-            intro.Critter2 = Animated("Critter2", intro);
-            intro.Guard = Animated("Guard", intro);
+            intro.Critter1 = Put<Animation>(intro, "Critter1").gameObject;
+            intro.Critter2 = Put<Animation>(intro, "Critter2").gameObject;
+            intro.Guard = Put<Animation>(intro, "Guard").gameObject;
         });
 
         EngineHost.RegisterPrefab(@"UI\Modal_NeedsUpdate", () => new GameObject("Modal_NeedsUpdate").AddComponent<Modal_NeedsUpdate>().gameObject);
         EngineHost.RegisterPrefab(@"UI\Modal_OnlineOnly", () => new GameObject("Modal_OnlineOnly").AddComponent<Modal_OnlineOnly>().gameObject);
-    }
-
-    /// <summary>A child of parent named name, with an Animation.</summary>
-    static GameObject Animated(string name, Component parent)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<Animation>();
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }

@@ -1,4 +1,5 @@
 // The host's table: what each scene and each prefab loaded by path holds (only the scripts and the objects their fields reach).
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
@@ -14,6 +15,29 @@ public static partial class Scenes
         RegisterLevels();
         RegisterPickups();
         RegisterEnemies();
+    }
+
+    /// <summary>A new object named name under parent (none: a root).</summary>
+    static GameObject Child(Component parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent != null ? parent.transform : null, false);
+        return go;
+    }
+
+    /// <summary>A new object named name under parent (none: a root), carrying T.</summary>
+    static T Put<T>(Component parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    /// <summary>A LocalizedText with its lists empty, as a scene loads them.</summary>
+    static LocalizedText Localized(Component parent, string name)
+    {
+        LocalizedText label = Put<LocalizedText>(parent, name);
+        label.FormatOverrides = new List<LocalizedText.FormatOverride>();
+        label.SizeOverrides = new List<LocalizedText.FontSizeOverride>();
+        return label;
     }
 
     /// <summary>UI_Loading, UI_Main and the modals of the start (Scenes.Start.cs).</summary>
