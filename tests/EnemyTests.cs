@@ -87,7 +87,7 @@ public class EnemyTests
             run.Eval(() =>
             {
                 NPC_TCB3 turret = Enemy<NPC_TCB3>(new Vector3(0f, 0f, 6f), Vector3.right);
-                turret.LaserBlastPrefab = Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
+                turret.LaserBlastPrefab = TestHost.Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
                 turret.LaserBlastPrefab.GetComponent<LaserBlast>().Speed = 10f;
                 return "";
             });
@@ -116,7 +116,7 @@ public class EnemyTests
             Level(run);
             run.Eval(() =>
             {
-                GameObject guard = Prefab("Guard", () => { GameObject g = new GameObject("Guard"); g.AddComponent<Animation>(); g.AddComponent<NPC_WelkGuard>(); return g; });
+                GameObject guard = TestHost.Prefab("Guard", () => { GameObject g = new GameObject("Guard"); g.AddComponent<Animation>(); g.AddComponent<NPC_WelkGuard>(); return g; });
                 Spawner near = new GameObject("Near").AddComponent<Spawner>();
                 near.transform.position = new Vector3(30f, 1f, 30f);
                 near.SpawnPrefab = guard;
@@ -295,7 +295,7 @@ public class EnemyTests
             run.Eval(() =>
             {
                 NPC_TCB3 turret = Enemy<NPC_TCB3>(new Vector3(0f, 0f, 6f), Vector3.back);
-                turret.LaserBlastPrefab = Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
+                turret.LaserBlastPrefab = TestHost.Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
                 return "";
             });
             run.Do("ActivateMightyMuck", "wait 1");
@@ -340,7 +340,7 @@ public class EnemyTests
                 pit.ActivationDelay = 1f;
                 Enemy<NPC_WelkGuard>(new Vector3(0f, 0f, -26f), Vector3.back);
                 NPC_TCB3 turret = Enemy<NPC_TCB3>(new Vector3(2f, 0f, -26f), Vector3.back);
-                turret.LaserBlastPrefab = Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
+                turret.LaserBlastPrefab = TestHost.Prefab("LaserBlast", () => new GameObject("LaserBlast").AddComponent<LaserBlast>().gameObject);
                 Enemy<NPC_Guardamaton>(new Vector3(20f, 0f, 0f), Vector3.right);
                 Grid().transform.position = new Vector3(20f, 1.5f, 0f);
                 Enemy<NPC_WelkScientist>(new Vector3(-2f, 0f, 7f), Vector3.left).remote.AddComponent<MeshRenderer>().enabled = false;
@@ -426,10 +426,4 @@ public class EnemyTests
         EngineHost.FillSceneData(camera.gameObject);
     }
 
-    /// <summary>A prefab, as a field of a scene object points at one.</summary>
-    static GameObject Prefab(string name, Func<GameObject> build)
-    {
-        EngineHost.RegisterPrefab("Tests/" + name, build);
-        return Resources.Load<GameObject>("Tests/" + name);
-    }
 }

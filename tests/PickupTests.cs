@@ -163,7 +163,7 @@ public class PickupTests
                 hidden.gameObject.AddComponent<MeshRenderer>();
                 Fill(hidden);
                 Pickup_Present present = Place<Pickup_Present>(3, 0);
-                present.CrystalPrefab = Prefab("Crystal", () =>
+                present.CrystalPrefab = TestHost.Prefab("Crystal", () =>
                 {
                     GameObject crystal = new GameObject("Crystal");
                     new GameObject("Taco").AddComponent<Pickup_TacoR>().transform.SetParent(crystal.transform, false);
@@ -439,13 +439,6 @@ public class PickupTests
         return part;
     }
 
-    /// <summary>A prefab, as a field of a scene object points at one.</summary>
-    static GameObject Prefab(string name, Func<GameObject> build)
-    {
-        EngineHost.RegisterPrefab("Tests/" + name, build);
-        return Resources.Load<GameObject>("Tests/" + name);
-    }
-
     /// <summary>A friendly critter: its character controller and seeker, the animated model (with its renderer) for its field.</summary>
     static T Critter<T>(Vector3 at) where T : CECharacter
     {
@@ -461,7 +454,7 @@ public class PickupTests
     static Pickup_CagedCritter Cage(float x, float z)
     {
         Pickup_CagedCritter cage = Place<Pickup_CagedCritter>(x, z);
-        cage.critterPrefab = Prefab("RescuedCritter", () =>
+        cage.critterPrefab = TestHost.Prefab("RescuedCritter", () =>
         {
             NPC_RescuedCritter critter = Critter<NPC_RescuedCritter>(Vector3.zero);
             critter.CachedModel = critter.transform.Find("Model").gameObject;
@@ -476,7 +469,7 @@ public class PickupTests
     /// <summary>A butterfly: its character controller, the animated wings, the hit trigger that catches it.</summary>
     static GameObject Butterfly()
     {
-        return Prefab("Butterfly", () =>
+        return TestHost.Prefab("Butterfly", () =>
         {
             ButterflyController fly = new GameObject("Butterfly").AddComponent<ButterflyController>();
             fly.gameObject.AddComponent<CharacterController>();

@@ -37,6 +37,13 @@ public sealed class TestHost : IDisposable
         return seen;
     }
 
+    /// <summary>A prefab, as a field of a scene object points at one.</summary>
+    public static UnityEngine.GameObject Prefab(string name, Func<UnityEngine.GameObject> build)
+    {
+        UnityEngine.EngineHost.RegisterPrefab("Tests/" + name, build);
+        return UnityEngine.Resources.Load<UnityEngine.GameObject>("Tests/" + name);
+    }
+
     /// <summary>Ends this run as the app's end would: the SDK is shut down and its session forgotten, so the next run starts as a new process.</summary>
     public void Dispose()
     {
