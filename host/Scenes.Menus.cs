@@ -13,7 +13,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("UI_LevelSelect", BuildLevelSelect);
         EngineHost.RegisterScene("UI_Tally", BuildTally);
 
-        EngineHost.RegisterPrefab("UI\\Modal_Settings", () => new GameObject("Modal_Settings").AddComponent<Modal_Settings>().gameObject);
+        EngineHost.RegisterPrefab("UI\\Modal_Settings", BuildSettings);
         EngineHost.RegisterPrefab("UI\\Modal_Support", BuildSupport);
         EngineHost.RegisterPrefab("UI\\ComicMenu", () => new GameObject("ComicMenu").AddComponent<ComicMenu>().gameObject);
     }
@@ -112,6 +112,16 @@ public static partial class Scenes
         menu.Intro.Critter = Put<Animation>(menu.Intro.transform, "Critter").gameObject;
         menu.Text_Chapter = Localized(menu.transform, "Text_Chapter");
         menu.Text_Result = Localized(menu.transform, "Text_Result");
+    }
+
+    /// <summary>The language list: its template (a button with its label) in the list's panel.</summary>
+    static GameObject BuildSettings()
+    {
+        Modal_Settings modal = new GameObject("Modal_Settings").AddComponent<Modal_Settings>();
+        modal.Panel_SelectLanguage = Child(modal.transform, "Panel_SelectLanguage");
+        modal.Template_Language = Child(modal.Panel_SelectLanguage.transform, "Template_Language");
+        Put<Text>(modal.Template_Language.transform, "Text");
+        return modal.gameObject;
     }
 
     /// <summary>The form (report types, email, report) and the result view.</summary>

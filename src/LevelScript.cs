@@ -15,6 +15,9 @@ public class LevelScript : MonoBehaviour
         // This is registered before anything else so code reached from the spawn and HUD setup can
         // find the active level.
         CritterEscape.ActiveLevelScript = this;
+        CritterEscape.OnLevelCompleted += CritterEscape_OnLevelCompleted;
+        CritterEscape.OnLevelFailed += CritterEscape_OnLevelFailed;
+        SendMessage("OnLevelLoad", SendMessageOptions.DontRequireReceiver);
         CritterEscape.SleepDistance = 2700f;
         CritterEscape.TimeLevelStarted = Time.time;
         CritterEscape.TimeLevelEnded = 0f;
@@ -76,6 +79,8 @@ public class LevelScript : MonoBehaviour
 
     void OnDestroy()
     {
+        CritterEscape.OnLevelCompleted -= CritterEscape_OnLevelCompleted;
+        CritterEscape.OnLevelFailed -= CritterEscape_OnLevelFailed;
         if (Player.CurrentChapter == 6)
         {
             Player.SetCostumeUnlockProgress(4, Player.Data.TotalButterfliesCollected);
@@ -88,5 +93,15 @@ public class LevelScript : MonoBehaviour
         }
         // This is reset so the alarm does not carry into the next level.
         CritterEscape.AlarmDuration = 0f;
+    }
+
+    private void CritterEscape_OnLevelCompleted()
+    {
+        SendMessage("OnLevelComplete", SendMessageOptions.DontRequireReceiver);
+    }
+
+    private void CritterEscape_OnLevelFailed()
+    {
+        SendMessage("OnLevelFailed", SendMessageOptions.DontRequireReceiver);
     }
 }

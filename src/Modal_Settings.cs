@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using Norvelia.Core.Shared.Models.Client;
 using Norvelia.Core.Shared.Models;
+using Norvelia;
 
 /// <summary>
 /// Settings popup, created on demand from a Resources prefab; only one copy is spawned while
@@ -49,6 +50,8 @@ public class Modal_Settings : MonoBehaviour {
     Music_Disabled.enabled = !Player.MusicEnabled;
     Sound_Disabled.enabled = Player.Muted;
 
+    foreach (LanguageModel model in Localization.LanguageInfo.Values) { AddLanguage(model); }
+
     Panel_Modal.SetActive(false);
     Panel_SelectLanguage.SetActive(false);
     Template_Language.SetActive(false);
@@ -77,6 +80,7 @@ public class Modal_Settings : MonoBehaviour {
     transform.localRotation = Quaternion.identity;
     templateObject.SetId(model.Id);
     templateObject.GetComponentInChildren<Text>().text = model.LocalizedName;
+    if (model.Id == (int)Localization.CurrentLanguage) { Text_CurrentLanguage.text = model.LocalizedName; }
   }
 
   public void ClosePressed()
@@ -99,6 +103,13 @@ public class Modal_Settings : MonoBehaviour {
     if (PlayerPrefs.GetInt("lang", 0) == langId) { return; }
 
     Panel_Modal.SetActive(true);
+    Localization.SetLanguage((Languages)langId, (bool success) => {
+      if (success) {
+        PlayerPrefs.SetInt("lang", langId);
+        Text_CurrentLanguage.text = Localization.LanguageInfo[(Languages)langId].LocalizedName;
+      }
+      Panel_Modal.SetActive(false);
+    });
   }
 
   IEnumerator Outro_Sequence()

@@ -140,6 +140,22 @@ public class LevelPlayTests
     }
 
     [Fact]
+    public void TheLevelsOwnHooksRunAtLoadFailAndComplete()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            // Level 122 places its prologue step's layout when it loads.
+            run.Eval(() => { CritterEscape.CurrentPrologueLevel = 2; CritterEscape.LoadLevel(122); return ""; });
+            Assert.Contains("Prologue Started", run.Do("wait 3"));
+            Assert.Contains("PRO2(Clone)", run.Do("show"));
+            Assert.Contains("Prologue Failed", run.Do("SetBurned", "wait 2"));
+            run.Do("wait 4");
+            run.Eval(() => { CritterEscape.LevelCompleted(); return ""; });
+            Assert.Contains("Prologue Level Completed", run.Log);
+        }
+    }
+
+    [Fact]
     public void CameraFollowsZoomsKeepsItsPrefsAndTakesTheLevelsColour()
     {
         using (var run = GameRun.ToMain())

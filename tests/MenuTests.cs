@@ -228,6 +228,68 @@ public class MenuTests
     }
 
     [Fact]
+    public void ALevelSelectPageTurnedByASwipeIsThePageOfTheNextVisit()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            // Chapter 1 has two pages: the second swipe to the left finds no third.
+            run.Load("UI_ChapterSelect");
+            run.Do("OnButtonTapped_Chapter1", "wait 0.1", "drag 900 300 300 320 0.3", "drag 900 300 300 320 0.3", "OnButtonTapped_Back", "wait 0.1");
+            run.Do("OnButtonTapped_Chapter1", "wait 0.1");
+            Assert.Equal("2", run.Eval(() => UnityEngine.Object.FindObjectsOfType<HorizontalScrollSnap>().Single().TargetPage.ToString()));
+        }
+    }
+
+    [Fact]
+    public void SettingsListTheServicesLanguagesAndSpanishSwitchesTheTextsAndTheNextStart()
+    {
+        SdkService.Service.Start();
+        try
+        {
+            string data;
+            using (var run = GameRun.ToMain())
+            {
+                data = run.DataPath;
+                // A label of the scene, as it loads: string 228 in English.
+                run.Eval(() =>
+                {
+                    GameObject label = new GameObject("Thanks");
+                    label.SetActive(false);
+                    LocalizedText text = label.AddComponent<LocalizedText>();
+                    text.StringId = 228;
+                    text.SizeOverrides = new System.Collections.Generic.List<LocalizedText.FontSizeOverride>();
+                    label.SetActive(true);
+                    return "";
+                });
+                run.Do("OnButtonTapped_Settings", "wait 1.2", "ChangeLanguagePressed");
+                string list = run.Do("show");
+                Assert.Contains("Thanks \"Thank you!\"", list);
+                Assert.Contains("Text_CurrentLanguage \"English\"", list);
+                Assert.Contains("Text \"Español\"", list);
+
+                // The current language changes nothing; Spanish is loaded from the service.
+                run.Do("LanguageSelected 1");
+                Assert.DoesNotContain("Panel_Modal", run.Do("show"));
+                run.Do("ChangeLanguagePressed", "LanguageSelected 2");
+                run.Sleep(2);
+                string screen = run.Do("show");
+                Assert.Contains("Thanks \"¡Gracias!\"", screen);
+                Assert.Contains("Text_CurrentLanguage \"Español\"", screen);
+                Assert.DoesNotContain("Panel_Modal", screen);
+            }
+
+            using (var run = GameRun.ToMain(data))
+            {
+                Assert.Contains("Setting Language to [Spanish] Succeeded!", run.Log);
+            }
+        }
+        finally
+        {
+            SdkService.Service.Stop();
+        }
+    }
+
+    [Fact]
     public void TallyShowsTheStarsAndGoesOnByReplayNextAndBack()
     {
         using (var run = GameRun.ToMain())
@@ -338,6 +400,23 @@ public class MenuTests
             run.Do("OnButtonTapped_Back");
             run.Do("wait 0.1");
             Assert.Equal("UI_Main", run.Scene);
+        }
+    }
+
+    [Fact]
+    public void AComicSeenJustBeforeQuittingIsStillMarkedSeenAfterARestart()
+    {
+        string data;
+        using (var run = GameRun.ToMain())
+        {
+            data = run.DataPath;
+            run.Eval(() => { Player.SetLevelProgress(0, 1); return ""; });
+            run.Load("UI_Media");
+            run.Do("OnTapped 2", "wait 20", "OnTapped 13", "wait 2");
+        }
+        using (var run = GameRun.ToMain(data))
+        {
+            Assert.Equal("1", run.Eval(() => PlayerPrefs.GetInt("cm1").ToString()));
         }
     }
 

@@ -86,6 +86,22 @@ public class PickupTests
     }
 
     [Fact]
+    public void AClosedLabDoorStopsTheCritterAndAnOpenOneLetsItPass()
+    {
+        using (var run = DPad())
+        {
+            run.Eval(() => { CritterEscape.LoadLevel(7); return ""; });
+            run.Do("wait 3");
+            run.Eval(() => { Fill(Place<Gate_LabDoor>(-4, 0)).bCollider.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 4f); return ""; });
+            run.Do("wait 0.1", "key LeftArrow 0.5");
+            Assert.Equal("-3", run.Eval(() => Mathf.Round(Player.Object.transform.position.x).ToString()));
+            run.Eval(() => { Find<Gate_LabDoor>().OnActivate(null); return ""; });
+            run.Do("wait 0.1", "key LeftArrow 0.5");
+            Assert.Equal("True", run.Eval(() => (Player.Object.transform.position.x < -8f).ToString()));
+        }
+    }
+
+    [Fact]
     public void CagedCritterFreedFollowsAndCountsAndTheEscapingCritterRunsToTheFinishPoint()
     {
         using (var run = DPad())
@@ -252,7 +268,8 @@ public class PickupTests
             run.Eval(() => { CritterEscape.LoadLevel(7); return ""; });
             run.Do("wait 3");
             data = run.DataPath;
-            run.Eval(() => { Place<SecretItemScript>(-3, 0).ID = 2; return ""; });
+            // Resting on the floor, which is no moving body: only the critter's entry counts.
+            run.Eval(() => { SecretItemScript item = Place<SecretItemScript>(-3, 0); item.ID = 2; item.transform.position = new Vector3(-3f, 0.5f, 0f); return ""; });
             Assert.Contains("Saving data for container [data]", run.Do("wait 0.1", "key LeftArrow 0.2"));
             Assert.Equal("True TriforceBone 0", run.Eval(() => Player.HasItem(2) + " " + Find<SecretItemScript>().transform.parent.name + " " + Player.Object.Speed));
             run.Do("wait 3.1");

@@ -27,6 +27,13 @@ public class SdkConsoleTests
             host.Do("wait 1");
             Assert.DoesNotContain("no button", host.Do("click Init"));
             host.WaitFor("Norvelia Initialized!");
+
+            // After Shutdown and Init, one notification is received once.
+            int seen = host.Log.Length;
+            host.Do("click Schedule Notification");
+            host.WaitFor("Push Received");
+            host.Sleep(1);
+            Assert.Equal(2, host.Log.Substring(seen).Split(new[] { "Push Received" }, System.StringSplitOptions.None).Length);
         }
     }
 }

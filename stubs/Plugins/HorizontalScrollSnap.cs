@@ -3,14 +3,38 @@ namespace UnityEngine.UI
 {
     /// <summary>
     /// Pages are the active children of the ScrollRect's content (or of this object), counted
-    /// from 1. Initialize opens StartPage, kept within the pages when there are any.
+    /// from 1. Initialize opens StartPage, kept within the pages when there are any; a horizontal
+    /// swipe of the mouse or finger turns one page, to the next when it goes left.
     /// </summary>
     public class HorizontalScrollSnap : MonoBehaviour
     {
         public int StartPage = 1;
         public int TargetPage { get; private set; }
 
+        Vector3 swipeStart;
+
         public void Initialize()
+        {
+            TargetPage = Mathf.Clamp(StartPage, 1, LastPage());
+        }
+
+        void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                swipeStart = Input.mousePosition;
+            }
+            else if (Input.GetMouseButtonUp(0))
+            {
+                Vector3 swipe = Input.mousePosition - swipeStart;
+                if (Mathf.Abs(swipe.x) > 20f && Mathf.Abs(swipe.x) > Mathf.Abs(swipe.y))
+                {
+                    TargetPage = Mathf.Clamp(TargetPage + (swipe.x < 0f ? 1 : -1), 1, LastPage());
+                }
+            }
+        }
+
+        int LastPage()
         {
             ScrollRect scroll = GetComponent<ScrollRect>();
             Transform content = scroll != null && scroll.content != null ? scroll.content : transform;
@@ -22,7 +46,7 @@ namespace UnityEngine.UI
                     pages++;
                 }
             }
-            TargetPage = Mathf.Clamp(StartPage, 1, pages > 0 ? pages : int.MaxValue);
+            return pages > 0 ? pages : int.MaxValue;
         }
     }
 }

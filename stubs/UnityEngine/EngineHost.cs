@@ -583,7 +583,7 @@ namespace UnityEngine
         /// <summary>The n-th text field (1-based, in call order) returns this text on the next OnGUI pass.</summary>
         public static void GuiType(int n, string text) { GUI.pendingText[n] = text; }
 
-        /// <summary>As Unity does on quitting: OnApplicationQuit to the scripts, then every object is destroyed.</summary>
+        /// <summary>As Unity does on quitting: OnApplicationQuit to the scripts, then every object is destroyed and the PlayerPrefs are written.</summary>
         public static void Quit()
         {
             foreach (MonoBehaviour mb in ActiveBehaviours())
@@ -594,6 +594,7 @@ namespace UnityEngine
             {
                 DestroyNow(go);
             }
+            PlayerPrefs.Save();
         }
 
         #endregion

@@ -5,7 +5,7 @@ using System.Linq;
 namespace UnityEngine
 {
     /// <summary>A collider is its world box (bounds): the shape's box, turned and scaled with the object.</summary>
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
@@ -47,7 +47,11 @@ namespace UnityEngine
         internal override Vector3 LocalExtents { get { return Vector3.one * radius; } }
     }
 
-    /// <summary>An upright capsule; Move moves the object by the motion, only the ground holds it: a move down stops on the top of a solid collider under it.</summary>
+    /// <summary>
+    /// An upright capsule. Move moves the object by the motion: a move down stops on the top of a solid collider
+    /// under it, and each sideways axis in turn stops where the box meets an enabled solid collider that it did
+    /// not already overlap (so the character slides along it). Characters pass one another.
+    /// </summary>
     public class CharacterController : Collider
     {
         public Vector3 center { get; set; }
@@ -60,16 +64,43 @@ namespace UnityEngine
         public void Move(Vector3 motion)
         {
             Bounds b = bounds;
-            foreach (Collider c in motion.y < 0f ? FindObjectsOfType<Collider>() : new Collider[0])
+            Collider[] own = GetComponentsInChildren<Collider>();
+            Collider[] solids = FindObjectsOfType<Collider>().Where(c => c.enabled && !c.isTrigger && !(c is CharacterController) && !own.Contains(c)).ToArray();
+            foreach (Collider c in motion.y < 0f ? solids : new Collider[0])
             {
                 Bounds g = c.bounds;
-                if (c != this && c.enabled && !c.isTrigger && g.max.y <= b.min.y + 0.01f && g.max.y > b.min.y + motion.y
+                if (g.max.y <= b.min.y + 0.01f && g.max.y > b.min.y + motion.y
                     && g.min.x < b.max.x && g.max.x > b.min.x && g.min.z < b.max.z && g.max.z > b.min.z)
                 {
                     motion.y = g.max.y - b.min.y;
                 }
             }
+            b.center.y += motion.y;
+            for (int axis = 0; axis < 3; axis += 2)
+            {
+                foreach (Collider c in solids)
+                {
+                    Bounds g = c.bounds, moved = b;
+                    moved.center[axis] += motion[axis];
+                    if (Overlap(moved, g) && !Overlap(b, g))
+                    {
+                        motion[axis] = motion[axis] > 0f ? g.min[axis] - b.max[axis] : g.max[axis] - b.min[axis];
+                    }
+                }
+                b.center[axis] += motion[axis];
+            }
             transform.position += motion;
+        }
+
+        /// <summary>The boxes overlap by more than a touch on every axis.</summary>
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                if (a.min[i] >= b.max[i] - 0.01f || a.max[i] <= b.min[i] + 0.01f)
+                    return false;
+            }
+            return true;
         }
     }
 
@@ -172,14 +203,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Called once a frame: a trigger and another collider whose boxes start to overlap both get
-        /// OnTriggerEnter(the other), and OnTriggerExit(the other) when they stop. A pair whose collider is
-        /// gone, disabled or inactive is dropped without a message.
+        /// Called once a frame: a trigger and another collider whose boxes start to overlap, one of them moving
+        /// with a body, both get OnTriggerEnter(the other), and OnTriggerExit(the other) when they stop. A pair
+        /// whose collider is gone, disabled or inactive is dropped without a message.
         /// </summary>
         internal static void StepTriggers()
         {
             Collider[] all = Colliders();
             Bounds[] boxes = all.Select(c => c.bounds).ToArray();
+            bool[] moving = all.Select(Moving).ToArray();
             HashSet<(Collider a, Collider b)> now = new HashSet<(Collider a, Collider b)>();
             List<(Collider a, Collider b)> entered = new List<(Collider a, Collider b)>();
 
@@ -187,7 +219,7 @@ namespace UnityEngine
             {
                 for (int j = i + 1; j < all.Length; j++)
                 {
-                    if (!all[i].isTrigger && !all[j].isTrigger || all[i].gameObject == all[j].gameObject || !boxes[i].Intersects(boxes[j]))
+                    if (!all[i].isTrigger && !all[j].isTrigger || !moving[i] && !moving[j] || all[i].gameObject == all[j].gameObject || !boxes[i].Intersects(boxes[j]))
                         continue;
                     (Collider a, Collider b) pair = all[i].GetInstanceID() < all[j].GetInstanceID() ? (all[i], all[j]) : (all[j], all[i]);
                     now.Add(pair);
@@ -204,6 +236,17 @@ namespace UnityEngine
                 Send("OnTriggerEnter", pair);
             foreach ((Collider a, Collider b) pair in exited)
                 Send("OnTriggerExit", pair);
+        }
+
+        /// <summary>A collider that moves with a body: a CharacterController or a Rigidbody on its object or a parent.</summary>
+        static bool Moving(Collider c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                if (t.GetComponent<CharacterController>() != null || t.GetComponent<Rigidbody>() != null)
+                    return true;
+            }
+            return false;
         }
 
         static void Send(string message, (Collider a, Collider b) pair)

@@ -21,10 +21,9 @@ namespace Norvelia.Core.Client.Modules.Events
         /// </summary>
         public void SetReceiver(Action<NotificationData> onReceived)
         {
-            // Each call adds another delegate and never removes one, so calling this twice
-            // delivers every notification twice.
-            UTNotifications.Manager.Instance.OnNotificationsReceived
-                += delegate (IList<UTNotifications.ReceivedNotification> all)
+            // A new receiver replaces the one set before.
+            UTNotifications.Manager.Instance.OnNotificationsReceived -= receiver;
+            receiver = delegate (IList<UTNotifications.ReceivedNotification> all)
             {
                 foreach (var received in all)
                 {
@@ -39,7 +38,14 @@ namespace Norvelia.Core.Client.Modules.Events
                     });
                 }
             };
+            UTNotifications.Manager.Instance.OnNotificationsReceived += receiver;
         }
+
+        /// <summary>
+        /// What the last SetReceiver handed to UTNotifications; dropped again on unload, as the
+        /// plugin's manager outlives the modules that each Init makes.
+        /// </summary>
+        private Action<IList<UTNotifications.ReceivedNotification>> receiver;
 
         /// <summary>
         /// Sets an action that gets called when a notification is clicked while the app is in the background.
@@ -164,7 +170,10 @@ namespace Norvelia.Core.Client.Modules.Events
             }
         }
 
-        public void OnUnload() { }
+        public void OnUnload()
+        {
+            UTNotifications.Manager.Instance.OnNotificationsReceived -= receiver;
+        }
 
         #endregion
     }
