@@ -65,7 +65,7 @@ namespace UnityEngine
         {
             Bounds b = bounds;
             Collider[] own = GetComponentsInChildren<Collider>();
-            Collider[] solids = FindObjectsOfType<Collider>().Where(c => c.enabled && !c.isTrigger && !(c is CharacterController) && !own.Contains(c)).ToArray();
+            Collider[] solids = Physics.Colliders().Where(c => !c.isTrigger && !(c is CharacterController) && !own.Contains(c)).ToArray();
             foreach (Collider c in motion.y < 0f ? solids : new Collider[0])
             {
                 Bounds g = c.bounds;
@@ -125,7 +125,7 @@ namespace UnityEngine
         static HashSet<(Collider a, Collider b)> touching = new HashSet<(Collider a, Collider b)>();
 
         /// <summary>Enabled colliders on active objects.</summary>
-        static Collider[] Colliders()
+        internal static Collider[] Colliders()
         {
             return Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
         }
