@@ -138,6 +138,13 @@ public class Runner
                 }
                 Step(1);
                 break;
+            case "tap-notification":
+                if (!UTNotifications.Manager.HostTapNewest())
+                {
+                    output.WriteLine("no notification shown");
+                }
+                Step(1);
+                break;
             case "quit":
                 EngineHost.Quit();
                 QuitRequested = true;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>The SDK console (scene Initializer) with no service running.</summary>
@@ -20,6 +21,7 @@ public class SdkConsoleTests
             host.Do("type 2 secret12");
             Assert.Contains("Login Response returned with status [FAILED_REQUIRES_ONLINE]", host.Do("click Email - Create"));
 
+            Assert.Contains("no notification shown", host.Do("tap-notification"));
             host.Do("click Schedule Notification");
             host.WaitFor("Push Received");
 
@@ -34,6 +36,9 @@ public class SdkConsoleTests
             host.WaitFor("Push Received");
             host.Sleep(1);
             Assert.Equal(2, host.Log.Substring(seen).Split(new[] { "Push Received" }, System.StringSplitOptions.None).Length);
+
+            // Tapped, the shown notification reaches the one click handler once.
+            Assert.Single(host.Do("tap-notification").Split(new[] { "Push Clicked:\nTitle [Scheduled]\nMessage [Hello World]" }, System.StringSplitOptions.None).Skip(1));
         }
     }
 }

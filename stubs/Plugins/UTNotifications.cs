@@ -1,4 +1,4 @@
-// Stand-in for the UTNotifications plugin (local notifications): nothing reaches the phone; a posted or scheduled notification is logged as shown when its time comes and then raised to OnNotificationsReceived.
+// Stand-in for the UTNotifications plugin (local notifications): nothing reaches the phone; a posted or scheduled notification is logged as shown when its time comes and then raised to OnNotificationsReceived; the host's tap (HostTapNewest) raises OnNotificationClicked.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,11 +24,12 @@ namespace UTNotifications
 
 		private bool willHandleReceivedNotifications;
 		private readonly List< KeyValuePair< DateTime, ReceivedNotification > > pending = new List< KeyValuePair< DateTime, ReceivedNotification > >();
+		private readonly List< ReceivedNotification > shown = new List< ReceivedNotification >();
 
 		public event Action< IList< ReceivedNotification > > OnNotificationsReceived;
 
 		/// <summary>
-		/// Raised when the user taps a notification; no one taps in this stand-in.
+		/// Raised when the user taps a shown notification (the host's tap).
 		/// </summary>
 		public event Action< ReceivedNotification > OnNotificationClicked;
 
@@ -79,6 +80,28 @@ namespace UTNotifications
 		public void CancelAllNotifications()
 		{
 			pending.Clear();
+			shown.Clear();
+		}
+
+		/// <summary>
+		/// The host's tap on the newest notification shown; a tapped one is gone. False when none is shown.
+		/// </summary>
+		public static bool HostTapNewest()
+		{
+			if ( instance == null || instance.shown.Count == 0 )
+			{
+				return false;
+			}
+
+			var tapped = instance.shown[ instance.shown.Count - 1 ];
+			instance.shown.Remove( tapped );
+
+			if ( instance.OnNotificationClicked != null )
+			{
+				instance.OnNotificationClicked( tapped );
+			}
+
+			return true;
 		}
 
 		void Update()
@@ -97,6 +120,7 @@ namespace UTNotifications
 			foreach ( var notification in received )
 			{
 				Debug.LogFormat( "UTNotifications (stand-in): notification [{0}] shown: {1} - {2}", notification.id, notification.title, notification.text );
+				shown.Add( notification );
 			}
 
 			if ( received.Count > 0 && willHandleReceivedNotifications && OnNotificationsReceived != null )

@@ -52,8 +52,9 @@ namespace Norvelia.Core.Client.Modules.Events
         /// </summary>
         public void SetClickHandler(Action<NotificationData> onClicked)
         {
-            UTNotifications.Manager.Instance.OnNotificationClicked +=
-                delegate (UTNotifications.ReceivedNotification n)
+            // A new click handler replaces the one set before.
+            UTNotifications.Manager.Instance.OnNotificationClicked -= clickHandler;
+            clickHandler = delegate (UTNotifications.ReceivedNotification n)
             {
                 onClicked(new NotificationData
                 {
@@ -65,7 +66,13 @@ namespace Norvelia.Core.Client.Modules.Events
                     BadgeNumber = n.badgeNumber
                 });
             };
+            UTNotifications.Manager.Instance.OnNotificationClicked += clickHandler;
         }
+
+        /// <summary>
+        /// What the last SetClickHandler handed to UTNotifications; dropped on unload, as the receiver is.
+        /// </summary>
+        private Action<UTNotifications.ReceivedNotification> clickHandler;
 
         #endregion
 
@@ -173,6 +180,7 @@ namespace Norvelia.Core.Client.Modules.Events
         public void OnUnload()
         {
             UTNotifications.Manager.Instance.OnNotificationsReceived -= receiver;
+            UTNotifications.Manager.Instance.OnNotificationClicked -= clickHandler;
         }
 
         #endregion
