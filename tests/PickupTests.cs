@@ -147,7 +147,8 @@ public class PickupTests
             Assert.Equal("3 True", run.Eval(() => Object.FindObjectsOfType<ButterflyController>().Length + " " + Object.FindObjectsOfType<ButterflyController>().All(b =>
                 b.transform.position.x > -25.4f && b.transform.position.x < 43.4f && b.transform.position.z > -15.4f && b.transform.position.z < 33.4f)));
 
-            // They settle on the ground; one brought beside the critter flies off, the critter runs after it and its hand catches it.
+            // Away from the critter they settle on the ground; one brought beside the critter flies off, the critter runs after it and its hand catches it.
+            run.Eval(() => { int i = 0; foreach (ButterflyController b in Object.FindObjectsOfType<ButterflyController>()) b.transform.position = new Vector3(20f + 5f * i++, 7f, 20f); return ""; });
             run.Do("wait 8");
             run.Eval(() => { Find<ButterflyController>().transform.position = new Vector3(-3f, Find<ButterflyController>().transform.position.y, 0f); return ""; });
             run.Do("wait 0.3");
