@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 /// <summary>The SDK console (scene Initializer) with no service running.</summary>
@@ -38,7 +37,7 @@ public class SdkConsoleTests
             Assert.Equal(2, host.Log.Substring(seen).Split(new[] { "Push Received" }, System.StringSplitOptions.None).Length);
 
             // Tapped, the shown notification reaches the one click handler once.
-            Assert.Single(host.Do("tap-notification").Split(new[] { "Push Clicked:\nTitle [Scheduled]\nMessage [Hello World]" }, System.StringSplitOptions.None).Skip(1));
+            Assert.Equal(2, host.Do("tap-notification").Split(new[] { "Push Clicked:\nTitle [Scheduled]\nMessage [Hello World]" }, System.StringSplitOptions.None).Length);
         }
     }
 }
