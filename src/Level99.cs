@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The class is named Level99 though its messages say Level117; anything finding it by type must
-/// use Level99.
+/// The hooks only print console messages, each under the class's own name, Level99.
 /// </summary>
 public class Level99 : MonoBehaviour
 {
