@@ -845,6 +845,7 @@ public class CEPlayer : CECharacter
 	{
 		if(DisguiseMode) {
 			StopCoroutine("WelkUniform");
+			StopCoroutine("DisguiseTimer");
 		}
 		
 		InfiniWelkUniformActive = true;
@@ -2013,10 +2014,13 @@ public class CEPlayer : CECharacter
     /// Activates/deactivates costumes from controlled character, applying certain logic for unique ones
     /// </summary>
     public void ActivateCostume(int id) {
-        // The first call, from OnInitialized, has nothing to undo; every later call reverts the
-        // current costume before applying the new one.
+        // The first call, from OnInitialized, has only the static view modifier to undo, which
+        // costume 9 may have left from the last level; every later call reverts the current
+        // costume before applying the new one.
         if(!FirstHatLoad)
             DeactivateCostume(Player.ActiveCostume);
+        else
+            CritterEscape.EnemyViewMod = 1f;
 
         FirstHatLoad = false;
 
@@ -2054,8 +2058,6 @@ public class CEPlayer : CECharacter
                 // This raise is undone by the matching drop in DeactivateCostume, so the two must
                 // stay paired or speed drifts with each swap.
                 Speed += 4f;
-                WingedHatParticleScript p = Helmet.GetComponent<WingedHatParticleScript>();
-                if(p != null) p.Owner = CachedTransform;
                 break;
             }
         }
@@ -2064,7 +2066,8 @@ public class CEPlayer : CECharacter
 
         // Just try to find a costume prefab (from /Critter_Escape/Assets/Resources/Costumes/Prefabs)
         if(Helmet != null) {
-        GameObject helmetInstance = (GameObject)Instantiate(Resources.Load("Costumes/Prefabs/active_" + id));
+        Object helmetPrefab = Resources.Load("Costumes/Prefabs/active_" + id);
+        GameObject helmetInstance = helmetPrefab != null ? (GameObject)Instantiate(helmetPrefab) : null;
                 if(helmetInstance != null) {
                 helmetInstance.transform.position = Helmet.transform.position;
                 helmetInstance.transform.rotation = Helmet.transform.rotation;
@@ -2074,6 +2077,8 @@ public class CEPlayer : CECharacter
                 helmetInstance.name = Helmet.name;
                     Destroy(Helmet.gameObject);
                     Helmet = helmetInstance;
+                WingedHatParticleScript p = Helmet.GetComponent<WingedHatParticleScript>();
+                if(p != null) p.Owner = CachedTransform;
     
                 HelmetRenderers = Helmet.GetComponentsInChildren<Renderer>(true);
                 
@@ -2109,7 +2114,7 @@ public class CEPlayer : CECharacter
                 break;
             }
             case 9: {
-                CritterEscape.EnemyViewMod = 0.8f;
+                CritterEscape.EnemyViewMod = 1f;
                 if(PrimaryCritterRenderer != null) PrimaryCritterRenderer.material = BaseCritterMaterial;
                 break;
             }

@@ -327,6 +327,34 @@ public class EnemyTests
     }
 
     [Fact]
+    public void CostumeNinesShorterSightEndsWithTheCostume()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            // Worn in one level, another costume equipped for the next: a scientist 19 units ahead (its sight is 20) sees the critter.
+            run.Eval(() => { Player.ActiveCostume = 9; return ""; });
+            Level(run);
+            run.Eval(() => { Player.ActiveCostume = 0; return ""; });
+            Level(run);
+            run.Eval(() => { Enemy<NPC_WelkScientist>(new Vector3(0f, 0f, 19f), Vector3.back).remote.AddComponent<MeshRenderer>(); return ""; });
+            run.Do("wait 1");
+            Assert.Equal("attack", run.Eval(() => Scientist().GetComponent<Animation>().playing));
+
+            // Changed from 9 to 0 within a level.
+            Level(run);
+            run.Eval(() =>
+            {
+                Player.Object.ActivateCostume(9);
+                Player.Object.ActivateCostume(0);
+                Enemy<NPC_WelkScientist>(new Vector3(0f, 0f, 19f), Vector3.back).remote.AddComponent<MeshRenderer>();
+                return "";
+            });
+            run.Do("wait 1");
+            Assert.Equal("attack", run.Eval(() => Scientist().GetComponent<Animation>().playing));
+        }
+    }
+
+    [Fact]
     public void TrapsKillEnemiesButNotTheTurretAndTheKillsCountTowardTheirCostumes()
     {
         using (var run = GameRun.ToMain())

@@ -81,6 +81,23 @@ public class LevelPlayTests
     }
 
     [Fact]
+    public void CostumeTwelvesWingedHatIsWornAndFollowsTheCritter()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            run.Eval(() =>
+            {
+                EngineHost.RegisterPrefab("Costumes/Prefabs/active_12", () => new GameObject("active_12").AddComponent<WingedHatParticleScript>().gameObject);
+                Player.ActiveCostume = 12;
+                CritterEscape.LoadLevel(7);
+                return "";
+            });
+            run.Do("wait 3");
+            Assert.Equal("True", run.Eval(() => (Player.Object.Helmet.GetComponent<WingedHatParticleScript>().Owner == Player.Object.transform).ToString()));
+        }
+    }
+
+    [Fact]
     public void DrawnLineLeadsTheCritterOntoThePadAndTheLevelCompletes()
     {
         using (var run = GameRun.ToMain())
