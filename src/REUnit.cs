@@ -201,7 +201,8 @@ public class REUnit : REObject
 
     /// <summary>
     /// Compares squared distances, which keeps the same order as real distances without a square
-    /// root. On equal distances, the later unit in the list wins because of the &lt;= test.
+    /// root. On equal distances, the later unit in the list wins because of the &lt;= test. The
+    /// unit itself is in the registry too and is skipped, so null means no other unit.
     /// </summary>
     public REUnit GetNearestUnit()
     {
@@ -211,22 +212,19 @@ public class REUnit : REObject
 
         if (units.Count > 0)
         {
-            // Start with the first one, then scan for closest
-            nearest = units[0];
+            Vector3 vecDist = new Vector3();
+            float dist = 0;
 
-            // Seeding with the first unit's distance means any unit at all is returned, however
-            // far away it is.
-            Vector3 vecDist = CachedTransform.position - nearest.CachedTransform.position;
-            float dist = vecDist.sqrMagnitude;
-
-            float lastDist = dist;
+            // Seeding with no limit means any other unit at all is returned, however far away it
+            // is.
+            float lastDist = Mathf.Infinity;
 
             foreach (REUnit unit in units)
             {
                 vecDist = CachedTransform.position - unit.CachedTransform.position;
                 dist = vecDist.sqrMagnitude;
 
-                if (dist <= lastDist)
+                if (unit != this && dist <= lastDist)
                 {
                     lastDist = dist;
                     nearest = unit;
@@ -245,20 +243,17 @@ public class REUnit : REObject
 
         if (units.Count > 0)
         {
-            // Start with the first one, then scan for closest
-            nearest = units[0];
+            Vector3 vecDist = new Vector3();
+            float dist = 0;
 
-            Vector3 vecDist = CachedTransform.position - nearest.CachedTransform.position;
-            float dist = vecDist.sqrMagnitude;
-
-            float lastDist = dist;
+            float lastDist = Mathf.Infinity;
 
             foreach (REUnit unit in units)
             {
                 vecDist = CachedTransform.position - unit.CachedTransform.position;
                 dist = vecDist.sqrMagnitude;
 
-                if (dist <= lastDist)
+                if (unit != this && dist <= lastDist)
                 {
                     lastDist = dist;
                     nearest = unit;
@@ -292,7 +287,7 @@ public class REUnit : REObject
                 vecDist = CachedTransform.position - unit.CachedTransform.position;
                 dist = vecDist.sqrMagnitude;
 
-                if (dist <= lastDist)
+                if (unit != this && dist <= lastDist)
                 {
                     lastDist = dist;
                     nearest = unit;
@@ -321,7 +316,7 @@ public class REUnit : REObject
                 vecDist = CachedTransform.position - unit.CachedTransform.position;
                 dist = vecDist.sqrMagnitude;
 
-                if (dist <= lastDist)
+                if (unit != this && dist <= lastDist)
                 {
                     lastDist = dist;
                     nearest = unit;
@@ -377,12 +372,16 @@ public class REUnit : REObject
     {
         float actuallyModBy = 0;
 
-        if (theAmount > 0)
+        if (theAmount >= 0)
         {
             // Max
             if (theAmount > STATS[theStat]["Max"])
             {
                 actuallyModBy = STATS[theStat]["Max"] - STATS[theStat]["Current"];
+            }
+            else if (theAmount < STATS[theStat]["Min"])
+            {
+                actuallyModBy = STATS[theStat]["Min"] - STATS[theStat]["Current"];
             }
             else
             {
@@ -414,8 +413,8 @@ public class REUnit : REObject
         if (STATS[theStat]["Current"] < STATS[theStat]["Min"])
             STATS[theStat]["Current"] = STATS[theStat]["Min"];
 
-        // Listeners are only told about a nonzero change. A call with an amount of 0 never
-        // notifies.
+        // Listeners are only told about a nonzero change. A call that leaves Current as it was
+        // never notifies.
         if (actuallyModBy != 0)
             OnStatModified(theStat, actuallyModBy);
     }
