@@ -249,9 +249,9 @@ public class NPC_WelkScientist : CEEnemy
         while (!HasDied) {
             if (Player.Object != null) {
                 float DistanceToPlayer = (CachedTransform.position - Player.Object.CachedTransform.position).sqrMagnitude;
-                if (DistanceToPlayer < 40.0f * 40.0f) {
+                if (DistanceToPlayer < 40.0f * 40.0f && Speed > 0.0f) {
                     // Step interval scales with speed: walking 15/6 gives 0.75 s between steps,
-                    // running gives 0.3 s. A Speed of 0 makes this infinite.
+                    // running gives 0.3 s.
                     float SpeedMul = RunSpeed / Speed;
                     if (!IsIdle && CritterEscape.GameplayActive) {
                         // Halved squared-distance falloff: 0.5 at the scientist, 0 beyond about 28
@@ -262,7 +262,8 @@ public class NPC_WelkScientist : CEEnemy
                         }
                         CritterEscape.PlaySound(GetRandomFootStep(), CachedTransform.position, Loudness);
                     }
-                    // Out of the 40-unit range the loop yields each frame without playing sounds.
+                    // Out of the 40-unit range, or standing (Speed 0, as while attacking), the
+                    // loop yields each frame without playing sounds.
                     yield return new WaitForSeconds(0.3f * SpeedMul);
                 }
                 else {
