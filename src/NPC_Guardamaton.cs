@@ -199,7 +199,7 @@ public class NPC_Guardamaton : CEEnemy
 						if (unitFound)
 						{
 							// if the enemy sees the player for the first time
-							if (CritterEscape.AlarmDuration <= 0 && Player.ActiveCostume == 9 && Suspecting < 3)
+							if (CritterEscape.AlarmDuration <= 0 && otherCharacter.gameObject == Player.Object.gameObject && Player.ActiveCostume == 9 && Suspecting < 3)
 							{
 								if (Suspecting == 0)
 								{
@@ -241,7 +241,7 @@ public class NPC_Guardamaton : CEEnemy
 				
 								
 								// Counted once per guard, and never while disguised.
-								if (!HasSeenPlayer && !Player.Object.DisguiseMode)
+								if (otherCharacter.gameObject == Player.Object.gameObject && !HasSeenPlayer && !Player.Object.DisguiseMode)
 								{
 									HasSeenPlayer = true;
 									CritterEscape.TimesSeenByEnemies++;

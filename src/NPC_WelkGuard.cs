@@ -209,7 +209,7 @@ public class NPC_WelkGuard : CEEnemy
 					if(destroyed)
 					{
 						//If player, and alarm is not active, and guard hasn't been too curious about a costumed player
-						if(CritterEscape.AlarmDuration <= 0 && Player.ActiveCostume == 9 && Suspecting < 3)
+						if(CritterEscape.AlarmDuration <= 0 && found.gameObject == Player.Object.gameObject && Player.ActiveCostume == 9 && Suspecting < 3)
 						{
 							//First time noticed costume, do double-take
 							if(Suspecting == 0)
@@ -253,7 +253,7 @@ public class NPC_WelkGuard : CEEnemy
 
 							// Disguised sightings do not count toward TimesSeenByEnemies, and each
 							// guard counts at most once.
-							if(!HasSeenPlayer && !Player.Object.DisguiseMode)
+							if(found.gameObject == Player.Object.gameObject && !HasSeenPlayer && !Player.Object.DisguiseMode)
 							{
 								HasSeenPlayer = true;
 								CritterEscape.TimesSeenByEnemies++;
