@@ -29,6 +29,7 @@ public class ServerManager : MonoBehaviour {
     public static bool Initialized;
     private static bool initializing;
     private static System.Action<bool> facebookBindingHandler;
+    private static LoginInfo storedLogin;
 
     #endregion
 
@@ -131,6 +132,7 @@ public class ServerManager : MonoBehaviour {
         // Login info is read from the device; when none is stored, a new default account is
         // created instead.
         Utils.LoadLocal<LoginInfo>("login", (string container, LoginInfo info) => {
+            storedLogin = info;
             if (info == null) {
                 Debug.Log("No default Login info exists.");
                 OnInit_CreateAccount();
@@ -159,7 +161,7 @@ public class ServerManager : MonoBehaviour {
     private void OnInit_LoginResponse(AuthenticationResponseModel response) {
         Debug.LogFormat("Login Response returned with status [{0}]", response.Status);
         if (response.Status == ResponseTypes.SUCCESS) {
-            OnInit_SaveLoginInfo(response.Method);
+            OnInit_SaveLoginInfo(storedLogin);
             OnInit_Load_Player_Data();
         }
         else {
@@ -175,7 +177,7 @@ public class ServerManager : MonoBehaviour {
         Accounts.Create(AuthenticationMethods.Default, (AuthenticationResponseModel response) => {
             Debug.LogFormat("Account Creation Response returned with status [{0}]", response.Status);
             if (response.Status == ResponseTypes.SUCCESS) {
-                OnInit_SaveLoginInfo(response.Method);
+                OnInit_SaveLoginInfo(new LoginInfo { Method = (int)response.Method });
                 OnInit_Load_Player_Data();
             }
             else if (response.Status == ResponseTypes.FAILED_USER_EXISTS) {
@@ -194,20 +196,20 @@ public class ServerManager : MonoBehaviour {
         Accounts.Login(AuthenticationMethods.Default, (AuthenticationResponseModel response) => {
             Debug.LogFormat("Default (Device) Login Response returned with status [{0}]", response.Status);
             if (response.Status == ResponseTypes.SUCCESS) {
-                OnInit_SaveLoginInfo(response.Method);
+                OnInit_SaveLoginInfo(new LoginInfo { Method = (int)response.Method });
             }
             OnInit_Load_Player_Data();
         });
     }
 
     /// <summary>
-    /// Saves the provided login method to the disk so the correct
+    /// Saves the provided login info to the disk so the correct
     /// login can be retrieved later.
     /// </summary>
-    private void OnInit_SaveLoginInfo(AuthenticationMethods method) {
-        // Only the method is written; email, password and token are not set, so later Email or
-        // GameCenter logins read them as unset.
-        Utils.SaveLocal<LoginInfo>("login", new LoginInfo { Method = (int)method }, (string container, bool success) => {
+    private void OnInit_SaveLoginInfo(LoginInfo info) {
+        // A stored login is written back whole, so its email, password and token stay for the next
+        // start; a new or default account stores its method alone.
+        Utils.SaveLocal<LoginInfo>("login", info, (string container, bool success) => {
             if (success) Debug.Log("Login Info successfully stored!");
             else Debug.Log("Login Info failed to write.");
         });

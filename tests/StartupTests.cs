@@ -64,6 +64,38 @@ public class StartupTests
     }
 
     [Fact]
+    public void StoredEmailLoginStaysWholeOverRestarts()
+    {
+        string data = NewDataFolder();
+        SdkService.Service.Start();
+        try
+        {
+            // The SDK console signs up by email and stores that login on the device.
+            using (var console = new GameRun(data, "Initializer"))
+            {
+                console.WaitFor("Norvelia Initialized!");
+                console.Do("type 1 a@b.com", "type 2 secret12", "click Email - Create");
+                console.WaitFor("OnAccountLoaded");
+            }
+
+            // Each start logs in by that email; none falls back to a new account.
+            for (int i = 0; i < 2; i++)
+            {
+                using (var run = new GameRun(data))
+                {
+                    string start = run.Start();
+                    Assert.Contains("Login Response returned with status [SUCCESS]", start);
+                    Assert.DoesNotContain("Account Creation", start);
+                }
+            }
+        }
+        finally
+        {
+            SdkService.Service.Stop();
+        }
+    }
+
+    [Fact]
     public void OfflineStartTakesTheBundledDataToTheMainMenu()
     {
         using (var run = new GameRun(NewDataFolder()))
