@@ -286,7 +286,7 @@ public class Initializer : MonoBehaviour
 
         buttonLook.alignment = TextAnchor.MiddleCenter;
 
-        if (login_email.Length > 2 && login_email.Contains("@") && login_password.Length > 3)
+        if (login_custom.Length > 0)
         {
             // Custom Account Login/Create
             if (GUI.Button(ResizeGUI(700f, 90f, 300f, 40f), "Custom - Create", style_button))
@@ -345,9 +345,11 @@ public class Initializer : MonoBehaviour
             GUI.Label(ResizeGUI(390f, 150f, 60f, 20f), "Trophies:", style_text);
 
             cachedAccount.Name = GUI.TextField(ResizeGUI(450f, 60f, 240f, 20f), cachedAccount.Name, style_box);
-            cachedAccount.Level = Convert.ToInt32( GUI.TextField(ResizeGUI(450f, 90f, 240f, 20f), cachedAccount.Level.ToString(), style_box) );
-            cachedAccount.EXP = (float)Convert.ToDouble( GUI.TextField(ResizeGUI(450f, 120f, 240f, 20f), cachedAccount.EXP.ToString(), style_box) );
-            cachedAccount.Trophies = Convert.ToInt32( GUI.TextField(ResizeGUI(450f, 150f, 240f, 20f), cachedAccount.Trophies.ToString(), style_box) );
+            // A field that is empty or not a number keeps the value it had.
+            int level, trophies; double exp;
+            if (int.TryParse( GUI.TextField(ResizeGUI(450f, 90f, 240f, 20f), cachedAccount.Level.ToString(), style_box), out level )) cachedAccount.Level = level;
+            if (double.TryParse( GUI.TextField(ResizeGUI(450f, 120f, 240f, 20f), cachedAccount.EXP.ToString(), style_box), out exp )) cachedAccount.EXP = (float)exp;
+            if (int.TryParse( GUI.TextField(ResizeGUI(450f, 150f, 240f, 20f), cachedAccount.Trophies.ToString(), style_box), out trophies )) cachedAccount.Trophies = trophies;
         }
 
         if (GUI.Button(ResizeGUI(390f, 285f, 300f, 40f), "Logout", style_button))

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The SDK console (scene Initializer) with no service running.</summary>
+/// <summary>The SDK console (scene Initializer) with no service running, and signed in to the service.</summary>
 public class SdkConsoleTests
 {
     [Fact]
@@ -20,6 +20,11 @@ public class SdkConsoleTests
             host.Do("type 2 secret12");
             Assert.Contains("Login Response returned with status [FAILED_REQUIRES_ONLINE]", host.Do("click Email - Create"));
 
+            // The custom buttons follow the identifier alone.
+            Assert.Contains("no button 'Custom - Login'", host.Do("click Custom - Login"));
+            host.Do("type 3 player-7");
+            Assert.Contains("Login Response returned with status [FAILED_REQUIRES_ONLINE]", host.Do("click Custom - Login"));
+
             Assert.Contains("no notification shown", host.Do("tap-notification"));
             host.Do("click Schedule Notification");
             host.WaitFor("Push Received");
@@ -38,6 +43,32 @@ public class SdkConsoleTests
 
             // Tapped, the shown notification reaches the one click handler once.
             Assert.Equal(2, host.Do("tap-notification").Split(new[] { "Push Clicked:\nTitle [Scheduled]\nMessage [Hello World]" }, System.StringSplitOptions.None).Length);
+        }
+    }
+
+    [Fact]
+    public void SignedInConsoleEditsTheAccountNumbers()
+    {
+        SdkService.Service.Start();
+        try
+        {
+            using (var host = new GameRun(scene: "Initializer"))
+            {
+                host.WaitFor("Norvelia Initialized!");
+                host.Do("type 1 a@b.com", "type 2 secret12", "click Email - Create");
+                host.WaitFor("OnAccountLoaded");
+
+                // Level cleared and EXP not a number keep their values; Trophies takes the number.
+                Assert.DoesNotContain("Exception", host.Do("type 2 ", "type 3 x", "type 4 7"));
+                string shown = host.Do("show");
+                Assert.Contains("field 2: 1\n", shown);
+                Assert.Contains("field 3: 0\n", shown);
+                Assert.Contains("field 4: 7\n", shown);
+            }
+        }
+        finally
+        {
+            SdkService.Service.Stop();
         }
     }
 }
