@@ -242,7 +242,8 @@ public class ServerManager : MonoBehaviour {
     /// Loads the player level data from the local disk.
     /// </summary>
     private void OnInit_Load_Player_Levels() {
-        // Missing level data regenerates the whole player data, not only the levels.
+        // Missing level data generates default levels only; GenerateData keeps the player data
+        // just loaded.
         Data.Update<LevelDataContainer>("levels", (string container, LevelDataContainer data) => {
             if (data != null) {
                 Player.SetLevels(data);
@@ -340,14 +341,14 @@ public class ServerManager : MonoBehaviour {
     /// <summary>
     /// Updates the target metadata container 
     /// </summary>
-    private void LoadMetadata<T>(string name, System.Action<T> responseHandler) where T : Norvelia.Core.Client.Object {
+    private void LoadMetadata<T>(string name, System.Action<T> responseHandler) where T : Norvelia.Core.Client.Object, new() {
         // When the service returns nothing, the bundled Resources copy under Data is used and
-        // cached locally. A null reaches the handler only if that asset is missing too.
+        // cached locally. If that asset is missing too, the handler gets an empty container.
         Utils.UpdateMetadata<T>(name, (string container, T data) => {
             if (data == null) {
-                TextAsset text = (TextAsset)Resources.Load(string.Format(@"Data\{0}", container), typeof(TextAsset));
+                TextAsset text = (TextAsset)Resources.Load(string.Format(@"Data/{0}", container), typeof(TextAsset));
                 if (text == null) {
-                    responseHandler(null);
+                    responseHandler(new T());
                 }
                 else {
                     T fromData = Norvelia.Core.Client.Modules.Manager.Deserialize<T>(text.text);
