@@ -121,8 +121,8 @@ public static class Player
     }
 
     /// <summary>
-    /// Fills in only the halves that are still null, so calling it after SetData or SetLevels keeps
-    /// the loaded values.
+    /// Fills in only the halves that are still null (or a level container's null list), so calling it
+    /// after SetData or SetLevels keeps the loaded values.
     /// </summary>
     public static void GenerateData()
     {
@@ -146,9 +146,10 @@ public static class Player
             };
         }
 
-        if (_levels == null)
+        if (_levels == null || _levels.Levels == null)
         {
-            // A fresh profile starts with levels 0 and 1 unlocked and with no progress recorded.
+            // A fresh profile starts with levels 0 and 1 unlocked and with no progress recorded; a
+            // loaded container without a level list gets the same, and keeps its version.
             _levels = new LevelDataContainer
             {
                 Levels = new List<LevelData>
@@ -157,7 +158,7 @@ public static class Player
                     new LevelData { Id = 1 }
                 },
 
-                Version = 1
+                Version = _levels == null ? 1 : _levels.Version
             };
         }
     }
@@ -222,8 +223,7 @@ public static class Player
     public static int CurrentChapter
     {
         get { return CritterEscape.Levels == null || !CritterEscape.Levels.ContainsKey(Data.CurrentLevel) ? 0 : CritterEscape.Levels[Data.CurrentLevel].ChapterId; }
-        // The value is a chapter id and is stored as that chapter's first level; the checks look
-        // at the current level, not the requested chapter.
+        // The value is a chapter id and is stored as that chapter's first level.
         set
         {
             if (CritterEscape.Levels == null)
@@ -232,7 +232,7 @@ public static class Player
                 return;
             }
 
-            if (!CritterEscape.Levels.ContainsKey(Data.CurrentLevel))
+            if (!CritterEscape.Levels.Values.Any(l => l.ChapterId == value))
             {
                 Debug.LogFormat("Unable to set current chapter to [{0}] because that chapter does not contain any levels.", value);
                 return;
