@@ -50,7 +50,7 @@ public class ComicMenu : BaseMenu
 			
 		}
 		
-		Instantiate(Resources.Load<GameObject>("UI\\ComicMenu"));
+		Instantiate(Resources.Load<GameObject>("UI/ComicMenu"));
 	}
 
 	/// <summary>

@@ -91,7 +91,7 @@ public class HUD : BaseMenu
         // next HUD created.
         needsFade = fadeIn;
         if (instance == null)
-            Instantiate(Resources.Load("UI\\HUD", typeof(GameObject)));
+            Instantiate(Resources.Load("UI/HUD", typeof(GameObject)));
     }
 
     //--==--==--==--==--==--==--==--==--==--==--==--==--==--

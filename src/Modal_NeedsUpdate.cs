@@ -24,7 +24,7 @@ public class Modal_NeedsUpdate : MonoBehaviour
 		
 		if( instance == null )
 		{
-            Instantiate((GameObject)Resources.Load("UI\\Modal_NeedsUpdate", typeof(GameObject)));
+            Instantiate((GameObject)Resources.Load("UI/Modal_NeedsUpdate", typeof(GameObject)));
         }
 	}
 	

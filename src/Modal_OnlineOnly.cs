@@ -20,7 +20,7 @@ public class Modal_OnlineOnly : MonoBehaviour
 		
 		if( instance == null )
 		{
-            Instantiate((GameObject)Resources.Load("UI\\Modal_OnlineOnly", typeof(GameObject)));
+            Instantiate((GameObject)Resources.Load("UI/Modal_OnlineOnly", typeof(GameObject)));
         }
 	}
 	

@@ -27,7 +27,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 		
 		if( instance == null )
 		{
-            Instantiate((GameObject)Resources.Load("UI\\Modal_Prologue_ControlSelect", typeof(GameObject)));
+            Instantiate((GameObject)Resources.Load("UI/Modal_Prologue_ControlSelect", typeof(GameObject)));
         }
 	}
 	

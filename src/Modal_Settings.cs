@@ -32,7 +32,7 @@ public class Modal_Settings : MonoBehaviour {
     // first caller's callback.
     onDismissed = onDismissedHandler;
     if (Modal_Settings.instance == null) {
-      Object.Instantiate(Resources.Load("UI\\Modal_Settings", typeof(GameObject)));
+      Object.Instantiate(Resources.Load("UI/Modal_Settings", typeof(GameObject)));
     }
   }
 

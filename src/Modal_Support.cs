@@ -30,7 +30,7 @@ public class Modal_Support : MonoBehaviour {
     // instantiated.
     onDismissed = onDismissedHandler;
     if (Modal_Support.instance == null) {
-      Object.Instantiate(Resources.Load("UI\\Modal_Support", typeof(GameObject)));
+      Object.Instantiate(Resources.Load("UI/Modal_Support", typeof(GameObject)));
     }
   }
 

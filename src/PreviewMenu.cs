@@ -67,7 +67,7 @@ public class PreviewMenu : BaseMenu
     onDismissed = onDismissedHandler;
     // Static because the new instance reads it in OnAwake, which runs during Instantiate below.
     cachedData = data;
-    var preview = Resources.Load<GameObject>("UI\\PreviewMenu");
+    var preview = Resources.Load<GameObject>("UI/PreviewMenu");
     GameObject.Instantiate(preview);
   }
 
@@ -100,7 +100,7 @@ public class PreviewMenu : BaseMenu
     Preview_Type.SetSource(typeSource);
     Preview_Title.SetSource(cachedData.Name);
     Preview_Description.SetSource(cachedData.Description);
-    Preview_Image.texture = Resources.Load<Texture2D>(string.Format("Images\\{0}", cachedData.Graphic));
+    Preview_Image.texture = Resources.Load<Texture2D>(string.Format("Images/{0}", cachedData.Graphic));
     Preview_Image.SetNativeSize();
 
     // The elements are pushed off screen here, and Start tweens them back by the same 300 and 1400

@@ -61,7 +61,7 @@ public class Tooltip : BaseMenu
         // instantiation.
         onDismissed = onDismissedHandler;
         cachedId = id;
-        Instantiate(Resources.Load<GameObject>("UI\\Tooltip"));
+        Instantiate(Resources.Load<GameObject>("UI/Tooltip"));
     }
 
 	protected override void OnAwake()
