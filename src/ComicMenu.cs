@@ -54,8 +54,8 @@ public class ComicMenu : BaseMenu
 	}
 
 	/// <summary>
-	/// Set in OnAwake. Show relies on Unity's null check to see it as null again once the old
-	/// menu's GameObject is destroyed at the end of Exit.
+	/// Set in OnAwake and cleared in Exit before the handler runs, so that the handler can show the
+	/// next comic. A menu destroyed any other way reads as null through Unity's null check.
 	/// </summary>
 	static ComicMenu instance;
 
@@ -120,11 +120,10 @@ public class ComicMenu : BaseMenu
 		// comic counts as unseen and is not skipped the next time.
 		PlayerPrefs.SetInt("cm" + cachedId, 1);
 
+		instance = null;
 		if (onDismissed != null)
 			onDismissed();
 
-		// The handler runs before Destroy, while the menu is still registered. If the handler
-		// calls Show for the next comic, that call is dropped by the instance check.
 		Destroy(gameObject);
 		yield break;	
 	}

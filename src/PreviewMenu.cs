@@ -46,7 +46,8 @@ public class PreviewMenu : BaseMenu
 
   public static void Show(PreviewMetadata data, System.Action onDismissedHandler = null)
   {
-    // Only one preview at a time; this call is dropped and its handler never runs.
+    // Only one preview at a time; this call is dropped and its handler never runs. Exit clears the
+    // instance before its handler runs, so a handler can show the next preview.
     if (instance != null) {
       Debug.LogFormat("Cannot display a new preview until old preview completes");
       return;
@@ -147,8 +148,9 @@ public class PreviewMenu : BaseMenu
 
     // Marked as seen only after the exit runs, so a preview closed any other way will show again.
     PlayerPrefs.SetInt("pv" + cachedData.Id, 1);
-    if (onDismissed!=null) { onDismissed(); }
+    instance = null;
     CritterEscape.GameplayActive = true;
+    if (onDismissed!=null) { onDismissed(); }
     Destroy(gameObject);
   }
 

@@ -404,6 +404,24 @@ public class MenuTests
     }
 
     [Fact]
+    public void AComicOrPreviewDismissedOpensTheNextOneItsHandlerShows()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            // Each first one's handler shows the second; gameplay stays paused under the second preview.
+            run.Eval(() => { ComicMenu.Show(1, false, () => ComicMenu.Show(2)); return ""; });
+            run.Do("wait 9", "OnTapped", "wait 2");
+            Assert.Contains("Comic [image comic_2]", run.Do("show"));
+
+            run.Eval(() => { PreviewMenu.Show(CritterEscape.Previews[21], () => PreviewMenu.Show(CritterEscape.Previews[22])); return ""; });
+            run.Do("wait 3");
+            run.Eval(() => { UnityEngine.Object.FindObjectsOfType<PreviewMenu>().Single().OnTapped(); return ""; });
+            run.Do("wait 1");
+            Assert.Equal("True False", run.Eval(() => (UnityEngine.Object.FindObjectsOfType<PreviewMenu>().Single().Preview_Title.StringId == CritterEscape.Previews[22].Name) + " " + CritterEscape.GameplayActive));
+        }
+    }
+
+    [Fact]
     public void AComicSeenJustBeforeQuittingIsStillMarkedSeenAfterARestart()
     {
         string data;
