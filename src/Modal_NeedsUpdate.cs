@@ -41,13 +41,14 @@ public class Modal_NeedsUpdate : MonoBehaviour
 	{
 		MenuWhoosh.Play();
 		
-		// Estimated time keeps the tweens running even when Time.timeScale is 0.
+		// Estimated time keeps the tweens running even when Time.timeScale is 0; the waits count
+		// real time for the same reason.
 		LeanTween.alpha(Modal.gameObject, .7f, .3f ).setUseEstimatedTime(true);
 		LeanTween.scale(Container.gameObject, Vector3.one, 1f ).setEase(LeanTweenType.easeOutElastic).setUseEstimatedTime(true).setDelay(.1f);
 		
 		// Taps stay blocked for 1 s, roughly until the 0.1 s delay plus the 1 s elastic scale-in
 		// has mostly played.
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSecondsRealtime(1f);
 		
 		isReady = true;
 	}
@@ -70,7 +71,7 @@ public class Modal_NeedsUpdate : MonoBehaviour
 		
 		// The 0.8 s wait covers the 0.1 s delay plus the 0.5 s fade before the callback runs and
 		// the object is destroyed.
-		yield return new WaitForSeconds(.8f);
+		yield return new WaitForSecondsRealtime(.8f);
 		
 		if( onDismissed != null )
 			onDismissed();

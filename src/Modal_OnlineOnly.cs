@@ -39,7 +39,7 @@ public class Modal_OnlineOnly : MonoBehaviour
 		LeanTween.alpha(Modal.gameObject, .7f, .3f ).setUseEstimatedTime(true);
 		LeanTween.scale(Container.gameObject, Vector3.one, 1f ).setEase(LeanTweenType.easeOutElastic).setUseEstimatedTime(true).setDelay(.1f);
 		
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSecondsRealtime(1f);
 		
 		isReady = true;
 	}
@@ -60,7 +60,7 @@ public class Modal_OnlineOnly : MonoBehaviour
 		LeanTween.alpha(Modal.gameObject, 0f, .5f ).setUseEstimatedTime(true).setDelay(.1f);
 		LeanTween.scale(Container.gameObject, Vector3.zero, .3f ).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true);
 		
-		yield return new WaitForSeconds(.8f);
+		yield return new WaitForSecondsRealtime(.8f);
 		
 		if( onDismissed != null )
 			onDismissed();

@@ -55,7 +55,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 		// can be made mid-bounce.
 		LeanTween.moveLocalY(Container.gameObject, 0f, 2f ).setEase(LeanTweenType.easeOutElastic).setUseEstimatedTime(true).setDelay(.5f);
 		
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSecondsRealtime(1f);
 		
 		isReady = true;
 	}
@@ -80,7 +80,7 @@ public class Modal_Prologue_ControlSelect : MonoBehaviour
 		// The outro shrinks the container rather than moving it back up.
 		LeanTween.scale(Container.gameObject, Vector3.zero, .3f ).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true);
 		
-		yield return new WaitForSeconds(.8f);
+		yield return new WaitForSecondsRealtime(.8f);
 		
 		if( onDismissed != null )
 			onDismissed();

@@ -60,12 +60,13 @@ public class Modal_Settings : MonoBehaviour {
   IEnumerator Start()
   {
     if (MenuWhoosh) { MenuWhoosh.Play(); }
-    // Estimated time keeps these tweens running while the game's time scale is paused.
+    // Estimated time keeps these tweens running while the game's time scale is paused, and the
+    // waits below count real time for the same reason.
     LeanTween.alpha(Modal.gameObject, 0.7f, 0.3f).setUseEstimatedTime(true);
     LeanTween.scale(Container.gameObject, Vector3.one, 1.0f).setEase(LeanTweenType.easeOutElastic).setUseEstimatedTime(true).setDelay(0.1f);
     // Matches the 0.1 s delay plus the 1 s elastic scale, so Close is ignored until the popup has
     // settled.
-    yield return new WaitForSeconds(1.0f);
+    yield return new WaitForSecondsRealtime(1.0f);
     isReady = true;
   }
 
@@ -119,7 +120,7 @@ public class Modal_Settings : MonoBehaviour {
     if (MenuWhoosh) { MenuWhoosh.Play(); }
     LeanTween.alpha(Modal.gameObject, 0.0f, 0.5f).setUseEstimatedTime(true).setDelay(0.1f);
     LeanTween.scale(Container.gameObject, Vector3.zero, 0.3f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true);
-    yield return new WaitForSeconds(0.8f);
+    yield return new WaitForSecondsRealtime(0.8f);
     if (onDismissed!=null) { onDismissed(); }
     // Cleared before Destroy so a later Show without a handler does not fire the old callback.
     onDismissed = null;

@@ -114,6 +114,11 @@ public class MenuTests
             Assert.Contains("Sound_Disabled [image]", modal);
             Assert.Contains("Music_Disabled [image]", modal);
             Assert.Equal("0 0", run.Eval(() => AudioListener.volume + " " + CritterEscape.ActiveTheme.volume));
+
+            // With the game's time stopped it still takes Close.
+            run.Eval(() => { Time.timeScale = 0f; return ""; });
+            run.Do("wait 1.2", "ClosePressed", "wait 1");
+            Assert.DoesNotContain("Modal_Settings(Clone)", run.Do("show"));
         }
     }
 

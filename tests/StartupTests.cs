@@ -119,6 +119,8 @@ public class StartupTests
             {
                 run.Do("wait 4");
                 run.WaitFor("Application Version [52]");
+                // The modal also closes while the game's time is stopped.
+                run.Eval(() => { Time.timeScale = 0f; return ""; });
                 run.Do("wait 10");
                 Assert.Equal("UI_Loading", run.Scene);
                 Assert.Contains("Modal_NeedsUpdate(Clone)", run.Do("show"));

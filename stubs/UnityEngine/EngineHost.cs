@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: the player loop and the seams that the host program drives.
+// Part of the stand-in for the Unity engine: the player loop and the seams that the host program drives (WaitForSecondsRealtime waits on unscaled time, for the modals that wait while the time scale is zero).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -462,6 +462,10 @@ namespace UnityEngine
                 {
                     c.resumeTime = Time.time + seconds.seconds;
                 }
+                if (wait is WaitForSecondsRealtime realtime)
+                {
+                    c.resumeTime = Time.unscaledTime + realtime.seconds;
+                }
                 return;
             }
         }
@@ -476,6 +480,7 @@ namespace UnityEngine
             switch (wait)
             {
                 case WaitForSeconds _: return Time.time >= c.resumeTime;
+                case WaitForSecondsRealtime _: return Time.unscaledTime >= c.resumeTime;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;

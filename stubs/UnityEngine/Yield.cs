@@ -1,4 +1,4 @@
-// Part of the stand-in for the Unity engine: coroutine handles and yield instructions.
+// Part of the stand-in for the Unity engine: coroutine handles and yield instructions (WaitForSecondsRealtime added for the modals that wait while the time scale is zero).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,6 +13,13 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    /// <summary>Waits on Time.unscaledTime, so it ends while Time.timeScale is zero.</summary>
+    public sealed class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
