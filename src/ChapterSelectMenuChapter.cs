@@ -70,7 +70,6 @@ public class ChapterSelectMenuChapter : MonoBehaviour
 
 	public void Unlock(Action completionHandler)
 	{
-		ChapterSelectMenu.instance.isReady = true;
 		Debug.Log("====>ChapterSelectMenuChapter.Unlock===="+animed);
 		animed = false;
 		if (!animed)

@@ -186,8 +186,8 @@ public class MenuTests
             run.Do("wait 3");
             Assert.Equal("False False", run.Eval(() => Player.ChapterUnlocked(2) + " " + Player.ChapterUnlocked(3)));
 
-            // The test's own call of the success answer, as the phone would send it.
-            run.Eval(() => { GameObject.Find("Unlock_Chapter2").SendMessage("ZjzVideoSuccess", "level2"); return ""; });
+            // The test's own call of the success answer, as the phone would send it; taps wait for the unlock's animation.
+            Assert.Equal("False", run.Eval(() => { GameObject.Find("Unlock_Chapter2").SendMessage("ZjzVideoSuccess", "level2"); return ChapterSelectMenu.instance.isReady.ToString(); }));
             string unlocked = run.Do("wait 3");
             Assert.Contains("Saving data for container [levels]", unlocked);
             Assert.Equal("True False", run.Eval(() => Player.ChapterUnlocked(2) + " " + Player.ChapterUnlocked(3)));
