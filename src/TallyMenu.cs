@@ -228,8 +228,15 @@ public class TallyMenu : BaseMenu
             return;
         }
 
-        AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("closeBanner");
+        // As in OnAwake, a failure of the platform call is swallowed, so the replay still goes on.
+        try
+        {
+            AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
+            jc1.CallStatic("closeBanner");
+        }
+        catch
+        {
+        }
 
         isReady = false;
 
@@ -249,18 +256,25 @@ public class TallyMenu : BaseMenu
             return;
         }
 
-        AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
-        jc1.CallStatic("closeBanner");
+        // As in OnAwake, a failure of the platform calls is swallowed, so the next level still loads.
+        try
+        {
+            AndroidJavaClass jc1 = new AndroidJavaClass("edu.Ka");
+            jc1.CallStatic("closeBanner");
 
-        // Every third level takes the video branch; every other level takes the interstitial
-        // branch.
-        if (Player.CurrentLevel % 3 == 0)
-        {
-            jc1.CallStatic("showKds", "video", 15);
+            // Every third level takes the video branch; every other level takes the interstitial
+            // branch.
+            if (Player.CurrentLevel % 3 == 0)
+            {
+                jc1.CallStatic("showKds", "video", 15);
+            }
+            else
+            {
+                jc1.CallStatic("showKds", "interstitial", 15);
+            }
         }
-        else
+        catch
         {
-            jc1.CallStatic("showKds", "interstitial", 15);
         }
 
         isReady = false;
