@@ -103,7 +103,7 @@ public class ButterflySpawnerScript : REActor
         base.OnInitialized();
         // The list must exist before the timer's first activation, which reads it.
         ActiveButterflies = new List<Transform>();
-        StartActivationTimer(1.0f);
+        StartActivationTimer();
     }
 
     #endregion

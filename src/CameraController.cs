@@ -199,7 +199,8 @@ public class CameraController : MonoBehaviour
                 Player.CameraOffset  = new Vector3(0f, 10f, -8f   + 4f  * t);
             }
         }
-        else
+        // While an animation runs, its own zoom is held unclamped.
+        else if (AnimatedCamera == false)
         {
             Player.CameraZoom    = Mathf.Clamp(Player.CameraZoom, 2f, 5f);
             
@@ -216,9 +217,10 @@ public class CameraController : MonoBehaviour
         }
         
         // Exponential easing: each frame closes deltaTime*25 of the remaining gap. At 60 fps that
-        // is about 0.42 of the gap per frame.
+        // is about 0.42 of the gap per frame. An animation's own offset is held.
         zoom   -= (zoom   - Player.CameraZoom)    * Time.deltaTime * 25;
-        offset  = Vector3.Slerp(offset, Player.CameraOffset, Time.deltaTime * 25f);
+        if (AnimatedCamera == false)
+            offset  = Vector3.Slerp(offset, Player.CameraOffset, Time.deltaTime * 25f);
         tilt    = Vector3.Slerp(tilt,   Player.CameraTilt,   Time.deltaTime * 25f);
     }
 

@@ -56,10 +56,10 @@ public class ProTaco : CEPickup {
 	}
 
 	void AddPoofEffect() {
-		// The poof is parented here, so it is destroyed along with this pickup.
+		// The poof is parented to this pickup's parent, so it outlives the pickup.
 		GameObject poof = (GameObject)GameObject.Instantiate(ResourceManager.GetPrefab("Poof"));
 		Vector3 offset = (Camera.main.transform.position - CachedTransform.position).normalized;
 		poof.transform.position = CachedTransform.position + (offset * 2.0f);
-		poof.transform.parent = CachedTransform;
+		poof.transform.parent = CachedTransform.parent;
 	}
 }

@@ -16,10 +16,8 @@ public class SecretItemScript : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider obj) {
 		if (!HasActivated) {
-			// Set before the player check, so a non-player entering first uses the item up for
-			// good.
-			HasActivated = true;
 			if (obj.gameObject.GetComponent<CEPlayer>() != null) {
+				HasActivated = true;
 				Player.AddItem(ID, false);
 				// Saved immediately, so the item is kept even if the level is not finished.
 				Player.Save();

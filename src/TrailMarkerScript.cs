@@ -19,17 +19,17 @@ public class TrailMarkerScript : CEPickup
     {
         base.OnActivate(source);
 
-        // Only the first activation counts; later touches still run the base handler but do
-        // nothing else.
+        // Only the player's first activation counts; later touches still run the base handler but
+        // do nothing else.
         if(!HasActivated)
         {
-            HasActivated = true;
             if (this.sActivate != null)
                 CritterEscape.PlaySound(this.sActivate, this.CachedTransform.position, 0.5f);
             
             CEPlayer player = source.gameObject.GetComponent<CEPlayer>();
             if (player != null)
             {
+                HasActivated = true;
                 foreach (GameObject child in this.Children)
                 {
                     Destroy(child);

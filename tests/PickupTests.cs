@@ -142,8 +142,10 @@ public class PickupTests
         {
             run.Eval(() => { CritterEscape.LoadLevel(138); return ""; });
             run.Do("wait 3");
-            run.Eval(() => { Fill(new GameObject("Spawner").AddComponent<ButterflySpawnerScript>()).SpawnPrefab = Butterfly(); Find<ButterflySpawnerScript>().MaxButterflies = 3; return ""; });
-            run.Do("wait 4.5");
+            run.Eval(() => { Fill(new GameObject("Spawner").AddComponent<ButterflySpawnerScript>()).SpawnPrefab = Butterfly(); Find<ButterflySpawnerScript>().MaxButterflies = 3; Find<ButterflySpawnerScript>().ActivationDelay = 1.4f; return ""; });
+            run.Do("wait 2.3");
+            Assert.Equal("1", run.Eval(() => Object.FindObjectsOfType<ButterflyController>().Length.ToString()));
+            run.Do("wait 2.2");
             Assert.Equal("3 True", run.Eval(() => Object.FindObjectsOfType<ButterflyController>().Length + " " + Object.FindObjectsOfType<ButterflyController>().All(b =>
                 b.transform.position.x > -25.4f && b.transform.position.x < 43.4f && b.transform.position.z > -15.4f && b.transform.position.z < 33.4f)));
 
@@ -237,9 +239,14 @@ public class PickupTests
         {
             run.Eval(() => { CritterEscape.CurrentPrologueLevel = 2; Player.CurrentChapter = 0; CritterEscape.LoadLevel(Player.CurrentLevel); return ""; });
             run.Do("wait 5", "OnTapped", "wait 1");
-            run.Eval(() => { Fill(Place<Pickup_RedCrystal>(-3, 0)).isPrologueCrystal = true; Fill(Place<ProTaco>(-6, 0)); return ""; });
+            run.Eval(() => { Fill(Place<Pickup_RedCrystal>(-3, 0)).isPrologueCrystal = true; Fill(Place<ProTaco>(-6, 0)); Fill(Place<ProTaco>(3, 0)); return ""; });
             run.Do("wait 0.1");
-            Assert.Equal("2", run.Eval(() => CritterEscape.PrologueCrystalsCounter.ToString()));
+            Assert.Equal("3", run.Eval(() => CritterEscape.PrologueCrystalsCounter.ToString()));
+
+            // A crystal that is not the last is gone and leaves its poof.
+            run.Do("key RightArrow 0.2");
+            Assert.Equal("2 True", run.Eval(() => CritterEscape.PrologueCrystalsCounter + " " + (GameObject.Find("Poof(Clone)") != null)));
+            run.Do("key LeftArrow 0.2");
 
             // The red one leaves one; the crystal taken last is held up, then step 3 starts.
             run.Do("key LeftArrow 0.2");
@@ -252,7 +259,10 @@ public class PickupTests
             // Step 3's completion marker: held up, gameplay stops, then the prologue is done and chapter 1 starts with its comic.
             run.Do("wait 5", "OnTapped", "wait 1");
             run.Eval(() => { TrailMarkerScript marker = Place<TrailMarkerScript>(-3, 0); marker.IsPrologueCompletionMarker = true; marker.Children = new List<GameObject>(); Fill(marker); return ""; });
-            run.Do("wait 0.1", "key LeftArrow 0.2");
+            run.Do("wait 0.1");
+            // Set off by another object first, it still waits for the critter.
+            run.Eval(() => { Find<TrailMarkerScript>().Activate(new GameObject("Guard")); return ""; });
+            run.Do("key LeftArrow 0.2");
             Assert.Equal("False HoldUpTarget", run.Eval(() => CritterEscape.GameplayActive + " " + GameObject.Find("GrabParticle(Clone)").transform.parent.name));
             run.Do("wait 3.1");
             Assert.Equal("True 1", run.Eval(() => Player.LevelCompleted(0) + " " + Player.CurrentLevel));
@@ -271,10 +281,17 @@ public class PickupTests
             data = run.DataPath;
             // Resting on the floor, which is no moving body: only the critter's entry counts.
             run.Eval(() => { SecretItemScript item = Place<SecretItemScript>(-3, 0); item.ID = 2; item.transform.position = new Vector3(-3f, 0.5f, 0f); return ""; });
+            // A moving body that is no player passes through it first.
+            run.Eval(() => { GameObject bolt = new GameObject("Bolt"); bolt.AddComponent<Rigidbody>(); bolt.AddComponent<BoxCollider>().isTrigger = true; bolt.transform.position = new Vector3(-3f, 0.5f, 0f); return ""; });
+            run.Do("wait 0.1");
+            run.Eval(() => { Object.Destroy(GameObject.Find("Bolt")); return ""; });
             Assert.Contains("Saving data for container [data]", run.Do("wait 0.1", "key LeftArrow 0.2"));
             Assert.Equal("True TriforceBone 0", run.Eval(() => Player.HasItem(2) + " " + Find<SecretItemScript>().transform.parent.name + " " + Player.Object.Speed));
-            run.Do("wait 3.1");
-            Assert.Equal("True 15", run.Eval(() => (Find<SecretItemScript>() == null) + " " + Player.Object.Speed));
+            // The camera holds its close-up of the critter (zoom 1.7, offset 5 up) for the hold-up, then eases back.
+            run.Do("wait 1");
+            Assert.Equal("1.7 5", run.Eval(() => Mathf.Round(CritterEscape.CameraController.zoom * 10f) / 10f + " " + CritterEscape.CameraController.offset.y));
+            run.Do("wait 2.1");
+            Assert.Equal("True 15 2", run.Eval(() => (Find<SecretItemScript>() == null) + " " + Player.Object.Speed + " " + Mathf.Round(CritterEscape.CameraController.zoom * 10f) / 10f));
         }
         using (var again = GameRun.ToMain(data))
         {
