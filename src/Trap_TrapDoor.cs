@@ -14,6 +14,7 @@ public class Trap_TrapDoor : CETrap
     public bool IsClosing;
 
     List<Transform> Victims;
+    bool IsTriggered;
 
     /// <summary>
     /// Sequence: 0.7 s delay, bubbles and texture start, 0.5 s later the pit becomes lethal, and it
@@ -60,6 +61,7 @@ public class Trap_TrapDoor : CETrap
         Bubbles.gameObject.SetActive(false);
         StartCoroutine("ClosePitTexture");
         IsOpen = false;
+        IsTriggered = false;
     }
 
     public override void OnTriggerCharacter(Collider obj)
@@ -127,10 +129,10 @@ public class Trap_TrapDoor : CETrap
                 }
 
                 CEPlayer tempChar = obj.gameObject.GetComponent<CEPlayer>();
-                if (tempChar != null && !tempChar.DisguiseMode)
+                if (tempChar != null && !tempChar.DisguiseMode && !IsTriggered)
                 {
-                    // This is started by reference, so StopCoroutine("TurnOn") cannot stop it, and
-                    // repeated touches can run it more than once.
+                    // One sequence at a time: touches before it ends start no other.
+                    IsTriggered = true;
                     StartCoroutine(TurnOn());
                 }
             }

@@ -203,6 +203,21 @@ public class EnemyTests
     #region Rules
 
     [Fact]
+    public void TrapDoorSteppedOnAgainBeforeItOpensRunsOneOpeningAndTheNextIsWhole()
+    {
+        using (var run = GameRun.ToMain())
+        {
+            // Costume 5 walks the door unharmed, by keys: on, off and on again before it opens, then off and on once it is shut.
+            run.Eval(() => { Player.ActiveCostume = 5; Player.ControlScheme = CritterEscape.ControlSchemes.DPad; return ""; });
+            Level(run);
+            run.Eval(() => { Trap<Trap_TrapDoor>(3f).AnimatedAsset.AddComponent<MeshRenderer>(); return ""; });
+            run.Do("key UpArrow 0.2", "key DownArrow 0.2", "wait 0.65", "key UpArrow 0.2", "wait 4.3", "key DownArrow 0.2", "key UpArrow 0.2", "wait 1.5");
+            // The second opening keeps its bubbles: no sequence left from the early touch shuts it.
+            Assert.Equal("True True", run.Eval(() => UnityEngine.Object.FindObjectsOfType<Trap_TrapDoor>()[0].IsOpen + " " + UnityEngine.Object.FindObjectsOfType<Trap_TrapDoor>()[0].Bubbles.gameObject.activeSelf));
+        }
+    }
+
+    [Fact]
     public void AWallHidesTheCritterFromAGuardButTheFloorDoesNotAndTheCameraFollowsItInItsArc()
     {
         using (var run = GameRun.ToMain())
