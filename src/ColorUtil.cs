@@ -74,16 +74,16 @@ public static class ColorUtil
 
             for (y = 0; y < tex.height; y++)
             {
-                // Moving one output row steps the sample by the rotated x unit vector, and the
-                // next column steps by the rotated y unit vector.
-                x2 += dx_x;
-                y2 += dx_y;
+                // Moving one output row steps the sample by the rotated y unit vector, and the
+                // next column steps by the rotated x unit vector.
                 rotImage.SetPixel((int)Mathf.Floor(x), (int)Mathf.Floor(y), getPixel(tex, x2, y2));
+                x2 += dy_x;
+                y2 += dy_y;
 
             }
 
-            x1 += dy_x;
-            y1 += dy_y;
+            x1 += dx_x;
+            y1 += dx_y;
 
         }
 

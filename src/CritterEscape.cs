@@ -536,7 +536,7 @@ public class CritterEscape : MonoBehaviour
         }
         else if( pos != CameraController.CachedTransform.position )
         {
-            Vector3 dir = Vector3.Normalize( CameraController.CachedTransform.position - pos );
+            Vector3 dir = Vector3.Normalize( pos - CameraController.CachedTransform.position );
             AudioSource.PlayClipAtPoint( clip, CameraController.CachedTransform.position + dir, volume );
         }
         else

@@ -137,13 +137,13 @@ public class SwingTrail : MonoBehaviour
             {
                 array4[0] = new Vector2(1f, 0f);
                 array4[1] = new Vector2(0f, 1f);
-                // u is 1 on even vertices and 0 on odd ones. v grows with the vertex index divided
-                // by sections minus one.
+                // u is 1 on even vertices and 0 on odd ones. Both vertices of a section take its
+                // index divided by sections minus one as v.
                 for (int l = 1; l < array.Length; l++)
                 {
                     if (l % 2 != 0)
-                        array4[l] = new Vector2(0f, l / num3);
-                    else array4[l] = new Vector2(1f, (l - 1) / num3);
+                        array4[l] = new Vector2(0f, (l - 1) / 2 / num3);
+                    else array4[l] = new Vector2(1f, l / 2 / num3);
                 }
             }
 
