@@ -111,7 +111,7 @@ public class ButterflyController : MonoBehaviour
             CC.Move(DirToPlayer * Speed * 0.5f * Time.deltaTime);
             // Facing snaps instantly while fleeing, whereas flying toward a flower turns
             // gradually.
-            FacePoint(CachedTransform.position + DirToPlayer * Speed * -1.0f);
+            FacePoint(CachedTransform.position + DirToPlayer * Speed);
         }
         else if (TargetPatch != null)
         {

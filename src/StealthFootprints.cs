@@ -51,6 +51,8 @@ public class StealthFootprints : MonoBehaviour
                 newRot.y += 180f;
                 newPrint.transform.eulerAngles = newRot;
 
+                // Prints already gone are dropped, so the list holds only the ones still shown.
+                Footprints.RemoveAll(print => print == null);
                 Footprints.Add(newPrint);
             }
 
