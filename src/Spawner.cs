@@ -69,6 +69,6 @@ public class Spawner : REActor
     {
         base.OnInitialized();
         this.ActiveNPCs = new List<CECharacter>();
-        this.StartActivationTimer(1.0f);
+        this.StartActivationTimer();
     }
 }

@@ -123,14 +123,17 @@ public class EnemyTests
                 Spawner far = new GameObject("Far").AddComponent<Spawner>();
                 far.transform.position = new Vector3(50f, 1f, 50f);
                 far.SpawnPrefab = guard;
+                near.ActivationDelay = far.ActivationDelay = 2f;
                 return "";
             });
 
-            // One a second, each roaming back to the spawner, never more than two.
+            // One every ActivationDelay seconds, each roaming back to the spawner, never more than two.
             Func<string> guards = () => string.Join(" ", Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<NPC_WelkGuard>(), g => g.RoamingWaypoints[0].ToString()));
             run.Do("wait 1.2");
+            Assert.Equal("", run.Eval(guards));
+            run.Do("wait 1.2");
             Assert.Equal("(30.0, 1.0, 30.0)", run.Eval(guards));
-            run.Do("wait 3");
+            run.Do("wait 5");
             Assert.Equal("(30.0, 1.0, 30.0) (30.0, 1.0, 30.0) 2", run.Eval(guards) + " " + run.Eval(() => CritterEscape.TotalEnemies.ToString()));
         }
     }
