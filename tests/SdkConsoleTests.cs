@@ -6,8 +6,10 @@ public class SdkConsoleTests
     [Fact]
     public void ConsoleStartsOfflineAndItsButtonsAnswer()
     {
+        string data;
         using (var host = new GameRun(scene: "Initializer"))
         {
+            data = host.DataPath;
             string start = host.WaitFor("Norvelia Initialized!");
             Assert.Contains("Op [Application_Get_Version] failed", start);
             Assert.Contains("gui [Device - Create]", host.Do("show"));
@@ -43,6 +45,19 @@ public class SdkConsoleTests
 
             // Tapped, the shown notification reaches the one click handler once.
             Assert.Equal(2, host.Do("tap-notification").Split(new[] { "Push Clicked:\nTitle [Scheduled]\nMessage [Hello World]" }, System.StringSplitOptions.None).Length);
+
+            // An event goes to the analytics modules of its type only: Firebase is none of those here.
+            host.Eval(() => { Norvelia.Analytics.LogEvent(Norvelia.Analytics.AnalyticsTypes.Unity, "c", "a", "unity-event"); Norvelia.Analytics.LogEvent(Norvelia.Analytics.AnalyticsTypes.Firebase, "c", "a", "firebase-event"); return ""; });
+            Assert.Contains("unity-event", host.Log);
+            Assert.DoesNotContain("firebase-event", host.Log);
+        }
+
+        // The next run goes on from the last notification id, so it does not reuse an id still pending from the earlier run.
+        using (var host = new GameRun(data, "Initializer"))
+        {
+            host.WaitFor("Norvelia Initialized!");
+            host.Do("click Schedule Notification");
+            Assert.Contains("notification [3] shown", host.WaitFor("Push Received"));
         }
     }
 

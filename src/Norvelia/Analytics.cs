@@ -24,7 +24,7 @@ namespace Norvelia
 		{
 			Unity = 1 << 0,
 			Google = 1 << 1,
-			Firebase = 3
+			Firebase = 1 << 2
 		}
 
 		public static void LogEvent(Analytics.AnalyticsTypes type, string category, string action, string label, int value = 0)

@@ -79,9 +79,8 @@ namespace Norvelia.Core.Client.Modules.Events
         #region Local
 
         /// <summary>
-        /// Ids count up from 1 after each OnLoad and are shared by posted and scheduled
-        /// notifications. Because the counter is reset on load, ids from an earlier run can be
-        /// reused.
+        /// Ids count up and are shared by posted and scheduled notifications. The last id is kept
+        /// in the prefs, so a new run does not reuse ids still pending from an earlier one.
         /// </summary>
         private static int counter;
 
@@ -97,6 +96,7 @@ namespace Norvelia.Core.Client.Modules.Events
         public int PostLocalNotification(string title, string text, Dictionary<string, string> data, string profile, int badgeId)
         {
             counter++;
+            UnityEngine.PlayerPrefs.SetInt("Norvelia.Notifications.LastId", counter);
             UTNotifications.Manager.Instance.PostLocalNotification(title, text, counter, data, profile, badgeId);
             return counter;
         }
@@ -114,6 +114,7 @@ namespace Norvelia.Core.Client.Modules.Events
         public int ScheduleLocalNotification(DateTime when, string title, string text, Dictionary<string, string> data = null, string profile = "", int badgeId = 0)
         {
             counter++;
+            UnityEngine.PlayerPrefs.SetInt("Norvelia.Notifications.LastId", counter);
             UTNotifications.Manager.Instance.ScheduleNotification(when, title, text, counter, data, profile, badgeId);
             return counter;
         }
@@ -167,7 +168,7 @@ namespace Norvelia.Core.Client.Modules.Events
             // null and the next line throws.
             cachedSettings = UnityEngine.Resources.Load(string.Format("{0}{1}", "Settings/", nameof(Events)), typeof(EventsSettings)) as EventsSettings;
 
-            counter = 0;
+            counter = UnityEngine.PlayerPrefs.GetInt("Norvelia.Notifications.LastId", 0);
             // Initialize must be called before CancelAllNotifications.
             UTNotifications.Manager.Instance.Initialize(cachedSettings.CacheAllNotifications, 1, true);
 
