@@ -153,6 +153,11 @@ public class SdkServiceTests : IDisposable
                 Action = action, UserId = other.Id, Token = other.SessionToken, ApplicationId = Modules.Settings.ApplicationId, Instance = instance, Data = payload,
             };
             for (int i = 0; i < 60 && seen == ""; i++) { client.Update(); host.Runner.WaitFor("never", 0.05f); }
+            // Connected again on the same client, it goes on reading after the first answer.
+            client.Disconnect();
+            seen = "";
+            client.Connect("localhost", 11500);
+            for (int i = 0; i < 60 && seen == ""; i++) { client.Update(); host.Runner.WaitFor("never", 0.05f); }
             client.SendMessage(op2(1, string.Empty, Modules.Serialize(join)));
             for (int i = 0; i < 60 && (entered == null || groupId == null); i++) { client.Update(); host.Runner.WaitFor("never", 0.05f); }
             Assert.Equal(other.Id, entered);
@@ -163,6 +168,17 @@ public class SdkServiceTests : IDisposable
             Assert.Equal("hello from two", received);
             Assert.Contains("hello from one", seen);
             client.Disconnect();
+
+            // A web socket that cannot connect raises its error and ends disconnected, not connecting forever.
+            var web = new JsonWebClient<SocketOpModel>();
+            string error = null, state = "";
+            web.OnError += e => error = e.Message;
+            web.OnDebugMessage += m => state = m;
+            web.Connect("localhost", 11500);
+            for (int i = 0; i < 100 && error == null; i++) { web.Update(); host.Runner.WaitFor("never", 0.05f); }
+            web.Update();
+            Assert.NotNull(error);
+            Assert.Equal("StateChanged: Disconnected", state);
         }
     }
 

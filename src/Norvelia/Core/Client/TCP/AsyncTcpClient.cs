@@ -31,9 +31,9 @@ namespace Norvelia.Core.Client.TCP
         [MethodImpl(MethodImplOptions.Synchronized)]
         public override void Start()
         {
-            // Start, Disconnect and OnEndConnect lock on the instance, so a connect callback
-            // cannot interleave with a disconnect. Only an IPv6-only network gets an IPv6 socket.
-            // IPv4-only, dual-stack and undetected networks all use IPv4.
+            // Start, Disconnect, OnEndConnect and OnEndRecieve lock on the instance, so a connect
+            // or receive callback cannot interleave with a disconnect. Only an IPv6-only network
+            // gets an IPv6 socket. IPv4-only, dual-stack and undetected networks all use IPv4.
             switch (IPv6Detection.Result)
             {
                 case IPv6SupportType.None:
@@ -63,6 +63,9 @@ namespace Norvelia.Core.Client.TCP
             // Must exist before BeginConnect, because OnEndConnect may run on another thread at
             // once and read into it.
             recieveBuffer = new Byte[mBufferSize];
+            // A new connection starts with no leftover frame and reads until its own disconnect.
+            previousRecieveBuffer = null;
+            shuttingDown = false;
                 
             
             // Set before BeginConnect so a fast callback's Connected state is not overwritten
@@ -173,9 +176,16 @@ namespace Norvelia.Core.Client.TCP
 
         /*All IAsyncResults are processed on their own thread*/
         //Recieve data
+        [MethodImpl(MethodImplOptions.Synchronized)]
         protected override void OnEndRecieve(IAsyncResult result)
         {
             TcpClient client = (TcpClient) result.AsyncState;
+            // A read left from an earlier connection of this instance ends here, so that it
+            // cannot disconnect the current one or add to its data.
+            if (client != mClient)
+            {
+                return;
+            }
             int bytesRead = 0; 
             
             try

@@ -22,10 +22,16 @@ namespace Norvelia.Core.Client.TCP {
       ThreadedDelegate.ExecuteRoutine(mClient.Connect());
       OnDebugMessage("WebSocket Client Connect");
       // Per-frame poll. It waits until the socket connects, then reads at most one message per
-      // frame. It stops on an error or when the state leaves Connected.
+      // frame. It stops on an error, which is raised and disconnects, or when the state leaves
+      // Connected.
       ThreadedDelegate.ExecuteUpdateLoop(() => {
         if (mState == ConnectionState.Connecting) {
           if (!mClient.Connected) {
+            if (mClient.error != null) {
+              this.RaiseError(new Exception(mClient.error));
+              this.Disconnect();
+              return false;
+            }
             return true;
           }
           else {
@@ -41,6 +47,8 @@ namespace Norvelia.Core.Client.TCP {
           }
           if (mClient.error != null) {
             OnDebugMessage(string.Format("WebSocket Client Error [{0}]", mClient.error));
+            this.RaiseError(new Exception(mClient.error));
+            this.Disconnect();
             return false;
           }
           return true;
