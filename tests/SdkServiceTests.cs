@@ -183,6 +183,18 @@ public class SdkServiceTests : IDisposable
     }
 
     [Fact]
+    public void LanguageSetWithoutAHandlerIsSwitched()
+    {
+        using (var host = OnlineConsole())
+        {
+            Login(host, "Device - Create");
+            Localization.SetLanguage(Languages.English, null);
+            for (int i = 0; i < 100 && Localization.CurrentLanguage != Languages.English; i++) { host.Runner.WaitFor("never", 0.05f); }
+            Assert.Equal(Languages.English, Localization.CurrentLanguage);
+        }
+    }
+
+    [Fact]
     public void PurchaseIsAnsweredNotPaidAndAReportReachesTheService()
     {
         using (var host = OnlineConsole())

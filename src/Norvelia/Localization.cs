@@ -120,50 +120,45 @@ namespace Norvelia
                 };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    // With a null handler nothing in this callback runs, so the strings are
-                    // neither applied nor cached.
-                    if (responseHandler != null)
+                    if (!success)
                     {
-                        if (!success)
+                        responseHandler?.Invoke(false);
+                    }
+                    else
+                    {
+                        // Process the data for client to use
+                        var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
+                        // The new table is live and OnLanguageLoaded has fired before the
+                        // save; a failed save still reports false even though the language
+                        // switched.
+                        loadedStrings = new Dictionary<int, string>();
+                        foreach (var str in data.Strings)
                         {
-                            responseHandler(false);
+                            loadedStrings.Add(str.Id, str.String);
                         }
-                        else
+
+                        // Store reference to the current language
+                        CurrentLanguage = language;
+
+                        // Notify the system that a new language has been loaded
+                        if (OnLanguageLoaded != null)
                         {
-                            // Process the data for client to use
-                            var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
-                            // The new table is live and OnLanguageLoaded has fired before the
-                            // save; a failed save still reports false even though the language
-                            // switched.
-                            loadedStrings = new Dictionary<int, string>();
-                            foreach (var str in data.Strings)
-                            {
-                                loadedStrings.Add(str.Id, str.String);
-                            }
-
-                            // Store reference to the current language
-                            CurrentLanguage = language;
-
-                            // Notify the system that a new language has been loaded
-                            if (OnLanguageLoaded != null)
-                            {
-                                OnLanguageLoaded();
-                            }
-
-                            // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool success2)
-                            {
-                                if (!success2)
-                                {
-                                    Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
-                                    responseHandler(false);
-                                }
-                                else
-                                {
-                                    responseHandler(true);
-                                }
-                            });
+                            OnLanguageLoaded();
                         }
+
+                        // Save to disc for client to load next session
+                        Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool success2)
+                        {
+                            if (!success2)
+                            {
+                                Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
+                                responseHandler?.Invoke(false);
+                            }
+                            else
+                            {
+                                responseHandler?.Invoke(true);
+                            }
+                        });
                     }
                 });
             }
@@ -208,38 +203,35 @@ namespace Norvelia
                 };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    if (responseHandler != null)
+                    if (!success)
                     {
-                        if (!success)
+                        responseHandler?.Invoke(false);
+                    }
+                    else
+                    {
+                        // Process the data for client to use
+                        var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
+                        // The list is rebuilt from scratch on each download; a duplicate Id
+                        // makes Add throw.
+                        LanguageInfo = new Dictionary<Languages, LanguageModel>();
+                        foreach (var i in data)
                         {
-                            responseHandler(false);
+                            LanguageInfo.Add((Languages)i.Id, i);
                         }
-                        else
-                        {
-                            // Process the data for client to use
-                            var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
-                            // The list is rebuilt from scratch on each download; a duplicate Id
-                            // makes Add throw.
-                            LanguageInfo = new Dictionary<Languages, LanguageModel>();
-                            foreach (var i in data)
-                            {
-                                LanguageInfo.Add((Languages)i.Id, i);
-                            }
 
-                            // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool success2)
+                        // Save to disc for client to load next session
+                        Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool success2)
+                        {
+                            if (!success2)
                             {
-                                if (!success2)
-                                {
-                                    Debug.LogErrorFormat("Failed to save local copy for language info.");
-                                    responseHandler(false);
-                                }
-                                else
-                                {
-                                    responseHandler(true);
-                                }
-                            });
-                        }
+                                Debug.LogErrorFormat("Failed to save local copy for language info.");
+                                responseHandler?.Invoke(false);
+                            }
+                            else
+                            {
+                                responseHandler?.Invoke(true);
+                            }
+                        });
                     }
                 });
             }

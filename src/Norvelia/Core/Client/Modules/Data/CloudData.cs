@@ -84,14 +84,13 @@ namespace Norvelia.Core.Client.Modules.Data
 
         /// <summary>
         /// Versions here are looked up for any user and application. The cache is searched first,
-        /// so a hit needs no session; the cached entry is matched on name and user only, not on
-        /// applicationId.
+        /// so a hit needs no session; the cache holds the current application's versions only.
         /// </summary>
         public void GetVersion(string userId, string applicationId, string container, Action<string, int> responseHandler)
         {
             foreach (var item in CachedVersions)
             {
-                if (item.Name == container && item.UserId == userId)
+                if (item.Name == container && item.UserId == userId && applicationId == Manager.Settings.ApplicationId)
                 {
                     responseHandler(container, item.Version);
                     return;
@@ -336,19 +335,16 @@ namespace Norvelia.Core.Client.Modules.Data
 
             Manager.SendWebOp(packet, (success, response) =>
             {
-                if (responseHandler != null)
+                if (success == false)
                 {
-                    if (success == false)
-                    {
-                        responseHandler(defaults);
-                    }
-                    else
-                    {
-                        // The cache is only updated when a handler was supplied, because this sits
-                        // inside the null check. A failed call leaves the old cache in place.
-                        CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
-                        responseHandler(CachedVersions);
-                    }
+                    responseHandler?.Invoke(defaults);
+                }
+                else
+                {
+                    // The cache is updated with or without a handler. A failed call leaves the old
+                    // cache in place.
+                    CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
+                    responseHandler?.Invoke(CachedVersions);
                 }
             });
         }
