@@ -109,15 +109,17 @@ namespace Norvelia.Core.Client.Utilities {
     }
 
     /// <summary>
-    /// Each Awake starts a new worker thread and overwrites the static reference, so every extra
-    /// instance leaves an earlier thread still running.
+    /// The first Awake starts the worker thread; an extra instance shares it, as it shares the
+    /// static queues, so no earlier thread is left running.
     /// </summary>
     void Awake() {
       // We should only ever have one instance of this class.
       if (workerThreadStart == null)
         workerThreadStart = WorkerThreadUpdate;
-      workerThread = new Thread(workerThreadStart); // set the main worker thread.
-      workerThread.Start();
+      if (workerThread == null) {
+        workerThread = new Thread(workerThreadStart); // set the main worker thread.
+        workerThread.Start();
+      }
       // Sets the pool up with methodFailAllowance (10) as its size argument.
       ObjectPool<CancelableRoutine>.InitPool(methodFailAllowance);
     }
@@ -254,7 +256,10 @@ namespace Norvelia.Core.Client.Utilities {
       if (pushToFront) {
         actionList = PooledList<Action>.Get(workerThreadInvoke.CountSafe);
         while (workerThreadInvoke.CountSafe > 0) {
-          actionList.Add(workerThreadInvoke.DequeueSafe());
+          // The worker may take the last action between the count and this dequeue.
+          Action queued = workerThreadInvoke.DequeueSafe();
+          if (queued != null)
+            actionList.Add(queued);
         }
       }
 
