@@ -204,8 +204,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
         {
             var session = Manager.activeSession;
 
-            // The info argument is not used; the request always names the custom method on the
-            // platform this game runs on.
+            // Without info, the request names the custom method on the platform this game runs on.
             var op = new OpModel
             {
                 Action = "User_Unbind",
@@ -213,7 +212,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
                 OrganizationId = Manager.Settings.OrganizationId,
                 UserId = session.Id,
                 Token = session.SessionToken,
-                Data = Manager.Serialize(new AuthenticationModel
+                Data = Manager.Serialize(info ?? new AuthenticationModel
                 {
                     Method      = (int)AuthenticationMethods.Custom,
                     Platform    = (int)Manager.GetPlatform()

@@ -236,8 +236,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
         {
             var session = Manager.activeSession;
 
-            // The info argument is not used; this always unbinds the device method on this
-            // platform.
+            // Without info, this unbinds the device method on this platform.
             var op = new OpModel
             {
                 Action          = "User_Unbind",
@@ -245,7 +244,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
                 OrganizationId  = Manager.Settings.OrganizationId,
                 UserId          = session.Id,
                 Token           = session.SessionToken,
-                Data = Manager.Serialize(new AuthenticationModel
+                Data = Manager.Serialize(info ?? new AuthenticationModel
                 {
                     Method      = (int)AuthenticationMethods.Device,
                     Platform    = (int)Manager.GetPlatform()

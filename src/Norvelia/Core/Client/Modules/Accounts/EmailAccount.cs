@@ -147,8 +147,7 @@ namespace Norvelia.Core.Client.Modules.Accounts {
         }
 
         /// <summary>
-        /// The info argument is not sent; the request always names the email method and the current
-        /// platform.
+        /// Without info, the request names the email method and the current platform.
         /// </summary>
         public void Unbind(AuthenticationModel info, Action<AuthenticationResponseModel> responseHandler) {
             var session = Manager.activeSession;
@@ -159,7 +158,7 @@ namespace Norvelia.Core.Client.Modules.Accounts {
                 OrganizationId = Manager.Settings.OrganizationId,
                 UserId = session.Id,
                 Token = session.SessionToken,
-                Data = Manager.Serialize(new AuthenticationModel { Method = (int)AuthenticationMethods.Email, Platform = (int)Manager.GetPlatform() }),
+                Data = Manager.Serialize(info ?? new AuthenticationModel { Method = (int)AuthenticationMethods.Email, Platform = (int)Manager.GetPlatform() }),
             };
 
             Manager.SendWebOp(op, (bool success, string response) => {

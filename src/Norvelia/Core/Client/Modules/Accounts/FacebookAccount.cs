@@ -76,11 +76,11 @@ namespace Norvelia.Core.Client.Modules.Accounts {
         }
 
         /// <summary>
-        /// The info argument is not used; the request names the Facebook method on this platform.
+        /// Without info, the request names the Facebook method on this platform.
         /// </summary>
         public void Unbind(AuthenticationModel info, Action<AuthenticationResponseModel> responseHandler) {
             var op = NewOp("User_Unbind", true);
-            op.Data = Manager.Serialize(new AuthenticationModel { Method = (int)AuthenticationMethods.Facebook, Platform = (int)Manager.GetPlatform() });
+            op.Data = Manager.Serialize(info ?? new AuthenticationModel { Method = (int)AuthenticationMethods.Facebook, Platform = (int)Manager.GetPlatform() });
 
             Manager.SendWebOp(op, (bool success, string response) => {
                 if (!success) {
