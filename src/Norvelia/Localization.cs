@@ -118,47 +118,52 @@ namespace Norvelia
                         LanguageId = (int)language
                     })
                 };
+                // Without a handler the strings are still applied and cached.
+                responseHandler = responseHandler ?? delegate { };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    if (!success)
+                    if (responseHandler != null)
                     {
-                        responseHandler?.Invoke(false);
-                    }
-                    else
-                    {
-                        // Process the data for client to use
-                        var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
-                        // The new table is live and OnLanguageLoaded has fired before the
-                        // save; a failed save still reports false even though the language
-                        // switched.
-                        loadedStrings = new Dictionary<int, string>();
-                        foreach (var str in data.Strings)
+                        if (!success)
                         {
-                            loadedStrings.Add(str.Id, str.String);
+                            responseHandler(false);
                         }
-
-                        // Store reference to the current language
-                        CurrentLanguage = language;
-
-                        // Notify the system that a new language has been loaded
-                        if (OnLanguageLoaded != null)
+                        else
                         {
-                            OnLanguageLoaded();
+                            // Process the data for client to use
+                            var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
+                            // The new table is live and OnLanguageLoaded has fired before the
+                            // save; a failed save still reports false even though the language
+                            // switched.
+                            loadedStrings = new Dictionary<int, string>();
+                            foreach (var str in data.Strings)
+                            {
+                                loadedStrings.Add(str.Id, str.String);
+                            }
+
+                            // Store reference to the current language
+                            CurrentLanguage = language;
+
+                            // Notify the system that a new language has been loaded
+                            if (OnLanguageLoaded != null)
+                            {
+                                OnLanguageLoaded();
+                            }
+
+                            // Save to disc for client to load next session
+                            Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool success2)
+                            {
+                                if (!success2)
+                                {
+                                    Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
+                                    responseHandler(false);
+                                }
+                                else
+                                {
+                                    responseHandler(true);
+                                }
+                            });
                         }
-
-                        // Save to disc for client to load next session
-                        Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool success2)
-                        {
-                            if (!success2)
-                            {
-                                Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
-                                responseHandler?.Invoke(false);
-                            }
-                            else
-                            {
-                                responseHandler?.Invoke(true);
-                            }
-                        });
                     }
                 });
             }
@@ -201,37 +206,42 @@ namespace Norvelia
                     OrganizationId = Core.Client.Modules.Manager.Settings.OrganizationId,
                     Data = Core.Client.Modules.Manager.Settings.ApplicationId
                 };
+                // Without a handler the language list is still stored and cached.
+                responseHandler = responseHandler ?? delegate { };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    if (!success)
+                    if (responseHandler != null)
                     {
-                        responseHandler?.Invoke(false);
-                    }
-                    else
-                    {
-                        // Process the data for client to use
-                        var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
-                        // The list is rebuilt from scratch on each download; a duplicate Id
-                        // makes Add throw.
-                        LanguageInfo = new Dictionary<Languages, LanguageModel>();
-                        foreach (var i in data)
+                        if (!success)
                         {
-                            LanguageInfo.Add((Languages)i.Id, i);
+                            responseHandler(false);
                         }
-
-                        // Save to disc for client to load next session
-                        Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool success2)
+                        else
                         {
-                            if (!success2)
+                            // Process the data for client to use
+                            var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
+                            // The list is rebuilt from scratch on each download; a duplicate Id
+                            // makes Add throw.
+                            LanguageInfo = new Dictionary<Languages, LanguageModel>();
+                            foreach (var i in data)
                             {
-                                Debug.LogErrorFormat("Failed to save local copy for language info.");
-                                responseHandler?.Invoke(false);
+                                LanguageInfo.Add((Languages)i.Id, i);
                             }
-                            else
+
+                            // Save to disc for client to load next session
+                            Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool success2)
                             {
-                                responseHandler?.Invoke(true);
-                            }
-                        });
+                                if (!success2)
+                                {
+                                    Debug.LogErrorFormat("Failed to save local copy for language info.");
+                                    responseHandler(false);
+                                }
+                                else
+                                {
+                                    responseHandler(true);
+                                }
+                            });
+                        }
                     }
                 });
             }

@@ -333,18 +333,22 @@ namespace Norvelia.Core.Client.Modules.Data
                 Data = Manager.Serialize(defaults)
             };
 
+            // Without a handler the cache is still refreshed.
+            responseHandler = responseHandler ?? delegate { };
             Manager.SendWebOp(packet, (success, response) =>
             {
-                if (success == false)
+                if (responseHandler != null)
                 {
-                    responseHandler?.Invoke(defaults);
-                }
-                else
-                {
-                    // The cache is updated with or without a handler. A failed call leaves the old
-                    // cache in place.
-                    CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
-                    responseHandler?.Invoke(CachedVersions);
+                    if (success == false)
+                    {
+                        responseHandler(defaults);
+                    }
+                    else
+                    {
+                        // A failed call leaves the old cache in place.
+                        CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
+                        responseHandler(CachedVersions);
+                    }
                 }
             });
         }
