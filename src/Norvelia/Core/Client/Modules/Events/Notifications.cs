@@ -83,6 +83,7 @@ namespace Norvelia.Core.Client.Modules.Events
         /// in the prefs, so a new run does not reuse ids still pending from an earlier one.
         /// </summary>
         private static int counter;
+        private const string LastIdKey = "Norvelia.Notifications.LastId";
 
         /// <summary>
         /// Alerts the user immediately to a local notification.
@@ -96,7 +97,7 @@ namespace Norvelia.Core.Client.Modules.Events
         public int PostLocalNotification(string title, string text, Dictionary<string, string> data, string profile, int badgeId)
         {
             counter++;
-            UnityEngine.PlayerPrefs.SetInt("Norvelia.Notifications.LastId", counter);
+            UnityEngine.PlayerPrefs.SetInt(LastIdKey, counter);
             UTNotifications.Manager.Instance.PostLocalNotification(title, text, counter, data, profile, badgeId);
             return counter;
         }
@@ -114,7 +115,7 @@ namespace Norvelia.Core.Client.Modules.Events
         public int ScheduleLocalNotification(DateTime when, string title, string text, Dictionary<string, string> data = null, string profile = "", int badgeId = 0)
         {
             counter++;
-            UnityEngine.PlayerPrefs.SetInt("Norvelia.Notifications.LastId", counter);
+            UnityEngine.PlayerPrefs.SetInt(LastIdKey, counter);
             UTNotifications.Manager.Instance.ScheduleNotification(when, title, text, counter, data, profile, badgeId);
             return counter;
         }
@@ -168,7 +169,7 @@ namespace Norvelia.Core.Client.Modules.Events
             // null and the next line throws.
             cachedSettings = UnityEngine.Resources.Load(string.Format("{0}{1}", "Settings/", nameof(Events)), typeof(EventsSettings)) as EventsSettings;
 
-            counter = UnityEngine.PlayerPrefs.GetInt("Norvelia.Notifications.LastId", 0);
+            counter = UnityEngine.PlayerPrefs.GetInt(LastIdKey, 0);
             // Initialize must be called before CancelAllNotifications.
             UTNotifications.Manager.Instance.Initialize(cachedSettings.CacheAllNotifications, 1, true);
 
