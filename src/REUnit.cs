@@ -265,7 +265,7 @@ public class REUnit : REObject
         return nearest;
     }
     /// <summary>
-    /// With a range, the search starts from the squared range instead of the first unit. It returns
+    /// With a range, the search starts from the squared range instead of no limit. It returns
     /// null if no unit is within it. For example, WithinRange 3 gives a limit of 9, so a unit at
     /// distance 3 is accepted and one at 3.1 is not.
     /// </summary>
