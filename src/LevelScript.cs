@@ -21,18 +21,18 @@ public class LevelScript : MonoBehaviour
         CritterEscape.SleepDistance = 2700f;
         CritterEscape.TimeLevelStarted = Time.time;
         CritterEscape.TimeLevelEnded = 0f;
-        Transform tGHr = Object.Instantiate(ResourceManager.GetPrefab(Player.CurrentChapter == 6 ? "PlayerGH" : "Player")).transform;
-        Player.Object = tGHr.GetComponent<CEPlayer>();
-        Transform tGH = GameObject.FindGameObjectWithTag("StartPoint").transform;
+        Transform playerTransform = Object.Instantiate(ResourceManager.GetPrefab(Player.CurrentChapter == 6 ? "PlayerGH" : "Player")).transform;
+        Player.Object = playerTransform.GetComponent<CEPlayer>();
+        Transform startPoint = GameObject.FindGameObjectWithTag("StartPoint").transform;
         // The player spawns one unit above the start point.
-        tGHr.position = tGH.position + Vector3.up;
-        tGHr.rotation = tGH.rotation;
-        CameraController cameraActiveController = Camera.main.gameObject.GetComponent<CameraController>();
-        if (cameraActiveController == null)
+        playerTransform.position = startPoint.position + Vector3.up;
+        playerTransform.rotation = startPoint.rotation;
+        CameraController cameraController = Camera.main.gameObject.GetComponent<CameraController>();
+        if (cameraController == null)
         {
-            cameraActiveController = Camera.main.gameObject.AddComponent<CameraController>();
+            cameraController = Camera.main.gameObject.AddComponent<CameraController>();
         }
-        cameraActiveController.SetTarget(tGHr, true);
+        cameraController.SetTarget(playerTransform, true);
         if (Player.CurrentChapter == 0 && CritterEscape.CurrentPrologueLevel == 1)
         {
             // Show the control scheme selection window if this is the first chapter and the first level
