@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Log lines here say Level118, not Level87, so search the console by that text.
+/// Per-level hooks; each of the four events writes one line to the Unity console.
 /// </summary>
 public class Level87 : MonoBehaviour
 {
