@@ -6,7 +6,6 @@ namespace Norvelia {
 
 	using Norvelia.Core.Shared.Models;
 	using Norvelia.Core.Shared.Models.Client;
-	using Modules = Norvelia.Core.Client.Modules.Manager;
 	using Client = Norvelia.Core.Client.Modules;
 
 	public static class Manager {
@@ -58,7 +57,7 @@ namespace Norvelia {
 			}
 
 			//Attempt to initialize the SDK. Runs asynchronous sequence of tasks.
-			Modules.Init(readyHandler, requiresUpdateHandler);
+			Client.Manager.Init(readyHandler, requiresUpdateHandler);
 		}
 
 		/// <summary>
@@ -68,11 +67,11 @@ namespace Norvelia {
 		public static void Connect() {
 			// Before initialization there is no instance, so Connect does nothing and gives no
 			// error.
-			if (Modules.instance == null) {
+			if (Client.Manager.instance == null) {
 				return;
 			}
 
-			Modules.instance.Connect();
+			Client.Manager.instance.Connect();
 		}
 
 		/// <summary>
@@ -80,11 +79,11 @@ namespace Norvelia {
 		/// </summary>
 		public static void Disconnect() {
 			// Does nothing and gives no error when no instance exists.
-			if (Modules.instance == null) {
+			if (Client.Manager.instance == null) {
 				return;
 			}
 
-			Modules.instance.Disconnect();
+			Client.Manager.instance.Disconnect();
 		}
 
 		/// <summary>
@@ -94,12 +93,12 @@ namespace Norvelia {
 		public static void Shutdown(Action completionHandler = null) {
 			// The completion handler still runs when there is nothing to shut down, so callers can
 			// always rely on it.
-			if (Modules.instance == null) {
+			if (Client.Manager.instance == null) {
 				completionHandler?.Invoke();
 				return;
 			}
 
-			Modules.instance.Shutdown(completionHandler);
+			Client.Manager.instance.Shutdown(completionHandler);
 		}
 
 		/// <summary>
@@ -171,14 +170,14 @@ namespace Norvelia {
 		/// Returns true when the system is fully initialized. Includes connection to Account, Analytic and Asset services.
 		/// </summary>
 		public static bool Initialized {
-			get { return Modules.initialized; }
+			get { return Client.Manager.initialized; }
 		}
 
 		/// <summary>
 		/// Returns true when the system is online and available for use.
 		/// </summary>
 		public static bool Online {
-			get { return Modules.online; }
+			get { return Client.Manager.online; }
 		}
 
 		/// <summary>
@@ -194,7 +193,7 @@ namespace Norvelia {
 				if (!Online) {
 					return false;
 				}
-				return Modules.activeSession != null;
+				return Client.Manager.activeSession != null;
 			}
 		}
 
@@ -204,17 +203,17 @@ namespace Norvelia {
 		public static bool Connected {
 			get {
 				// Returns false instead of throwing when no instance or client exists yet.
-				if (Modules.instance == null) {
+				if (Client.Manager.instance == null) {
 					return false;
 				}
 
-				if (Modules.instance.client == null) {
+				if (Client.Manager.instance.client == null) {
 					return false;
 				}
 
 				// The client socket and the module's own connected flag can disagree, and both
 				// must be true.
-				return Modules.instance.client.isConnected && Modules.connected;
+				return Client.Manager.instance.client.isConnected && Client.Manager.connected;
 			}
 		}
 
@@ -232,7 +231,7 @@ namespace Norvelia {
 				Debug.LogFormat("GetSession failed because Manager is not online.");
 				return null;
 			}
-			return Modules.activeSession;
+			return Client.Manager.activeSession;
 		}
 
 		#region Events
@@ -281,7 +280,7 @@ namespace Norvelia {
 
 		/// <summary>
 		///  Retrieves a list of the required modules based on the type that are available to use, only one module of each type is available at one time
-		/// <param name="type">See <see cref="Modules"/> for supported list of modules</param>
+		/// <param name="type">See <see cref="Client.Modules"/> for supported list of modules</param>
 		/// <returns>List of modules that <see cref="IModule"/></returns>
 		/// </summary>
 		public static List<Client.IModule> GetModules(Client.Modules type) {
