@@ -694,9 +694,9 @@ namespace Norvelia
                 List<IModule> modules = new List<IModule>();
                 // One module is made for each enum value in declaration order, Local then Cloud,
                 // and this sets the order the modules respond in.
-                foreach (DataTypes module in Enum.GetValues(typeof(DataTypes)))
+                foreach (DataTypes type in Enum.GetValues(typeof(DataTypes)))
                 {
-                    switch (module)
+                    switch (type)
                     {
                         case DataTypes.Local:
                             modules.Add(new Core.Client.Modules.Data.LocalData());

@@ -173,9 +173,9 @@ namespace Norvelia
                 List<IModule> modules = new List<IModule>();
                 // Notification is 0, the only value, so this loop makes exactly one Notifications
                 // module.
-                foreach (EventTypes module in Enum.GetValues(typeof(EventTypes)))
+                foreach (EventTypes type in Enum.GetValues(typeof(EventTypes)))
                 {
-                    switch (module)
+                    switch (type)
                     {
                         case EventTypes.Notification:
                             modules.Add(new Core.Client.Modules.Events.Notifications());

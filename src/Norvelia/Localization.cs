@@ -151,9 +151,9 @@ namespace Norvelia
                             }
 
                             // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool success2)
+                            Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool saved)
                             {
-                                if (!success2)
+                                if (!saved)
                                 {
                                     Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
                                     responseHandler(false);
@@ -223,15 +223,15 @@ namespace Norvelia
                             // The list is rebuilt from scratch on each download; a duplicate Id
                             // makes Add throw.
                             LanguageInfo = new Dictionary<Languages, LanguageModel>();
-                            foreach (var i in data)
+                            foreach (var info in data)
                             {
-                                LanguageInfo.Add((Languages)i.Id, i);
+                                LanguageInfo.Add((Languages)info.Id, info);
                             }
 
                             // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool success2)
+                            Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool saved)
                             {
-                                if (!success2)
+                                if (!saved)
                                 {
                                     Debug.LogErrorFormat("Failed to save local copy for language info.");
                                     responseHandler(false);
@@ -290,9 +290,9 @@ namespace Norvelia
                     if (data != null)
                     {
                         LanguageInfo = new Dictionary<Languages, LanguageModel>();
-                        foreach (var i in data)
+                        foreach (var info in data)
                         {
-                            LanguageInfo.Add((Languages)i.Id, i);
+                            LanguageInfo.Add((Languages)info.Id, info);
                         }
 
                         GetLanguageInfo(language, responseHandler, false);
