@@ -163,7 +163,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
             Manager.SendWebOp(op, (success, response) =>
             {
-                var rs = new AuthenticationResponseModel
+                var resp = new AuthenticationResponseModel
                 {
                     Method = AuthenticationMethods.Custom,
                 };
@@ -175,23 +175,23 @@ namespace Norvelia.Core.Client.Modules.Accounts
                     // A "417" in the error text means the identifier is already bound; any other
                     // failure is reported as a server error.
                     if (response.Contains("417"))
-                        rs.Status = ResponseTypes.FAILED_BINDING_EXISTS;
+                        resp.Status = ResponseTypes.FAILED_BINDING_EXISTS;
                     else
-                        rs.Status = ResponseTypes.FAILED_SERVER_ERROR;
+                        resp.Status = ResponseTypes.FAILED_SERVER_ERROR;
 
                     if (responseHandler != null)
-                        responseHandler(rs);
+                        responseHandler(resp);
                     return;
                 }
 
-                rs.Status = ResponseTypes.SUCCESS;
+                resp.Status = ResponseTypes.SUCCESS;
 
                 // The local binding list is updated only after the server confirms; adding the
                 // same method twice leaves a duplicate entry.
                 Manager.activeSession.Bindings.Add((int)AuthenticationMethods.Custom);
 
                 if (responseHandler != null)
-                    responseHandler(rs);
+                    responseHandler(resp);
             });
         }
 
@@ -221,11 +221,6 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
             Manager.SendWebOp(op, (success, response) =>
             {
-                var resp = new AuthenticationResponseModel
-                {
-                    Method = AuthenticationMethods.Custom,
-                };
-
                 if (!success)
                 {
                     Debug.LogErrorFormat("Failed to unbind account. Error [{0}]", response);

@@ -196,7 +196,7 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
             Manager.SendWebOp(op, (success, response) =>
             {
-                var rs = new AuthenticationResponseModel
+                var resp = new AuthenticationResponseModel
                 {
                     Method = AuthenticationMethods.Device,
                 };
@@ -208,22 +208,22 @@ namespace Norvelia.Core.Client.Modules.Accounts
                     // A "417" means this device identifier is already bound to an account; other
                     // failures are reported as server errors.
                     if (response.Contains("417"))
-                        rs.Status = ResponseTypes.FAILED_BINDING_EXISTS;
+                        resp.Status = ResponseTypes.FAILED_BINDING_EXISTS;
                     else
-                        rs.Status = ResponseTypes.FAILED_SERVER_ERROR;
+                        resp.Status = ResponseTypes.FAILED_SERVER_ERROR;
 
                     if (responseHandler != null)
-                        responseHandler(rs);
+                        responseHandler(resp);
                     return;
                 }
 
-                rs.Status = ResponseTypes.SUCCESS;
+                resp.Status = ResponseTypes.SUCCESS;
 
                 // Records the binding locally only after the server accepts it.
                 Manager.activeSession.Bindings.Add((int)AuthenticationMethods.Device);
 
                 if (responseHandler != null)
-                    responseHandler(rs);
+                    responseHandler(resp);
             });
         }
 
@@ -253,11 +253,6 @@ namespace Norvelia.Core.Client.Modules.Accounts
 
             Manager.SendWebOp(op, (success, response) =>
             {
-                var resp = new AuthenticationResponseModel
-                {
-                    Method = AuthenticationMethods.Device,
-                };
-
                 if (!success)
                 {
                     Debug.LogErrorFormat("Failed to unbind account. Error [{0}]", response);

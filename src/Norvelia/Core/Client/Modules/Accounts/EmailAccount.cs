@@ -162,8 +162,6 @@ namespace Norvelia.Core.Client.Modules.Accounts {
             };
 
             Manager.SendWebOp(op, (bool success, string response) => {
-                var retVal = new AuthenticationResponseModel();
-                retVal.Method = AuthenticationMethods.Email;
                 if (!success) {
                     UnityEngine.Debug.LogErrorFormat("Failed to unbind account. Error [{0}]", response);
                     if (responseHandler != null) {
