@@ -172,7 +172,7 @@ namespace Norvelia
 			{
 				var results = new List<IModule>();
 				// The path resolves to "Settings/Analytics" under a Resources folder.
-				AnalyticsSettings settings = Resources.Load(string.Format("{0}Analytics", "Settings/"), typeof(AnalyticsSettings)) as AnalyticsSettings;
+				AnalyticsSettings settings = Resources.Load(string.Format("{0}Analytics", Norvelia.Core.Client.Modules.Manager.ResourcePath), typeof(AnalyticsSettings)) as AnalyticsSettings;
 
 				// Without the settings asset the list is empty, so every analytics call does
 				// nothing instead of failing.

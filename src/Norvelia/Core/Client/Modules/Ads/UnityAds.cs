@@ -56,7 +56,7 @@ namespace Norvelia.Core.Client.Modules.Ads {
         public void OnLoad() {
             // Loads the asset at "Settings/Ads"; if it is missing, the cast yields null and
             // setting the timeout throws.
-            cachedSettings = (AdsSettings)Resources.Load(string.Format("{0}Ads", "Settings/"), typeof(AdsSettings));
+            cachedSettings = (AdsSettings)Resources.Load(string.Format("{0}Ads", Manager.ResourcePath), typeof(AdsSettings));
             SetTimeout(cachedSettings.LoadTimeOut);
         }
 

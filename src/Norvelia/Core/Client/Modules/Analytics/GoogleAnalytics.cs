@@ -69,7 +69,7 @@ namespace Norvelia.Core.Client.Modules.Analytics {
         }
 
         public void OnLoad() {
-            cachedSettings = (AnalyticsSettings)Resources.Load(string.Format("{0}Analytics", "Settings/"), typeof(AnalyticsSettings));
+            cachedSettings = (AnalyticsSettings)Resources.Load(string.Format("{0}Analytics", Manager.ResourcePath), typeof(AnalyticsSettings));
 
             // Needs the "Settings/Analytics" asset and the manager settings to be available before
             // this module loads.

@@ -57,7 +57,7 @@ namespace Norvelia.Core.Client.Modules.Analytics {
 
         public void OnLoad() {
             // The settings are cached here but are not used by this module's calls.
-            cachedSettings = (AnalyticsSettings)Resources.Load(string.Format("{0}Analytics", "Settings/"), typeof(AnalyticsSettings));
+            cachedSettings = (AnalyticsSettings)Resources.Load(string.Format("{0}Analytics", Manager.ResourcePath), typeof(AnalyticsSettings));
         }
 
         public void OnUnload() {

@@ -167,7 +167,7 @@ namespace Norvelia.Core.Client.Modules.Events
         {
             // Loads the asset at Resources "Settings/Events". If it is missing, cachedSettings is
             // null and the next line throws.
-            cachedSettings = UnityEngine.Resources.Load(string.Format("{0}{1}", "Settings/", nameof(Events)), typeof(EventsSettings)) as EventsSettings;
+            cachedSettings = UnityEngine.Resources.Load(string.Format("{0}{1}", Manager.ResourcePath, nameof(Events)), typeof(EventsSettings)) as EventsSettings;
 
             counter = UnityEngine.PlayerPrefs.GetInt(LastIdKey, 0);
             // Initialize must be called before CancelAllNotifications.
