@@ -57,7 +57,7 @@ namespace Norvelia.Core.Client.Modules
 		/// <summary>
 		/// Equatorial Earth radius in kilometres, used by the haversine distance.
 		/// </summary>
-		private double _eQuatorialEarthRadius = 6378.1370D; 
+		private double _equatorialEarthRadius = 6378.1370D; 
 		private double _d2r = (Math.PI / 180D);
 
 		public JsonTCPClient< SocketOpModel > client;
@@ -253,10 +253,10 @@ namespace Norvelia.Core.Client.Modules
 
 			connecting = true;
 
-			// The host string must be "name:port"; a value without a colon fails at host[1].
-			string[] host = GetTCPServerHost().Split( ':' );
+			// The host string must be "name:port"; a value without a colon fails at hostAndPort[1].
+			string[] hostAndPort = GetTCPServerHost().Split( ':' );
 
-			Debug.LogFormat( "Connecting to server [{0}]", host[ 0 ] );
+			Debug.LogFormat( "Connecting to server [{0}]", hostAndPort[ 0 ] );
 
 			client = new JsonTCPClient< SocketOpModel >();
 			client.OnConnected += OnConnected;
@@ -266,7 +266,7 @@ namespace Norvelia.Core.Client.Modules
 
 			// connected stays false until the server sends a Connected op, not when the socket
 			// opens.
-			client.Connect( host[ 0 ], Convert.ToInt32( host[ 1 ] ) );
+			client.Connect( hostAndPort[ 0 ], Convert.ToInt32( hostAndPort[ 1 ] ) );
 		}
 
 		public void Disconnect()
@@ -829,9 +829,8 @@ namespace Norvelia.Core.Client.Modules
 			// Central angle in radians; multiplied by the radius it gives kilometres, so 0.01 rad
 			// is about 63.78 km.
 			double c = 2D * Math.Atan2( Math.Sqrt( a ), Math.Sqrt( 1D - a ) );
-			double d = _eQuatorialEarthRadius * c;
 			
-			return d;
+			return _equatorialEarthRadius * c;
 		}
 	}
 }
