@@ -46,8 +46,8 @@ namespace Norvelia.Core.Client.TCP {
     /// </summary>
     protected virtual void ParseMessage(byte[] msg) {
       try {
-        T desMsg = Modules.Manager.Deserialize<T>(System.Text.Encoding.UTF8.GetString(msg));
-        _onMessageRecieved(desMsg);
+        T message = Modules.Manager.Deserialize<T>(System.Text.Encoding.UTF8.GetString(msg));
+        _onMessageRecieved(message);
       }
       catch (Exception e) {
         OnError(e);

@@ -93,9 +93,9 @@ namespace Norvelia.Core.Client.Utilities {
         if (_singleton == null) {
           if (Modules.Manager.instance == null) {
             // we create a ThreadedDelegate GameObject and attach this script on its own if the ThreadedDelegate does not exist in scene
-            GameObject obj = new GameObject("Threader");
-            DontDestroyOnLoad(obj);
-            _singleton = obj.AddComponent<ThreadedDelegate>();
+            GameObject threader = new GameObject("Threader");
+            DontDestroyOnLoad(threader);
+            _singleton = threader.AddComponent<ThreadedDelegate>();
           }
           // we ensure that the ThreadedDelegate is attached to the Manager always
           else {

@@ -31,11 +31,11 @@ namespace Norvelia.Core.Client.Modules.Data
 
             // The file name is built from the container, user and application ids concatenated, so
             // each combination maps to its own file.
-            var usersalt = $"{container}{userId}{applicationId}";
+            var fileKey = $"{container}{userId}{applicationId}";
             var filepath = string.Format(
                 "{0}/{1}.{2}",
                 UnityEngine.Application.persistentDataPath,
-                Guard.ObfuscateStringAlpha(usersalt, usersalt.Length),
+                Guard.ObfuscateStringAlpha(fileKey, fileKey.Length),
                 "kiz");
 
             if (File.Exists(filepath))
@@ -78,11 +78,11 @@ namespace Norvelia.Core.Client.Modules.Data
         public void SaveContainer<T>(string container, T data, Action<string, bool> responseHandler) where T : class
         {
             var result = false;
-            var usersalt = $"{container}{Utils.LocalUserId}{Manager.Settings.ApplicationId}";
+            var fileKey = $"{container}{Utils.LocalUserId}{Manager.Settings.ApplicationId}";
             var filepath = string.Format(
                 "{0}/{1}.{2}",
                 UnityEngine.Application.persistentDataPath,
-                Guard.ObfuscateStringAlpha(usersalt, usersalt.Length),
+                Guard.ObfuscateStringAlpha(fileKey, fileKey.Length),
                 "kiz");
 
             try
@@ -108,11 +108,11 @@ namespace Norvelia.Core.Client.Modules.Data
         {
             // Deleting a file that does not exist counts as success.
             var result = true;
-            var usersalt = $"{container}{Utils.LocalUserId}{Manager.Settings.ApplicationId}";
+            var fileKey = $"{container}{Utils.LocalUserId}{Manager.Settings.ApplicationId}";
             var filepath = string.Format(
                 "{0}/{1}.{2}",
                 UnityEngine.Application.persistentDataPath,
-                Guard.ObfuscateStringAlpha(usersalt, usersalt.Length),
+                Guard.ObfuscateStringAlpha(fileKey, fileKey.Length),
                 "kiz");
 
             if (File.Exists(filepath))
