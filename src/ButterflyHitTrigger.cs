@@ -42,7 +42,7 @@ public class ButterflyHitTrigger : MonoBehaviour
         // counting the kill twice.
         if(Owner != null)
         {
-            GameObject NewDeathParticle = (GameObject)Instantiate(DeathParticle);
+            GameObject NewDeathParticle = Instantiate(DeathParticle);
             // In Mighty Muck the effect appears at the butterfly; otherwise it appears where the
             // hand touched.
             if(Player.Object.MightyMuckActive)
@@ -50,7 +50,7 @@ public class ButterflyHitTrigger : MonoBehaviour
                 NewDeathParticle.transform.position = Owner.transform.position;
 
                 //Release poof if Mighty Muck
-                GameObject newBullet = (GameObject)Instantiate(ResourceManager.GetPrefab("Poof"));
+                GameObject newBullet = Instantiate(ResourceManager.GetPrefab("Poof"));
                 newBullet.transform.position = Owner.transform.position;
             }
             else

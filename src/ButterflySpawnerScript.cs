@@ -88,7 +88,7 @@ public class ButterflySpawnerScript : REActor
             // The integer range gives whole-degree yaw from 0 to 359.
             Vector3 NewRot = new Vector3(0, Random.Range(0, 360), 0);
 
-            GameObject Butterfly = (GameObject)Instantiate(SpawnPrefab, NewPos, CachedTransform.rotation);
+            GameObject Butterfly = Instantiate(SpawnPrefab, NewPos, CachedTransform.rotation);
             Butterfly.transform.localEulerAngles = NewRot;
             ActiveButterflies.Add(Butterfly.transform);
         }

@@ -444,7 +444,7 @@ public class CEPlayer : CECharacter
 		
 		WasSliced = true;
 		
-		GameObject zap = (GameObject)Instantiate(pZap);
+		GameObject zap = Instantiate(pZap);
 		zap.transform.position = ZapBone.position;
 		zap.transform.rotation = ZapBone.rotation;
 		zap.transform.parent = ZapBone;
@@ -483,7 +483,7 @@ public class CEPlayer : CECharacter
 		DisableRenderers(HelmetRenderers);
 		DisableRenderers(CachedHulkRenderers);
 		
-		GameObject g = (GameObject)Instantiate(CritterSplatPrefab);
+		GameObject g = Instantiate(CritterSplatPrefab);
 		g.transform.position = CachedTransform.position + new Vector3(0,0.3f,0);
 		g.transform.parent = CachedTransform;
 		
@@ -521,7 +521,7 @@ public class CEPlayer : CECharacter
 		
 		if(GaseousParticle == null)
 		{
-			GaseousParticle = (GameObject)Instantiate(pGaseous);
+			GaseousParticle = Instantiate(pGaseous);
 			GaseousParticle.transform.position = CachedTransform.position;
             GaseousParticle.transform.parent = CachedTransform;
 		}
@@ -542,7 +542,7 @@ public class CEPlayer : CECharacter
 		
 		if(GaseousParticle == null)
 		{
-			GaseousParticle = (GameObject)Instantiate(pGaseous);
+			GaseousParticle = Instantiate(pGaseous);
 			GaseousParticle.transform.position = CachedTransform.position + new Vector3(0,4,0);
 			GaseousParticle.transform.parent = CachedTransform;
 		}
@@ -1022,7 +1022,7 @@ public class CEPlayer : CECharacter
 		
 		// Spawn footprints on larger screens
 		if(Screen.width >= 960 && StealthPrints == null) {
-			StealthPrints = (GameObject)Instantiate(ResourceManager.GetPrefab("StealthFootprints"));
+			StealthPrints = Instantiate(ResourceManager.GetPrefab("StealthFootprints"));
 			StealthPrints.GetComponent<StealthFootprints>().Owner = this.gameObject;
 		}
 		
@@ -1036,7 +1036,7 @@ public class CEPlayer : CECharacter
 		AddPoofEffect();
 		ActivateGhostTimer();
 		if(StealthPrints == null) {
-			StealthPrints = (GameObject)Instantiate(ResourceManager.GetPrefab("StealthFootprints"));
+			StealthPrints = Instantiate(ResourceManager.GetPrefab("StealthFootprints"));
 			StealthPrints.GetComponent<StealthFootprints>().Owner = this.gameObject;
 		}
 		
@@ -1486,7 +1486,7 @@ public class CEPlayer : CECharacter
 	public void HulkAttack(Transform target)
 	{
 		
-		GameObject hitPrefab = (GameObject)Instantiate(pHulkHit, target.position + (Vector3.up * target.GetComponent<Collider>().bounds.size.y), Quaternion.identity);
+		GameObject hitPrefab = Instantiate(pHulkHit, target.position + (Vector3.up * target.GetComponent<Collider>().bounds.size.y), Quaternion.identity);
 		
 		hitPrefab.transform.parent = target.transform;
 	}
@@ -1749,7 +1749,7 @@ public class CEPlayer : CECharacter
 	
 	void AddPoofEffect()
 	{
-		GameObject poof = (GameObject)Instantiate(ResourceManager.GetPrefab("Poof"));
+		GameObject poof = Instantiate(ResourceManager.GetPrefab("Poof"));
 
 		// The poof is placed 2 units toward the camera so it is drawn in front of the critter.
 		Vector3 poofPosition = (Camera.main.transform.position - CachedTransform.position).normalized;
@@ -1760,7 +1760,7 @@ public class CEPlayer : CECharacter
 	
 	void AddTransformEffect()
 	{
-		GameObject poof = (GameObject)Instantiate(ResourceManager.GetPrefab("Poof"));
+		GameObject poof = Instantiate(ResourceManager.GetPrefab("Poof"));
 		poof.transform.position = CachedTransform.position;
 		poof.transform.parent = CachedTransform;
 	}

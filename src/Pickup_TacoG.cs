@@ -158,7 +158,7 @@ public class Pickup_TacoG : REActor
 
     void AddPoofEffect()
     {
-        GameObject effect = Object.Instantiate(this.poof) as GameObject;
+        GameObject effect = Object.Instantiate(this.poof);
         // Spawns the poof 2 units from the pickup toward the camera, so it draws in front of the
         // mesh.
         Vector3 facingVector = (Camera.main.transform.position - this.CachedTransform.position).normalized;

@@ -57,7 +57,7 @@ public class ProTaco : CEPickup {
 
 	void AddPoofEffect() {
 		// The poof is parented to this pickup's parent, so it outlives the pickup.
-		GameObject poof = (GameObject)GameObject.Instantiate(ResourceManager.GetPrefab("Poof"));
+		GameObject poof = GameObject.Instantiate(ResourceManager.GetPrefab("Poof"));
 		Vector3 offset = (Camera.main.transform.position - CachedTransform.position).normalized;
 		poof.transform.position = CachedTransform.position + (offset * 2.0f);
 		poof.transform.parent = CachedTransform.parent;

@@ -53,7 +53,7 @@ public class TrailMarkerScript : CEPickup
     {
         // Gameplay is stopped before the animation so nothing else can act during the hold-up.
         CritterEscape.GameplayActive = false;
-        GameObject particle = GameObject.Instantiate(this.GrabParticle) as GameObject;
+        GameObject particle = GameObject.Instantiate(this.GrabParticle);
         Vector3 facingVector = (Camera.main.transform.position - this.HoldUpTarget.position).normalized;
         particle.transform.position = this.HoldUpTarget.position + (facingVector * 2.0f);
         // Parented to the hold target so the particle follows it during the animation.
