@@ -14,8 +14,7 @@ public class KZ_Camera_Facing : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var look2 = Camera.main.transform.position - transform.position;
-        var look22 = Quaternion.LookRotation(look2, Vector3.up);
-        transform.rotation = look22;
+        var toCamera = Camera.main.transform.position - transform.position;
+        transform.rotation = Quaternion.LookRotation(toCamera, Vector3.up);
     }
 }
