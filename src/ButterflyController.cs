@@ -141,7 +141,7 @@ public class ButterflyController : MonoBehaviour
     //------------------------------------------------------------------------
     private Transform GetNearestFlowerPatch()
     {
-        float Dist = 100000000000000.0f;
+        float BestDistSquared = 100000000000000.0f;
         Transform BestTransform = null;
 
         foreach(GameObject FlowerPatch in GameObject.FindGameObjectsWithTag("FlowerPatch"))
@@ -150,14 +150,14 @@ public class ButterflyController : MonoBehaviour
             if (BestTransform == null)
             {
                 BestTransform = patchTransform;
-                Dist = (CachedTransform.position - patchTransform.position).sqrMagnitude;
+                BestDistSquared = (CachedTransform.position - patchTransform.position).sqrMagnitude;
             }
             else
             {
                 float DistSquared = (CachedTransform.position - patchTransform.position).sqrMagnitude;
-                if (DistSquared < Dist)
+                if (DistSquared < BestDistSquared)
                 {
-                    Dist = DistSquared;
+                    BestDistSquared = DistSquared;
                     BestTransform = patchTransform;
                 }
             }

@@ -50,8 +50,8 @@ public class ButterflyHitTrigger : MonoBehaviour
                 NewDeathParticle.transform.position = Owner.transform.position;
 
                 //Release poof if Mighty Muck
-                GameObject newBullet = Instantiate(ResourceManager.GetPrefab("Poof"));
-                newBullet.transform.position = Owner.transform.position;
+                GameObject poof = Instantiate(ResourceManager.GetPrefab("Poof"));
+                poof.transform.position = Owner.transform.position;
             }
             else
             {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Random = UnityEngine.Random;
 
 using UnityEngine;
-using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Every ActivationDelay seconds, drops destroyed butterflies from its list and spawns one more, up
@@ -60,17 +58,17 @@ public class ButterflySpawnerScript : REActor
 
         // Destroyed butterflies compare equal to null but stay in the list, so they are gathered
         // first and removed afterwards. Removing them while iterating the list would throw.
-        List<Transform> NewldeadList = new List<Transform>();
+        List<Transform> DeadButterflies = new List<Transform>();
 
         foreach (Transform Butterfly in ActiveButterflies)
         {
             if (Butterfly == null)
             {
-                NewldeadList.Add(Butterfly);
+                DeadButterflies.Add(Butterfly);
             }
         }
 
-        foreach (Transform Butterfly in NewldeadList)
+        foreach (Transform Butterfly in DeadButterflies)
         {
             ActiveButterflies.Remove(Butterfly);
         }
