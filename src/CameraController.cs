@@ -160,15 +160,15 @@ public class CameraController : MonoBehaviour
             {
                 Touch touchZero   = Input.GetTouch(0);
                 Touch touchOne    = Input.GetTouch(1);
-                Vector2 prevDist  = (touchZero.position - touchOne.position);
-                // prevDist holds the current finger separation and moveDist the one from the
-                // previous frame.
-                Vector2 moveDist  = (touchZero.position - touchZero.deltaPosition) - (touchOne.position - touchOne.deltaPosition);
+                Vector2 touchDelta  = (touchZero.position - touchOne.position);
+                // touchDelta holds the current finger separation and prevTouchDelta the one from
+                // the previous frame.
+                Vector2 prevTouchDelta  = (touchZero.position - touchZero.deltaPosition) - (touchOne.position - touchOne.deltaPosition);
 
                 // Spreading the fingers makes this positive, so the zoom value drops and the
                 // camera moves closer. Going from 300 px to 310 px gives 6100, which removes about
                 // 0.018 from the zoom outside chapter 6.
-                float tracedChange = (prevDist.sqrMagnitude - moveDist.sqrMagnitude);
+                float tracedChange = (touchDelta.sqrMagnitude - prevTouchDelta.sqrMagnitude);
 
                 if (Player.CurrentChapter == 6)
                 {
@@ -302,20 +302,20 @@ public class CameraController : MonoBehaviour
     private IEnumerator AnimateZoomToCritterLoop(float time, float speed, bool resetRate)
     {
         // Holds the previous zoomSpeed so it can be restored after the wait.
-        float theTime       = zoomSpeed;
+        float prevZoomSpeed = zoomSpeed;
         zoomSpeed           = speed;
         // The offset and zoom are saved before the close-up values overwrite them, then restored
         // when the time is up.
-        Vector3 theOffset   = new Vector3(offset.x, offset.y, offset.z);
-        float theZoom       = Player.CameraZoom;
+        Vector3 prevOffset  = new Vector3(offset.x, offset.y, offset.z);
+        float prevZoom      = Player.CameraZoom;
         offset              = new Vector3(0, 5f, -8f);
         Player.CameraZoom   = 1.7f;
 
         yield return new WaitForSeconds(time);
 
-        offset              = new Vector3(theOffset.x, theOffset.y, theOffset.z);
-        Player.CameraZoom   = theZoom;
-        zoomSpeed           = theTime;
+        offset              = new Vector3(prevOffset.x, prevOffset.y, prevOffset.z);
+        Player.CameraZoom   = prevZoom;
+        zoomSpeed           = prevZoomSpeed;
         AnimatedCamera      = false;
     }
 
