@@ -34,10 +34,10 @@ public class Pickup_CagedCritter : CEPickup {
 
 			CEPlayer player = source.gameObject.GetComponent<CEPlayer> ();
 			if (player != null) {
-				GameObject actor = GameObject.Instantiate (critterPrefab);
+				GameObject critter = GameObject.Instantiate (critterPrefab);
 				// Spawns half a unit above the player's height so the critter does not start
 				// inside the floor.
-				actor.transform.position = new Vector3 (CachedTransform.position.x, player.CachedTransform.position.y + 0.5f, CachedTransform.position.z);
+				critter.transform.position = new Vector3 (CachedTransform.position.x, player.CachedTransform.position.y + 0.5f, CachedTransform.position.z);
 
 				HasActivated = true;
 
@@ -60,12 +60,12 @@ public class Pickup_CagedCritter : CEPickup {
 	}
 
 	public void TurnTowardPoint(Vector3 thePosition) {
-		Vector3 vector = thePosition - CachedCritter.position;
+		Vector3 toPoint = thePosition - CachedCritter.position;
 		// Flattened to the horizontal so the critter only yaws; a zero vector would make
 		// LookRotation invalid.
-		vector.y = 0.0f;
-		if(vector != Vector3.zero) {
-			CachedCritter.rotation = Quaternion.Slerp(CachedCritter.rotation, Quaternion.LookRotation(vector), 18.0f *  Time.deltaTime);
+		toPoint.y = 0.0f;
+		if(toPoint != Vector3.zero) {
+			CachedCritter.rotation = Quaternion.Slerp(CachedCritter.rotation, Quaternion.LookRotation(toPoint), 18.0f *  Time.deltaTime);
 			// Clears pitch and roll that the slerp can introduce.
 			CachedCritter.eulerAngles = new Vector3(0.0f, CachedCritter.eulerAngles.y, 0.0f);
 		}

@@ -53,8 +53,8 @@ public class Pickup_Present : CEPickup {
 			// Crystals come out 0.2 s apart with random launch forces, mostly upward (y 100 to
 			// 200).
 			for(int i = 0; i < 5; i++) {
-				GameObject obj = GameObject.Instantiate(CrystalPrefab, CachedTransform.position, Random.rotation);
-				Rigidbody rigidbody = obj.GetComponent<Rigidbody>();
+				GameObject crystal = GameObject.Instantiate(CrystalPrefab, CachedTransform.position, Random.rotation);
+				Rigidbody rigidbody = crystal.GetComponent<Rigidbody>();
 				if(rigidbody != null) {
 					float x = Random.Range(-300.1f, 300.1f);
 					float y = Random.Range(100.1f, 200.3f);
@@ -62,7 +62,7 @@ public class Pickup_Present : CEPickup {
 					rigidbody.AddForce(new Vector3(x, y, z));
 				}
 
-				Pickup_TacoR taco = obj.GetComponentInChildren<Pickup_TacoR>();
+				Pickup_TacoR taco = crystal.GetComponentInChildren<Pickup_TacoR>();
 				if(taco != null) {
 					// StartDelay is called on each spawned crystal as soon as it appears.
 					taco.StartDelay();
