@@ -483,9 +483,9 @@ public class CEPlayer : CECharacter
 		DisableRenderers(HelmetRenderers);
 		DisableRenderers(CachedHulkRenderers);
 		
-		GameObject g = Instantiate(CritterSplatPrefab);
-		g.transform.position = CachedTransform.position + new Vector3(0,0.3f,0);
-		g.transform.parent = CachedTransform;
+		GameObject splat = Instantiate(CritterSplatPrefab);
+		splat.transform.position = CachedTransform.position + new Vector3(0,0.3f,0);
+		splat.transform.parent = CachedTransform;
 		
 		CritterEscape.PlaySound(sSmashed, 1);
 		yield return new WaitForSeconds(1.5f);
@@ -1486,9 +1486,9 @@ public class CEPlayer : CECharacter
 	public void HulkAttack(Transform target)
 	{
 		
-		GameObject hitPrefab = Instantiate(pHulkHit, target.position + (Vector3.up * target.GetComponent<Collider>().bounds.size.y), Quaternion.identity);
+		GameObject hitEffect = Instantiate(pHulkHit, target.position + (Vector3.up * target.GetComponent<Collider>().bounds.size.y), Quaternion.identity);
 		
-		hitPrefab.transform.parent = target.transform;
+		hitEffect.transform.parent = target.transform;
 	}
 	
 	IEnumerator DoHulkAttack()
@@ -1697,7 +1697,7 @@ public class CEPlayer : CECharacter
 	IEnumerator ActivateDoTriforceAnimTemp(Transform t) {
 		// Speed is saved so it can be restored after the 3 second hold; a costume swap in that
 		// time would be overwritten.
-		float ss = Speed;
+		float savedSpeed = Speed;
 		IsFrozen = true;
 		Speed = 0f;
 		HulkStop();
@@ -1731,7 +1731,7 @@ public class CEPlayer : CECharacter
 		
 		Destroy (t.gameObject);
 		IsFrozen = false;
-		Speed = ss;
+		Speed = savedSpeed;
 		
 		// Only the permanent forms come back; timed forms were ended by HulkStop and do not
 		// resume.
@@ -1752,8 +1752,8 @@ public class CEPlayer : CECharacter
 		GameObject poof = Instantiate(ResourceManager.GetPrefab("Poof"));
 
 		// The poof is placed 2 units toward the camera so it is drawn in front of the critter.
-		Vector3 poofPosition = (Camera.main.transform.position - CachedTransform.position).normalized;
-		poof.transform.position = CachedTransform.position + poofPosition * 2;
+		Vector3 toCamera = (Camera.main.transform.position - CachedTransform.position).normalized;
+		poof.transform.position = CachedTransform.position + toCamera * 2;
 		
 		poof.transform.parent = CachedTransform;
 	}
@@ -1859,8 +1859,8 @@ public class CEPlayer : CECharacter
             // In chapter 6 the critter is tilted to match the ground normal below it, keeping its
             // current yaw; only collision and static-object layers within 10 units are tested.
             if (Physics.Raycast(CachedTransform.position, -CachedTransform.up, out hit, 10f, mask)) {
-		        Quaternion q = Quaternion.FromToRotation(Vector3.up, hit.normal);
-		        CachedTransform.rotation = q 
+		        Quaternion groundTilt = Quaternion.FromToRotation(Vector3.up, hit.normal);
+		        CachedTransform.rotation = groundTilt 
 		                                 * Quaternion.AngleAxis(CachedTransform.rotation.eulerAngles.y, Vector3.up);
 			}
 		}
@@ -1910,43 +1910,43 @@ public class CEPlayer : CECharacter
 
 				hasMoved = true;
 				PathingEnabled = false;
-                Vector3 mousePos = new Vector3();
+                Vector3 keyDirection = new Vector3();
                 if(Input.GetKey(KeyCode.W))
                 {
-                    mousePos.z++;
+                    keyDirection.z++;
                 } else if(Input.GetKey(KeyCode.S))
                 {
-                    mousePos.z--;
+                    keyDirection.z--;
                 }
                 
                 if(Input.GetKey(KeyCode.A))
                 {
-                    mousePos.x--;
+                    keyDirection.x--;
                 } else if(Input.GetKey(KeyCode.D))
                 {
-                    mousePos.x++;
+                    keyDirection.x++;
                 }
                 
                 if(Input.GetKey(KeyCode.UpArrow))
                 {
-                    mousePos.z++;
+                    keyDirection.z++;
                 } else if(Input.GetKey(KeyCode.DownArrow))
                 {
-                    mousePos.z--;
+                    keyDirection.z--;
                 }
                 
                 if(Input.GetKey(KeyCode.LeftArrow))
                 {
-                    mousePos.x--;
+                    keyDirection.x--;
                 } else if(Input.GetKey(KeyCode.RightArrow))
                 {
-                    mousePos.x++;
+                    keyDirection.x++;
                 }
                 
                 // Keys only give a direction of at most one unit per axis; the target is pushed
                 // 100 units out so the critter never reaches it and stops while a key is held.
                 // Holding W and UpArrow together doubles that axis before scaling.
-                SetDestination(CachedTransform.position + mousePos * 100);
+                SetDestination(CachedTransform.position + keyDirection * 100);
 	            SetAnimation(CEPlayer.AnimationStates.RUN);
             } else {
 				SpeedMod = 0;
@@ -1960,9 +1960,9 @@ public class CEPlayer : CECharacter
 
 	public override void AdvanceTowardPoint(Vector3 thePosition)
 	{
-		Vector3 lookPosition = (thePosition - CachedTransform.position);
-		lookPosition.y = 0;
-		lookPosition.Normalize();
+		Vector3 moveDirection = (thePosition - CachedTransform.position);
+		moveDirection.y = 0;
+		moveDirection.Normalize();
 		
 		if (RotatesTowardDestination) {
 			TurnTowardPoint(thePosition);
@@ -1975,7 +1975,7 @@ public class CEPlayer : CECharacter
 			// obstacles so the critter does not stick on walls.
 			if (Player.ControlScheme == CritterEscape.ControlSchemes.PathDrawing || Player.CurrentChapter == 6)
 			{
-				CC.Move(lookPosition * (Speed + BonusSpeed) * SpeedMod * Time.deltaTime);
+				CC.Move(moveDirection * (Speed + BonusSpeed) * SpeedMod * Time.deltaTime);
 			} 
 			else
 			{ 
@@ -1983,25 +1983,25 @@ public class CEPlayer : CECharacter
 				// Grid Control changes (snap movement)
 				var oldPos = CachedTransform.position;
 
-				float trunx = (Speed + BonusSpeed) * SpeedMod * Time.deltaTime;
-				CC.Move(lookPosition * trunx);
+				float stepLength = (Speed + BonusSpeed) * SpeedMod * Time.deltaTime;
+				CC.Move(moveDirection * stepLength);
 
-				Player.Data.TotalDistanceTraveled += trunx;
-				DistanceTraveled += trunx;
+				Player.Data.TotalDistanceTraveled += stepLength;
+				DistanceTraveled += stepLength;
 
-				float trun2;
+				float movedSqr;
 				var moved = CachedTransform.position - oldPos;
-				trun2 = Mathf.Abs(moved.sqrMagnitude);
+				movedSqr = Mathf.Abs(moved.sqrMagnitude);
 				// Ratio of squared distance actually moved to squared distance requested; 1.0
 				// means the move was unobstructed. Example: asked 2 units, moved 1 gives 1/4 =
 				// 0.25, so below 0.9 a second push of 0.7 * 2 * 0.75 = 1.05 units is made along
-				// the direction actually taken. If trunx is zero this divides by zero and the
+				// the direction actually taken. If stepLength is zero this divides by zero and the
 				// comparison with 0.9 is false, so no second move happens.
-				float dif = trun2 / (trunx * trunx);
-				if (dif < 0.9f)
+				float movedRatio = movedSqr / (stepLength * stepLength);
+				if (movedRatio < 0.9f)
 				{
 					Vector3 dir = (CachedTransform.position - oldPos).normalized;
-					CC.Move(dir * 0.7f * trunx * (1f - dif));
+					CC.Move(dir * 0.7f * stepLength * (1f - movedRatio));
 				}	
 			}
 		}
@@ -2077,8 +2077,8 @@ public class CEPlayer : CECharacter
                 helmetInstance.name = Helmet.name;
                     Destroy(Helmet.gameObject);
                     Helmet = helmetInstance;
-                WingedHatParticleScript p = Helmet.GetComponent<WingedHatParticleScript>();
-                if(p != null) p.Owner = CachedTransform;
+                WingedHatParticleScript hatParticles = Helmet.GetComponent<WingedHatParticleScript>();
+                if(hatParticles != null) hatParticles.Owner = CachedTransform;
     
                 HelmetRenderers = Helmet.GetComponentsInChildren<Renderer>(true);
                 
