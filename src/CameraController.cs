@@ -253,13 +253,13 @@ public class CameraController : MonoBehaviour
 
     public void TurnTowardPoint(Vector3 thePosition, float speed)
     {
-        Vector3 d = thePosition - CachedTransform.position;
+        Vector3 toPoint = thePosition - CachedTransform.position;
 
         // LookRotation needs a non-zero direction, so a point at the camera's own position is
         // ignored.
-        if (d != Vector3.zero)
+        if (toPoint != Vector3.zero)
         {
-            CachedTransform.rotation = Quaternion.Slerp (CachedTransform.rotation, Quaternion.LookRotation (d), speed * Time.deltaTime);
+            CachedTransform.rotation = Quaternion.Slerp (CachedTransform.rotation, Quaternion.LookRotation (toPoint), speed * Time.deltaTime);
         }
     }
     public void TurnTowardPoint(float speed)
@@ -270,11 +270,11 @@ public class CameraController : MonoBehaviour
 
     public void FacePoint(Vector3 thePosition)
     {
-        Vector3 d = thePosition - CachedTransform.position;
+        Vector3 toPoint = thePosition - CachedTransform.position;
 
-        if (d != Vector3.zero)
+        if (toPoint != Vector3.zero)
         {
-            CachedTransform.rotation = Quaternion.LookRotation(d);
+            CachedTransform.rotation = Quaternion.LookRotation(toPoint);
         }
     }
 
