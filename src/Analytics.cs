@@ -8,21 +8,21 @@ public class Analytics
     public static bool AnalyticsEnabled = true;
 
     public static bool SessionActive = false;
-    static bool _Initializd = false;
+    static bool _Initialized = false;
 
     public static bool Init()
     {
         // Initialisation is retried on every call until the library reports it is ready. Calls
         // made before then are dropped.
-        if (!_Initializd)
+        if (!_Initialized)
         {
             Norvelia.Core.Client.Modules.Analytics.Google.UniversalAnalytics.Initialize("UA-XXXXXXXX-X", "Critter Escape", "51", null, true);
             Debug.LogFormat("Initializing Google Analytics: [Critter Escape]");
 
-            _Initializd = Norvelia.Core.Client.Modules.Analytics.Google.UniversalAnalytics.initialized;
+            _Initialized = Norvelia.Core.Client.Modules.Analytics.Google.UniversalAnalytics.initialized;
         }
 
-        return _Initializd;
+        return _Initialized;
     }
 
     public static void StartSession()
