@@ -382,7 +382,7 @@ public class ComicMenu : BaseMenu
 			Container.localScale = Vector3.one * 1.8f;
 			Container.localPosition = new Vector3(540f, 129f, 0f);
 
-			AudioClip whir = (AudioClip)Resources.Load("Sounds/whip");
+			AudioClip whip = (AudioClip)Resources.Load("Sounds/whip");
 			AudioClip cartoon_sfx = (AudioClip)Resources.Load("Sounds/cartoon_sfx");
 
 			yield return new WaitForSeconds(0.5f);
@@ -396,7 +396,7 @@ public class ComicMenu : BaseMenu
 
 			yield return new WaitForSeconds(1.5f);
 
-			CritterEscape.PlaySound(whir, 0.9f);
+			CritterEscape.PlaySound(whip, 0.9f);
 			
 			LeanTween.scale(Container.gameObject, Vector3.one * 1.2f, 1f).setEase(LeanTweenType.easeInOutElastic);
 			LeanTween.moveLocal(Container.gameObject, new Vector3(-150f, 0, 0f), 1f).setEase(LeanTweenType.easeInOutElastic);

@@ -26,12 +26,12 @@ public class CostumeCritter : MonoBehaviour
 
 		// Integer Random.Range excludes the upper bound, so this picks one of Score_Good_1 to
 		// Score_Good_3.
-		var idle = Random.Range(1, 4);
+		var variant = Random.Range(1, 4);
 
-		Critter.GetComponent<Animation>().Play("Score_Good_{0}".Fmt(idle));
+		Critter.GetComponent<Animation>().Play("Score_Good_{0}".Fmt(variant));
 		
 		// Score_Good_2 gets 3 seconds and the others 2 before the idle cross-fade takes over.
-		yield return new WaitForSeconds(idle == 2 ? 3f : 2f);
+		yield return new WaitForSeconds(variant == 2 ? 3f : 2f);
 
 		CurrentIdle = "idle_good_1";
 

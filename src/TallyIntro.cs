@@ -182,10 +182,10 @@ public class TallyIntro : MonoBehaviour
 
                 break;
             case 2:
-                int anime = Random.Range(1, 4);
-                Critter.GetComponent<Animation>().Play("Score_Good_" + anime);
+                int variant = Random.Range(1, 4);
+                Critter.GetComponent<Animation>().Play("Score_Good_" + variant);
                 // Good animation 2 is given 3 s rather than 2 s before the idle cross-fade.
-                yield return new WaitForSeconds(anime == 2 ? 3f : 2f);
+                yield return new WaitForSeconds(variant == 2 ? 3f : 2f);
 
                 CurrentIdle = "idle_good_1";
                 Critter.GetComponent<Animation>().CrossFade(CurrentIdle, 0.2f);
