@@ -193,18 +193,18 @@ public class CostumeMenu : BaseMenu
 		equipped.SetActive(true);
 	}
 
-	public void OnButtonTapped_Costume(GameObject obj)
+	public void OnButtonTapped_Costume(GameObject costumeEntry)
 	{
 		if (!isReady) return;
 		if (!Critter.IsReady) return;
 
-		if (currentCostume == obj.GetId())
+		if (currentCostume == costumeEntry.GetId())
 			return;
 
 		// Show KDS interstitial
 		new AndroidJavaClass("edu.Ka").CallStatic("showKds", "interstitial", 8);
 
-		currentCostume = obj.GetId();
+		currentCostume = costumeEntry.GetId();
 
 		UpdateInfo();
 
@@ -224,6 +224,6 @@ public class CostumeMenu : BaseMenu
 		});
 
 		// Stored so Equip can show this entry's marker later.
-		selected = obj.GetComponentsInChildren<Transform>(true).FirstOrDefault(i => i.name == "Equipped").gameObject;
+		selected = costumeEntry.GetComponentsInChildren<Transform>(true).FirstOrDefault(i => i.name == "Equipped").gameObject;
 	}
 }

@@ -19,9 +19,9 @@ public class JsonClientTest : MonoBehaviour
         client.OnMessageRecieved += Client_OnMessageRecieved;
     }
 
-    private void Client_OnMessageRecieved(OpModel obj)
+    private void Client_OnMessageRecieved(OpModel message)
     {
-        Debug.Log(Manager.Serialize(obj));
+        Debug.Log(Manager.Serialize(message));
     }
 
     private void Update()

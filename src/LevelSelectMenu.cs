@@ -139,15 +139,15 @@ public class LevelSelectMenu : BaseMenu
         SceneManager.LoadScene("UI_ChapterSelect");
     }
 
-    public void OnLevelTapped(GameObject obj)
+    public void OnLevelTapped(GameObject levelNode)
     {
         if (!isReady)
             return;
         // Taps on locked levels only log a message, and isReady stays true.
-        if (Player.LevelUnlocked(obj.GetId()))
+        if (Player.LevelUnlocked(levelNode.GetId()))
         {
             isReady = false;
-            CritterEscape.LoadLevel(obj.GetId());
+            CritterEscape.LoadLevel(levelNode.GetId());
             Destroy(gameObject);
         }
         else

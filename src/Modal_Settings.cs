@@ -72,13 +72,13 @@ public class Modal_Settings : MonoBehaviour {
 
   void AddLanguage(LanguageModel model)
   {
-    GameObject templateObject = GameObject.Instantiate(Template_Language) as GameObject;
+    GameObject templateObject = GameObject.Instantiate(Template_Language);
     templateObject.SetActive(true);
-    var transform = templateObject.transform;
-    transform.SetParent( Template_Language.transform.parent );
-    transform.localPosition = Template_Language.transform.localPosition;
-    transform.localScale = Vector3.one;
-    transform.localRotation = Quaternion.identity;
+    var entryTransform = templateObject.transform;
+    entryTransform.SetParent( Template_Language.transform.parent );
+    entryTransform.localPosition = Template_Language.transform.localPosition;
+    entryTransform.localScale = Vector3.one;
+    entryTransform.localRotation = Quaternion.identity;
     templateObject.SetId(model.Id);
     templateObject.GetComponentInChildren<Text>().text = model.LocalizedName;
     if (model.Id == (int)Localization.CurrentLanguage) { Text_CurrentLanguage.text = model.LocalizedName; }
@@ -95,10 +95,10 @@ public class Modal_Settings : MonoBehaviour {
     Panel_SelectLanguage.SetActive(true);
   }
 
-  public void LanguageSelected(GameObject obj)
+  public void LanguageSelected(GameObject languageEntry)
   {
     Panel_SelectLanguage.SetActive(false);
-    int langId = obj.GetId();
+    int langId = languageEntry.GetId();
     // Picking the language already stored under "lang" (default 0) closes the list without opening
     // the modal panel.
     if (PlayerPrefs.GetInt("lang", 0) == langId) { return; }

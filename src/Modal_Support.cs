@@ -90,7 +90,7 @@ public class Modal_Support : MonoBehaviour {
 
   void AddSupportType(ReportType type)
   {
-    GameObject templateObject = GameObject.Instantiate(Template_SupportType) as GameObject;
+    GameObject templateObject = GameObject.Instantiate(Template_SupportType);
     templateObject.SetActive(true);
     Transform trans = templateObject.transform;
     trans.SetParent( Template_SupportType.transform.parent );
@@ -106,9 +106,9 @@ public class Modal_Support : MonoBehaviour {
     DropdownOptions.SetActive(true);
   }
 
-  public void ReportTypeSelected(GameObject obj)
+  public void ReportTypeSelected(GameObject typeEntry)
   {
-    selectedReportType = (ReportType)obj.GetId();
+    selectedReportType = (ReportType)typeEntry.GetId();
     SelectedType.text = GetLocalizedReportTypeString(selectedReportType);
     DropdownOptions.SetActive(false);
   }
