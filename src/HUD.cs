@@ -331,7 +331,7 @@ public class HUD : BaseMenu
         }
 
         // Flash alarm overlay
-        if ((CritterEscape.AlarmDuration > 0f))
+        if (CritterEscape.AlarmDuration > 0f)
         {
             // (1+sin)*0.25 spans 0 to 0.5, so alpha pulses between 0.5 and 1.0. The return skips
             // the clearing branch while the alarm lasts.
@@ -532,7 +532,7 @@ public class HUDEnemyPointer : MonoBehaviour
     /// Compared against squared distance, so the arrow is fully transparent at about 73.5 units
     /// (sqrt 5400). A squared distance of 2700 gives alpha 0.5.
     /// </summary>
-    private float MaxDistance = 5400f;
+    private float MaxSqrDistance = 5400f;
 
     //--==--==--==--==--==--==--==--==--==--==--==--==--==--
     // PUBLIC FUNCTIONS :                                      
@@ -561,12 +561,12 @@ public class HUDEnemyPointer : MonoBehaviour
         }
 
         Vector3 pointerVector = Player.Object.CachedTransform.position - Target.CachedTransform.position;
-        float distance = pointerVector.sqrMagnitude;
+        float sqrDistance = pointerVector.sqrMagnitude;
 
         Vector3 screenPoint = Camera.main.WorldToScreenPoint(Target.CachedTransform.position);
         if (!ScreenRect.Contains(screenPoint))
         {
-            this.Image_Arrow.SetAlpha(1f - (distance / MaxDistance), false);
+            this.Image_Arrow.SetAlpha(1f - (sqrDistance / MaxSqrDistance), false);
             // Clamps the enemy's screen point into the screen rectangle, so the arrow rides the
             // nearest edge.
             this.Rect_Arrow.position = new Vector3(
