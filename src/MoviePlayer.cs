@@ -34,8 +34,8 @@ public class MoviePlayer : MonoBehaviour
 		targetVideo = video;
 		completionHandler = onComplete;
 
-		var g = new GameObject ("MoviePlayer");
-		instance = g.AddComponent<MoviePlayer> ();
+		var movieObject = new GameObject ("MoviePlayer");
+		instance = movieObject.AddComponent<MoviePlayer> ();
 	}
 
 	void Awake()

@@ -82,79 +82,79 @@ public class Tooltip : BaseMenu
 
         LocalizedText label = gameObject.GetComponentInChildren(typeof(LocalizedText)) as LocalizedText;
         // Stays 0 for ids outside 1–8, in which case no tooltip object is activated.
-        int dataid = 0;
+        int stringId = 0;
 
         switch (cachedId)
         {
             case 1:
                 if (isDrawing)
                 {
-                    dataid = 177;
+                    stringId = 177;
                 }
                 else
                 {
-                    dataid = 156;
+                    stringId = 156;
                 }
                 break;
             case 2:
                 if (isDrawing)
                 {
-                    dataid = 76;
+                    stringId = 76;
                 }
                 else
                 {
-                    dataid = 143;
+                    stringId = 143;
                 }
                 break;
             case 3:
                 if (isDrawing)
                 {
-                    dataid = 144;
+                    stringId = 144;
                 }
                 else
                 {
-                    dataid = 155;
+                    stringId = 155;
                 }
                 break;
             case 4:
                 if (isDrawing)
                 {
-                    dataid = 83;
+                    stringId = 83;
                 }
                 else
                 {
-                    dataid = 152;
+                    stringId = 152;
                 }
                 break;
             case 5:
-                dataid = 146;
+                stringId = 146;
                 break;
             case 6:
                 if (isDrawing)
                 {
-                    dataid = 147;
+                    stringId = 147;
                 }
                 else
                 {
-                    dataid = 151;
+                    stringId = 151;
                 }
                 break;
             case 7:
                 if (isDrawing)
                 {
-                    dataid = 145;
+                    stringId = 145;
                 }
                 else
                 {
-                    dataid = 149;
+                    stringId = 149;
                 }
                 break;
             case 8:
-                dataid = 150;
+                stringId = 150;
                 break;
         }
 
-        label.SetSource(dataid);
+        label.SetSource(stringId);
 
         // Starts 1200 units to the right. Start slides it in and Exit slides it back out to the
         // same offset.
