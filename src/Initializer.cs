@@ -24,7 +24,7 @@ public class Initializer : MonoBehaviour
     #region Members
 
     private bool             isInitialized, isReady;
-    private List<string>     info = new List<string>();
+    private List<string>     logLines = new List<string>();
     private string           login_email = string.Empty, login_password = string.Empty, login_custom = string.Empty;
     private Vector2          scrollPosition = Vector2.zero;
     private LoginInfo        cachedLogin;
@@ -168,7 +168,7 @@ public class Initializer : MonoBehaviour
     private void Log(string text, params object[] args)
     {
         Debug.LogFormat(text, args);
-        info.Add( string.Format(text, args) );
+        logLines.Add( string.Format(text, args) );
     }
 
     #endregion
@@ -360,9 +360,9 @@ public class Initializer : MonoBehaviour
 
         StringBuilder bindingText = new StringBuilder();
         bindingText.AppendFormat("Bindings [{0}]: ", currentSession.Bindings.Count);
-        foreach (int val in currentSession.Bindings)
+        foreach (int binding in currentSession.Bindings)
         {
-            AuthenticationMethods method = (AuthenticationMethods)val;
+            AuthenticationMethods method = (AuthenticationMethods)binding;
             bindingText.Append(method.ToString() + ",");
         }
         GUI.Label(ResizeGUI(700f, 90f, 300f, 25f), bindingText.ToString(), style_text);
@@ -420,7 +420,7 @@ public class Initializer : MonoBehaviour
 
     private void DrawLog()
     {
-        if (info == null)
+        if (logLines == null)
         {
             return;
         }
@@ -431,9 +431,9 @@ public class Initializer : MonoBehaviour
         logLook.fontSize = Fitted(15);
 
         StringBuilder builder = new StringBuilder();
-        for (int i = info.Count - 1; i >= 0; --i)
+        for (int i = logLines.Count - 1; i >= 0; --i)
         {
-            builder.AppendLine(info[i]);
+            builder.AppendLine(logLines[i]);
         }
         scrollPosition = GUI.BeginScrollView(ResizeGUI(10f, 430f, 1020f, 360f), scrollPosition, ResizeGUI(0f, 0f, 1000f, 1000f));
         GUI.Box(ResizeGUI(0f, 0f, 1000f, 1000f), builder.ToString(), logLook);
@@ -646,7 +646,7 @@ public class Initializer : MonoBehaviour
             return;
         }
 
-        this.cachedAccount = account;
+        cachedAccount = account;
         Log("OnAccountLoaded called with account:  Name [{0}] Level [{1}] EXP [{2}] Trophies [{3}]",
                 account.Name,
                 account.Level,
