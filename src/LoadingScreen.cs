@@ -105,7 +105,7 @@ public class LoadingScreen : BaseMenu
 
     private bool CheckForOldSaveFile()
     {
-        bool returnMe = false;
+        bool found = false;
 
         // Any .txt file in persistent data counts as an old save, and all of them are deleted. No
         // files means false.
@@ -117,11 +117,11 @@ public class LoadingScreen : BaseMenu
                 Debug.LogFormat("Found txt file [{0}]", txtFile);
                 File.Delete(txtFile);
 
-                returnMe = true;
+                found = true;
             }
         }
 
-        return returnMe;
+        return found;
     }
 
     private bool TestLoadSave(string id)
@@ -147,7 +147,7 @@ public class LoadingScreen : BaseMenu
 
         // Unlock all levels
         foreach (LevelMetadata level in CritterEscape.Levels.Values)
-            Player.SetLevelProgress(level.LevelId, 1);
+            Player.SetLevelProgress(level.LevelId, (int)LevelProgress.Completed);
 
         // Unlock the starter items
         Player.AddItem(1, false);
