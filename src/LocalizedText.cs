@@ -83,7 +83,7 @@ public class LocalizedText : MonoBehaviour
         }
     }
 
-    #endregion Propeties
+    #endregion Fields
 
     #region Local Methods
 
@@ -201,11 +201,11 @@ public class LocalizedText : MonoBehaviour
         // one sees the earlier one's result.
         if (!ReferenceEquals(FormatOverrides, null) && FormatOverrides.Count > 0)
         {
-            foreach (var f in FormatOverrides)
+            foreach (var formatOverride in FormatOverrides)
             {
-                if (!ReferenceEquals(f, null))
+                if (!ReferenceEquals(formatOverride, null))
                 {
-                    f.Invoke(this);
+                    formatOverride.Invoke(this);
                 }
             }
         }
@@ -235,7 +235,7 @@ public class LocalizedText : MonoBehaviour
         }
     }
 
-    #endregion Msthods
+    #endregion Public Methods
 
     /// <summary>
     /// The format override class
