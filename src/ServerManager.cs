@@ -47,8 +47,8 @@ public class ServerManager : MonoBehaviour {
         // With no instance, the new component's own Start begins the sequence; an existing
         // instance has to start it again by hand.
         if (instance == null) {
-            GameObject newTracker = new GameObject("ServerManager");
-            instance = newTracker.AddComponent<ServerManager>();
+            GameObject managerObject = new GameObject("ServerManager");
+            instance = managerObject.AddComponent<ServerManager>();
         }
         else {
             instance.StartCoroutine(instance.Start());
@@ -282,47 +282,47 @@ public class ServerManager : MonoBehaviour {
             CritterEscape.Chapters = new Dictionary<int, ChapterMetadata>();
             CritterEscape.Levels = new Dictionary<int, LevelMetadata>();
 
-            LoadMetadata<CostumeMetadataContainer>("costumes", (CostumeMetadataContainer d1) => {
+            LoadMetadata<CostumeMetadataContainer>("costumes", (CostumeMetadataContainer costumes) => {
                 // Dictionary.Add throws on a repeated Id, which stops the chain. Levels use
                 // AddLevel instead, which skips duplicates.
-                foreach (CostumeMetadata metadata in d1.Costumes) {
+                foreach (CostumeMetadata metadata in costumes.Costumes) {
                     CritterEscape.Costumes.Add(metadata.Id, metadata);
                 }
 
-                LoadMetadata<PreviewMetadataContainer>("previews", (PreviewMetadataContainer d2) => {
-                    foreach (PreviewMetadata metadata in d2.Previews) {
+                LoadMetadata<PreviewMetadataContainer>("previews", (PreviewMetadataContainer previews) => {
+                    foreach (PreviewMetadata metadata in previews.Previews) {
                         CritterEscape.Previews.Add(metadata.Id, metadata);
                     }
 
-                    LoadMetadata<ChallengeMetadataContainer>("challenges", (ChallengeMetadataContainer d3) => {
-                        foreach (ChallengeMetadata metadata in d3.Challenges) {
+                    LoadMetadata<ChallengeMetadataContainer>("challenges", (ChallengeMetadataContainer challenges) => {
+                        foreach (ChallengeMetadata metadata in challenges.Challenges) {
                             CritterEscape.Challenges.Add(metadata.Id, metadata);
                         }
 
-                        LoadMetadata<ChapterMetadataContainer>("chapters", (ChapterMetadataContainer d4) => {
-                            foreach (ChapterMetadata metadata in d4.Chapters) {
+                        LoadMetadata<ChapterMetadataContainer>("chapters", (ChapterMetadataContainer chapters) => {
+                            foreach (ChapterMetadata metadata in chapters.Chapters) {
                                 CritterEscape.Chapters.Add(metadata.Id, metadata);
                             }
 
                             // Levels are split across four containers; AddLevel keeps the first
                             // copy of any LevelId seen in more than one.
-                            LoadMetadata<LevelMetadataContainer>("levels_a", (LevelMetadataContainer d5) => {
-                                foreach (LevelMetadata level in d5.Levels) {
+                            LoadMetadata<LevelMetadataContainer>("levels_a", (LevelMetadataContainer levelsA) => {
+                                foreach (LevelMetadata level in levelsA.Levels) {
                                     AddLevel(level);
                                 }
 
-                                LoadMetadata<LevelMetadataContainer>("levels_b", (LevelMetadataContainer d6) => {
-                                    foreach (LevelMetadata level in d6.Levels) {
+                                LoadMetadata<LevelMetadataContainer>("levels_b", (LevelMetadataContainer levelsB) => {
+                                    foreach (LevelMetadata level in levelsB.Levels) {
                                         AddLevel(level);
                                     }
 
-                                    LoadMetadata<LevelMetadataContainer>("levels_c", (LevelMetadataContainer d7) => {
-                                        foreach (LevelMetadata level in d7.Levels) {
+                                    LoadMetadata<LevelMetadataContainer>("levels_c", (LevelMetadataContainer levelsC) => {
+                                        foreach (LevelMetadata level in levelsC.Levels) {
                                             AddLevel(level);
                                         }
 
-                                        LoadMetadata<LevelMetadataContainer>("levels_d", (LevelMetadataContainer d8) => {
-                                            foreach (LevelMetadata level in d8.Levels) {
+                                        LoadMetadata<LevelMetadataContainer>("levels_d", (LevelMetadataContainer levelsD) => {
+                                            foreach (LevelMetadata level in levelsD.Levels) {
                                                 AddLevel(level);
                                             }
 
@@ -346,12 +346,12 @@ public class ServerManager : MonoBehaviour {
         // cached locally. If that asset is missing too, the handler gets an empty container.
         Utils.UpdateMetadata<T>(name, (string container, T data) => {
             if (data == null) {
-                TextAsset text = (TextAsset)Resources.Load(string.Format(@"Data/{0}", container), typeof(TextAsset));
-                if (text == null) {
+                TextAsset bundled = (TextAsset)Resources.Load(string.Format(@"Data/{0}", container), typeof(TextAsset));
+                if (bundled == null) {
                     responseHandler(new T());
                 }
                 else {
-                    T fromData = Norvelia.Core.Client.Modules.Manager.Deserialize<T>(text.text);
+                    T fromData = Norvelia.Core.Client.Modules.Manager.Deserialize<T>(bundled.text);
                     // The handler waits for the local save, but runs whether or not the save
                     // succeeded.
                     Utils.SaveLocal<T>(container, fromData, (string localContainer, bool success) => {
