@@ -67,9 +67,9 @@ public class Tooltip : BaseMenu
 	protected override void OnAwake()
     {
         instance = this;
-        // Control scheme 0 picks the drawing text variant. Ids 5 and 8 use the same text for both
-        // schemes.
-        isDrawing = Player.Data.ControlScheme == 0;
+        // The PathDrawing scheme picks the drawing text variant. Ids 5 and 8 use the same text for
+        // both schemes.
+        isDrawing = Player.Data.ControlScheme == (int)CritterEscape.ControlSchemes.PathDrawing;
 
         Tooltip1.SetActive(cachedId == 1);
         Tooltip2.SetActive(cachedId == 2);
