@@ -27,7 +27,7 @@ public class SwingTrail : MonoBehaviour
 		_Renderer = GetComponent<Renderer>();
 		_Transform = transform;
 		_MeshFilter = GetComponent<MeshFilter>();
-        _Target = (GameObject) Instantiate(ResourceManager.GetPrefab("TargetPrefab"));
+        _Target = Instantiate(ResourceManager.GetPrefab("TargetPrefab"));
 	}
 
 	public void UpdatePath(List<Vector3> points)
@@ -77,80 +77,78 @@ public class SwingTrail : MonoBehaviour
 		// Read after the loop so vertices are local to that final pose.
 		Matrix4x4 worldToLocal = _Transform.worldToLocalMatrix;
 
-	    Vector3[] vertices = null;
-	    Vector3[] normals = null;
+	    Vector3[] leftEdge = null;
+	    Vector3[] rightEdge = null;
 
-        vertices = new Vector3[sections.Count];
-        normals = new Vector3[sections.Count];
+        leftEdge = new Vector3[sections.Count];
+        rightEdge = new Vector3[sections.Count];
         for (int i = 0; i < sections.Count; i++)
         {
             // These are the strip's two edges, one unit to either side of the point, so the strip
             // is 2 units wide. Even vertices take one edge, odd ones the other.
-            vertices[i] = sections[i].point + sections[i].upDir;
-            normals[i] = sections[i].point - sections[i].upDir;
+            leftEdge[i] = sections[i].point + sections[i].upDir;
+            rightEdge[i] = sections[i].point - sections[i].upDir;
         }
 
-        Vector3[] arg = vertices.ToArray();
-        Vector3[] arg2 = normals.ToArray();
-        if (arg.Length > 0)
+        if (leftEdge.Length > 0)
         {
-            Vector3[] array = new Vector3[arg.Length * 2];
-            Color[] array2 = new Color[arg.Length * 2];
-            List<float> list = new List<float>();
-            float num = 0f;
-            for (int j = 0; j < arg.Length; j++)
+            Vector3[] meshVertices = new Vector3[leftEdge.Length * 2];
+            Color[] colors = new Color[leftEdge.Length * 2];
+            List<float> segmentLengths = new List<float>();
+            float totalLength = 0f;
+            for (int j = 0; j < leftEdge.Length; j++)
             {
-                array[j * 2] = worldToLocal.MultiplyPoint(arg2[j]);
-                array[j * 2 + 1] = worldToLocal.MultiplyPoint(arg[j]);
+                meshVertices[j * 2] = worldToLocal.MultiplyPoint(rightEdge[j]);
+                meshVertices[j * 2 + 1] = worldToLocal.MultiplyPoint(leftEdge[j]);
                 if (j > 0)
                 {
-                    float num2 = (Vector3.Distance(array[j * 2], array[(j - 1) * 2]) + Vector3.Distance(array[j * 2 + 1], array[(j - 1) * 2 + 1])) / 2f;
-                    num += num2;
-                    list.Add(num2);
+                    float segmentLength = (Vector3.Distance(meshVertices[j * 2], meshVertices[(j - 1) * 2]) + Vector3.Distance(meshVertices[j * 2 + 1], meshVertices[(j - 1) * 2 + 1])) / 2f;
+                    totalLength += segmentLength;
+                    segmentLengths.Add(segmentLength);
                 }
 
-                array2[j * 2] = Color.white;
-                array2[j * 2 + 1] = Color.white;
+                colors[j * 2] = Color.white;
+                colors[j * 2 + 1] = Color.white;
             }
 
             // Repeats the first segment length so the list has one entry per section. Having at
             // least two sections guarantees the first entry exists.
-            list.Insert(0, list[0]);
+            segmentLengths.Insert(0, segmentLengths[0]);
 
-            int[] array3 = new int[(arg.Length - 1) * 2 * 3];
+            int[] triangles = new int[(leftEdge.Length - 1) * 2 * 3];
             // Two triangles per segment. With 3 sections the triangles are (0,1,2), (2,1,3),
             // (2,3,4) and (4,3,5).
-            for (int k = 0; k < array3.Length / 6; k++)
+            for (int k = 0; k < triangles.Length / 6; k++)
             {
-                array3[k * 6] = k * 2;
-                array3[k * 6 + 1] = k * 2 + 1;
-                array3[k * 6 + 2] = k * 2 + 2;
-                array3[k * 6 + 3] = k * 2 + 2;
-                array3[k * 6 + 4] = k * 2 + 1;
-                array3[k * 6 + 5] = k * 2 + 3;
+                triangles[k * 6] = k * 2;
+                triangles[k * 6 + 1] = k * 2 + 1;
+                triangles[k * 6 + 2] = k * 2 + 2;
+                triangles[k * 6 + 3] = k * 2 + 2;
+                triangles[k * 6 + 4] = k * 2 + 1;
+                triangles[k * 6 + 5] = k * 2 + 3;
             }
 
-            Vector2[] array4 = new Vector2[array.Length];
-            array4[0] = new Vector2(0f, 0f);
-            float num3 = list.Count - 1;
-            if (array.Length > 1)
+            Vector2[] uvs = new Vector2[meshVertices.Length];
+            uvs[0] = new Vector2(0f, 0f);
+            float lastSection = segmentLengths.Count - 1;
+            if (meshVertices.Length > 1)
             {
-                array4[0] = new Vector2(1f, 0f);
-                array4[1] = new Vector2(0f, 1f);
+                uvs[0] = new Vector2(1f, 0f);
+                uvs[1] = new Vector2(0f, 1f);
                 // u is 1 on even vertices and 0 on odd ones. Both vertices of a section take its
                 // index divided by sections minus one as v.
-                for (int l = 1; l < array.Length; l++)
+                for (int l = 1; l < meshVertices.Length; l++)
                 {
                     if (l % 2 != 0)
-                        array4[l] = new Vector2(0f, (l - 1) / 2 / num3);
-                    else array4[l] = new Vector2(1f, l / 2 / num3);
+                        uvs[l] = new Vector2(0f, (l - 1) / 2 / lastSection);
+                    else uvs[l] = new Vector2(1f, l / 2 / lastSection);
                 }
             }
 
-            mesh.vertices = array;
-            mesh.colors = array2;
-            mesh.uv = array4;
-            mesh.triangles = array3;
+            mesh.vertices = meshVertices;
+            mesh.colors = colors;
+            mesh.uv = uvs;
+            mesh.triangles = triangles;
             mesh.RecalculateNormals();
 
             // Marker sits 1.1 units up, just above the trail's one-unit lift.
