@@ -11,11 +11,11 @@ public class DestroyAfterDelay : MonoBehaviour
         // children.
         Transform[] ChildTransforms = GetComponentsInChildren<Transform>();
 
-        foreach (Transform GoTo in ChildTransforms)
+        foreach (Transform child in ChildTransforms)
         {
-            if (GoTo != null)
+            if (child != null)
             {
-                Destroy(GoTo.gameObject, Delay);
+                Destroy(child.gameObject, Delay);
             }
         }
 	}

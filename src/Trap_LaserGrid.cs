@@ -42,9 +42,9 @@ public class Trap_LaserGrid : CETrap
         // activated.
         if (IsActive)
         {
-            foreach (Trap_LaserGrid GoTo in Conductors)
+            foreach (Trap_LaserGrid conductor in Conductors)
             {
-                GoTo.Activate(gameObject);
+                conductor.Activate(gameObject);
             }
 
             TurnOff();

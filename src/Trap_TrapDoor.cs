@@ -47,9 +47,9 @@ public class Trap_TrapDoor : CETrap
         // the list is cleared.
         if (IsOpen && ResidingColliders.Count > 0)
         {
-            foreach (Collider GoTo in ResidingColliders)
+            foreach (Collider resident in ResidingColliders)
             {
-                OnTriggerCharacter(GoTo);
+                OnTriggerCharacter(resident);
             }
 
             ResidingColliders.Clear();
@@ -184,11 +184,11 @@ public class Trap_TrapDoor : CETrap
 
     private void TractorObjects()
     {
-        foreach (Transform GoTo in Victims)
+        foreach (Transform victim in Victims)
         {
-            if (GoTo != null)
+            if (victim != null)
             {
-                TractorObject(GoTo);
+                TractorObject(victim);
             }
         }
     }
