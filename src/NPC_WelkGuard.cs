@@ -186,13 +186,13 @@ public class NPC_WelkGuard : CEEnemy
 				if(Unit != null)
 					found = Unit.gameObject.GetComponent<CECharacter>();
 
-				bool destroyed = false;
+				bool unitFound = false;
 				if(found != null)
 				{
 					//Found target, so determine if in line of sight
 					if(ObjectInFieldOfView(found.CachedTransform) || CritterEscape.AlarmDuration > 0)
 					{
-						destroyed = true;
+						unitFound = true;
 					}
 					//If player, check detection radius
 					else if(found.gameObject == Player.Object.gameObject)
@@ -201,12 +201,12 @@ public class NPC_WelkGuard : CEEnemy
 						{
 							distance =  (CachedTransform.position - found.CachedTransform.position).sqrMagnitude;
 							if (distance < (ViewDistance * ViewDistance))
-								destroyed = true;
+								unitFound = true;
 						}
 					}
 
 
-					if(destroyed)
+					if(unitFound)
 					{
 						//If player, and alarm is not active, and guard hasn't been too curious about a costumed player
 						if(CritterEscape.AlarmDuration <= 0 && found.gameObject == Player.Object.gameObject && Player.ActiveCostume == 9 && Suspecting < 3)
@@ -268,11 +268,11 @@ public class NPC_WelkGuard : CEEnemy
 					}
 					else if(Target != null)
 					{
-						destroyed = true;
+						unitFound = true;
 					}
 				}
 
-				if(destroyed == false)
+				if(unitFound == false)
 				{
 
 					// After more than five idle ticks the guard treats its destination as visible.
