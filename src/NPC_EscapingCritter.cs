@@ -167,7 +167,7 @@ public class NPC_EscapingCritter : CECharacter
 			// The visible model is hidden and replaced by a melting prefab parented to this
 			// object, so it is destroyed with it after 2 seconds.
 			CachedCritterRenderer.enabled = false;
-			GameObject metalCritter = (GameObject)Instantiate(MeltingCritterPrefab);
+			GameObject metalCritter = Instantiate(MeltingCritterPrefab);
 			metalCritter.transform.position = CachedTransform.position;
 			metalCritter.transform.localScale = CachedTransform.localScale;
 			metalCritter.transform.parent = CachedTransform;
@@ -194,7 +194,7 @@ public class NPC_EscapingCritter : CECharacter
 			HasDied = true;
 			Speed = 0;
 			CachedCritterRenderer.enabled = false;
-			GameObject metalCritter = (GameObject)Instantiate(SlicedCritterPrefab);
+			GameObject metalCritter = Instantiate(SlicedCritterPrefab);
 			metalCritter.transform.position = CachedTransform.position;
 			metalCritter.transform.localScale = CachedTransform.localScale;
 			metalCritter.transform.parent = CachedTransform;

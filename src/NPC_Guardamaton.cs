@@ -73,7 +73,7 @@ public class NPC_Guardamaton : CEEnemy
 					if (distance <= Player.Object.AttackRange && !HasDied)
 					{
 						CurrentAnimationState = AnimationStates.ACTION;
-						GameObject tempObj = (GameObject)Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+						GameObject tempObj = Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 						tempObj.transform.parent = CachedTransform;
 								
 						CritterEscape.PlaySound(sDeath);
@@ -141,7 +141,7 @@ public class NPC_Guardamaton : CEEnemy
 					else
 					{
 						// confused look
-						GameObject tempObj = (GameObject)Instantiate(pConfused, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+						GameObject tempObj = Instantiate(pConfused, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 						tempObj.transform.parent = CachedTransform;
 						ActionDelay(1.5f);
 						GetComponent<Animation>().Play("confused");
@@ -205,7 +205,7 @@ public class NPC_Guardamaton : CEEnemy
 								{
 									ActionDelay(0.5f);
 									GetComponent<Animation>().Play("confused");
-									GameObject spottedIcon = (GameObject)Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+									GameObject spottedIcon = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 									spottedIcon.transform.parent = CachedTransform;
 								}
 								Suspecting++;
@@ -234,7 +234,7 @@ public class NPC_Guardamaton : CEEnemy
 										}
 										
 										// telegraph
-										GameObject spottedIcon = (GameObject)Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+										GameObject spottedIcon = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 										spottedIcon.transform.parent = CachedTransform;
 									}
 								}
@@ -352,7 +352,7 @@ public class NPC_Guardamaton : CEEnemy
 					{
 						attackTarget.Die();
 					}
-					GameObject tempObj = (GameObject)Instantiate(pAttack, attackTarget.CachedTransform.position + Vector3.up * attackTarget.CC.center.y, Quaternion.identity);
+					GameObject tempObj = Instantiate(pAttack, attackTarget.CachedTransform.position + Vector3.up * attackTarget.CC.center.y, Quaternion.identity);
 					tempObj.transform.parent = attackTarget.CachedTransform;
 				}
 			}
@@ -412,7 +412,7 @@ public class NPC_Guardamaton : CEEnemy
 			HasDied = true;
 			Speed = 0;
 			GetComponent<Animation>().Play("death");
-			GameObject tempObj = (GameObject)Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+			GameObject tempObj = Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 			tempObj.transform.parent = CachedTransform;
 					
 			CritterEscape.PlaySound(sDeath);
@@ -436,7 +436,7 @@ public class NPC_Guardamaton : CEEnemy
 			HasDied = true;
 			Speed = 0;
 			GetComponent<Animation>().Play("death");
-			GameObject tempObj = (GameObject)Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
+			GameObject tempObj = Instantiate(pDeath, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 			tempObj.transform.parent = CachedTransform;
 					
 			CritterEscape.PlaySound(sDeath);

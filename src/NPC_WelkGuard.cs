@@ -159,7 +159,7 @@ public class NPC_WelkGuard : CEEnemy
 				else
 				{
 					//Player has stealth mode active, so do double-take
-					GameObject anim = Instantiate (pConfused, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity)  as GameObject;
+					GameObject anim = Instantiate (pConfused, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 					anim.transform.parent = CachedTransform;
 					ActionDelay(1.5f);
 					GetComponent<Animation>().Play("confused");
@@ -217,7 +217,7 @@ public class NPC_WelkGuard : CEEnemy
 								ActionDelay(0.5f);
 								GetComponent<Animation>().Play("confused");
 								PlayDeaggroClip();
-								GameObject anim = Instantiate (pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity)  as GameObject;
+								GameObject anim = Instantiate (pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 								anim.transform.parent = CachedTransform;
 							}
 							Suspecting++;
@@ -245,7 +245,7 @@ public class NPC_WelkGuard : CEEnemy
 										AlertReady = false;
 									}
 
-									GameObject anim = Instantiate (pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity)  as GameObject;
+									GameObject anim = Instantiate (pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2, Quaternion.identity);
 									anim.transform.parent = CachedTransform;
 								}
 
@@ -341,7 +341,7 @@ public class NPC_WelkGuard : CEEnemy
 					target.Die();
 			}
 			yield return new WaitForSeconds(0.3f);
-			GameObject anim = Instantiate (pAttack, target.CachedTransform.position + Vector3.up * target.CC.center.y, Quaternion.identity)  as GameObject;
+			GameObject anim = Instantiate (pAttack, target.CachedTransform.position + Vector3.up * target.CC.center.y, Quaternion.identity);
 			anim.transform.parent = target.CachedTransform;
 		}
 	}
@@ -547,7 +547,7 @@ public class NPC_WelkGuard : CEEnemy
 		CanPlayFlavorClip = false;
 		// Picks a whole number of seconds from 3 to 7, as the int maximum is exclusive. This one
 		// gate is shared by flavor and deaggro lines, so neither can play during the cooldown.
-		yield return new WaitForSeconds((float)UnityEngine.Random.Range(3,8));
+		yield return new WaitForSeconds(UnityEngine.Random.Range(3,8));
 		CanPlayFlavorClip = true;
 	}
 }

@@ -132,7 +132,7 @@ public class NPC_WelkScientist : CEEnemy
                                 GetComponent<Animation>().Play("confused");
                                 // Marker is parented so it follows the scientist; its height is
                                 // twice the controller centre.
-                                GameObject Scream = (GameObject)Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2.0f, Quaternion.identity);
+                                GameObject Scream = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2.0f, Quaternion.identity);
                                 Scream.transform.parent = CachedTransform;
                             }
                             Suspecting ++;
@@ -141,7 +141,7 @@ public class NPC_WelkScientist : CEEnemy
                             // Any other visible player, or costume 9 after suspicion runs out,
                             // triggers the attack and resets suspicion.
                             Suspecting = 0;
-                            GameObject Scream = (GameObject)Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2.0f, Quaternion.identity);
+                            GameObject Scream = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2.0f, Quaternion.identity);
                             Scream.transform.parent = CachedTransform;
                             PerformAttack();
                         }

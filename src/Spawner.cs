@@ -54,7 +54,7 @@ public class Spawner : REActor
         // after two spawns nothing else is spawned.
         if(distToPlayer < 4400f && this.ActiveNPCs.Count < 2)
         {
-            GameObject spawnedNPC = Object.Instantiate(this.SpawnPrefab, this.CachedTransform.position, this.CachedTransform.rotation) as GameObject;
+            GameObject spawnedNPC = Object.Instantiate(this.SpawnPrefab, this.CachedTransform.position, this.CachedTransform.rotation);
             CECharacter npc = spawnedNPC.GetComponent<CECharacter>();
             if(npc != null)
             {

@@ -60,7 +60,7 @@ public class Trap_Firepit : CETrap
             }
             else if(Player.ActiveCostume == (int)CEPlayer.Costume.Magician)
             {
-                GameObject smokePrefab = Object.Instantiate(ResourceManager.GetPrefab("SmokePrefab")) as GameObject;
+                GameObject smokePrefab = Object.Instantiate(ResourceManager.GetPrefab("SmokePrefab"));
                 Vector3 facingVector = (Camera.main.transform.position - this.CachedTransform.position).normalized;
                 smokePrefab.transform.position = this.CachedTransform.position + (facingVector * 2.0f);
                 smokePrefab.transform.parent = this.CachedTransform;
