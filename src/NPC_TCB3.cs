@@ -147,21 +147,21 @@ public class NPC_TCB3 : CEEnemy
             // The 2 second delay matches the wait below before the scanner is shown again.
             this.ActionDelay(2f);
             CritterEscape.PlaySound(sAlerted);
-            var hurtEffect = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2f,
+            var alertIcon = Instantiate(pAlerted, CachedTransform.position + Vector3.up * CC.center.y * 2f,
                 Quaternion.identity);
-            hurtEffect.transform.parent = CachedTransform;
+            alertIcon.transform.parent = CachedTransform;
 
             var blasterRay = Instantiate(LaserBlastPrefab);
             blasterRay.transform.position = CachedTransform.position + new Vector3(0f, 3.8f, 0f);
 
-            var e = blasterRay.GetComponent<LaserBlast>();
-            e.Target              = target.CachedTransform;
+            var laserBlast = blasterRay.GetComponent<LaserBlast>();
+            laserBlast.Target = target.CachedTransform;
 
             ScannerRenderer.enabled = false;
 
             // Only the player is caught, and MightyMuck prevents even that. Any other Team1 unit
             // dies instead.
-            if ((target).gameObject == (Player.Object).gameObject)
+            if (target.gameObject == Player.Object.gameObject)
             {
                 if (!Player.Object.MightyMuckActive)
                 {
