@@ -76,7 +76,7 @@ public static class ColorUtil
             {
                 // Moving one output row steps the sample by the rotated y unit vector, and the
                 // next column steps by the rotated x unit vector.
-                rotImage.SetPixel((int)Mathf.Floor(x), (int)Mathf.Floor(y), getPixel(tex, x2, y2));
+                rotImage.SetPixel(x, y, getPixel(tex, x2, y2));
                 x2 += dy_x;
                 y2 += dy_y;
 
