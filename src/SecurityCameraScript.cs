@@ -81,22 +81,22 @@ public class SecurityCameraScript : MonoBehaviour
             // Only the yaw is kept, so the camera never tilts.
             CachedTransform.eulerAngles = new Vector3(0f, CachedTransform.eulerAngles.y, 0f);
 
-            float zRot = CachedTransform.localEulerAngles.y;
+            float yaw = CachedTransform.localEulerAngles.y;
 
             // Yaw between 75° and 285° lies outside the arc. It is clamped to whichever limit is
             // nearer, for example 200 becomes 285.
-            if (zRot > 75 && zRot < 285)
+            if (yaw > 75 && yaw < 285)
             {
                 TargetInSight = false;
-                if (Mathf.Abs(75 - zRot) > Mathf.Abs(285 - zRot))
+                if (Mathf.Abs(75 - yaw) > Mathf.Abs(285 - yaw))
                 {
-                    zRot = 285;
+                    yaw = 285;
                 }
                 else
                 {
-                    zRot = 75;
+                    yaw = 75;
                 }
-                CachedTransform.localEulerAngles = new Vector3(0, zRot, 0);
+                CachedTransform.localEulerAngles = new Vector3(0, yaw, 0);
             }
         }
     }
