@@ -23,8 +23,8 @@ public class LineDrawer : MonoBehaviour
     int HoldTimerSlow;
 
     float delay;
-    float adp;
-    float adl;
+    float distanceSinceSample;
+    float distanceSinceSnap;
 
     Vector3 lastPos = Vector3.one * float.MaxValue;
 
@@ -156,9 +156,9 @@ public class LineDrawer : MonoBehaviour
             HoldTimerFast = 0;
 
             isDrawing = true;
-            adp = 0.0f;
+            distanceSinceSample = 0.0f;
 
-            adl = 0.0f;
+            distanceSinceSnap = 0.0f;
             CamTarget.GetComponent<Renderer>().enabled = true;
             AstarPath.LastValidNode = null;
         }
@@ -181,12 +181,12 @@ public class LineDrawer : MonoBehaviour
                 // The pointer's travel is summed. Every 0.3 units a raw sample is queued, and
                 // every 1.75 units a snapped point is queued and the route is recomputed.
                 float dist = Vector3.Distance(lastPos, v);
-                adp += dist;
-                adl += dist;
+                distanceSinceSample += dist;
+                distanceSinceSnap += dist;
 
-                if (adl >= 1.75f)
+                if (distanceSinceSnap >= 1.75f)
                 {
-                    adl = 0f;
+                    distanceSinceSnap = 0f;
 
                     Vector3 point = GetPointOnPath(v);
                     if(Player.CurrentChapter != 6)
@@ -198,9 +198,9 @@ public class LineDrawer : MonoBehaviour
                     StopAllCoroutines();
                     StartCoroutine("GetFinalPath", false);
                 }
-                else if (adp >= 0.3f)
+                else if (distanceSinceSample >= 0.3f)
                 {
-                    adp = 0f;
+                    distanceSinceSample = 0f;
                     if (Player.CurrentChapter != 6)
                         tPath.Add(new Vector3(v.x, 1f, v.z));
                     else
@@ -214,8 +214,8 @@ public class LineDrawer : MonoBehaviour
         }
         else
         {
-            adp = 0f;
-            adl = 0f;
+            distanceSinceSample = 0f;
+            distanceSinceSnap = 0f;
 
             if (isDrawing)
             {
