@@ -17,16 +17,16 @@ public static class ColorUtil
 
     public static Color[] SlotColors = new Color[]
     {
-        new Color(1f, 0.14f, 0.14f), //0
-        new Color(0.95f, 0.25f, 0.24f), //1
-        new Color(0.97f, 0.52f, 0.17f), //2
-        new Color(1f, 0.34f, 0.4f), //3
-        new Color(1f, 0.73f, 0f), //4
-        new Color(0.14f, 0.22f, 1f), //0
-        new Color(0.33f, 0.54f, 1f), //1
-        new Color(0.14f, 0.78f, 1f), //2
-        new Color(0.59f, 0.35f, 1f), //3
-        new Color(0.27f, 1f, 0.7f), //4
+        RedSlot0, //0
+        RedSlot1, //1
+        RedSlot2, //2
+        RedSlot3, //3
+        RedSlot4, //4
+        BlueSlot0, //0
+        BlueSlot1, //1
+        BlueSlot2, //2
+        BlueSlot3, //3
+        BlueSlot4, //4
     };
 
     /// <summary>
