@@ -60,10 +60,10 @@ public class Trap_Firepit : CETrap
             }
             else if(Player.ActiveCostume == (int)CEPlayer.Costume.Magician)
             {
-                GameObject smokePrefab = Object.Instantiate(ResourceManager.GetPrefab("SmokePrefab"));
+                GameObject smoke = Object.Instantiate(ResourceManager.GetPrefab("SmokePrefab"));
                 Vector3 facingVector = (Camera.main.transform.position - this.CachedTransform.position).normalized;
-                smokePrefab.transform.position = this.CachedTransform.position + (facingVector * 2.0f);
-                smokePrefab.transform.parent = this.CachedTransform;
+                smoke.transform.position = this.CachedTransform.position + (facingVector * 2.0f);
+                smoke.transform.parent = this.CachedTransform;
                 this.fire.gameObject.SetActive(false);
             }
         }
