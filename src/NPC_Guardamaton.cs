@@ -153,22 +153,22 @@ public class NPC_Guardamaton : CEEnemy
 					// first, reset target if needed
 					ResetTargetTimer = 0;
 					
-					float cachedDist = ViewDistance;
+					float searchRange = ViewDistance;
 			
 					if (CritterEscape.AlarmDuration > 0)
 					{
 						// During an alarm the search radius grows by 1000 units so guards find
 						// targets across the level.
-						cachedDist += 1000;
+						searchRange += 1000;
 					}
 			
 					if (Player.Object.StealthMode)
 					{
 						// Radius 0 means stealth hides every Team1 unit from a new search.
-						cachedDist = 0;
+						searchRange = 0;
 					}
 					
-					REUnit closestUnit = GetNearestUnit("Team1", cachedDist);
+					REUnit closestUnit = GetNearestUnit("Team1", searchRange);
 					CECharacter otherCharacter = null;
 					if (closestUnit != null)
 					{
