@@ -167,11 +167,11 @@ public class NPC_EscapingCritter : CECharacter
 			// The visible model is hidden and replaced by a melting prefab parented to this
 			// object, so it is destroyed with it after 2 seconds.
 			CachedCritterRenderer.enabled = false;
-			GameObject metalCritter = Instantiate(MeltingCritterPrefab);
-			metalCritter.transform.position = CachedTransform.position;
-			metalCritter.transform.localScale = CachedTransform.localScale;
-			metalCritter.transform.parent = CachedTransform;
-			Transform[] bits = metalCritter.GetComponentsInChildren<Transform>();
+			GameObject remains = Instantiate(MeltingCritterPrefab);
+			remains.transform.position = CachedTransform.position;
+			remains.transform.localScale = CachedTransform.localScale;
+			remains.transform.parent = CachedTransform;
+			Transform[] bits = remains.GetComponentsInChildren<Transform>();
 			foreach (Transform bit in bits)
 			{
 				// The helmet part of the prefab is hidden to match the critter.
@@ -194,11 +194,11 @@ public class NPC_EscapingCritter : CECharacter
 			HasDied = true;
 			Speed = 0;
 			CachedCritterRenderer.enabled = false;
-			GameObject metalCritter = Instantiate(SlicedCritterPrefab);
-			metalCritter.transform.position = CachedTransform.position;
-			metalCritter.transform.localScale = CachedTransform.localScale;
-			metalCritter.transform.parent = CachedTransform;
-			Transform[] bits = metalCritter.GetComponentsInChildren<Transform>();
+			GameObject remains = Instantiate(SlicedCritterPrefab);
+			remains.transform.position = CachedTransform.position;
+			remains.transform.localScale = CachedTransform.localScale;
+			remains.transform.parent = CachedTransform;
+			Transform[] bits = remains.GetComponentsInChildren<Transform>();
 			foreach (Transform bit in bits)
 			{
 				if (bit.name == "helmet")
