@@ -606,22 +606,22 @@ public class LineDrawer : MonoBehaviour
     public bool CheckLineOfSightFromPlayer(Vector3 to)
     {
         // Rotates forward by 90° about Y: (x, z) becomes (-z, x).
-        Vector3 localRight = Player.Object.CachedTransform.forward;
-        float temp = localRight.x;
-        localRight.x = -localRight.z;
+        Vector3 localLeft = Player.Object.CachedTransform.forward;
+        float temp = localLeft.x;
+        localLeft.x = -localLeft.z;
         if (Player.CurrentChapter != 6)
-            localRight.y = 0;
-        localRight.z = temp;
+            localLeft.y = 0;
+        localLeft.z = temp;
 
         // Both linecasts start 1 unit behind the player at half its collider height, offset by
         // half its width to each side. The result is true if either is blocked.
-        Vector3 leftPoint = Player.Object.CachedTransform.position + Player.Object.CachedTransform.forward * -1f;
-        leftPoint.y += Player.Object.CachedCollider.bounds.size.y * 0.5f;
-        Vector3 rightPoint = leftPoint + localRight * Player.Object.CachedCollider.bounds.size.x * 0.5f;
-        Vector3 middlePoint = leftPoint - localRight * Player.Object.CachedCollider.bounds.size.x * 0.5f;
+        Vector3 backPoint = Player.Object.CachedTransform.position + Player.Object.CachedTransform.forward * -1f;
+        backPoint.y += Player.Object.CachedCollider.bounds.size.y * 0.5f;
+        Vector3 leftPoint = backPoint + localLeft * Player.Object.CachedCollider.bounds.size.x * 0.5f;
+        Vector3 rightPoint = backPoint - localLeft * Player.Object.CachedCollider.bounds.size.x * 0.5f;
         int layer = 1 << REGame.CollisionLayer;
         layer = layer | 1 << REGame.StaticObjectsLayer;
-        if (Physics.Linecast(middlePoint, to, layer) || Physics.Linecast(rightPoint, to, layer))
+        if (Physics.Linecast(rightPoint, to, layer) || Physics.Linecast(leftPoint, to, layer))
         {
             return true;
         }
