@@ -461,15 +461,12 @@ namespace Norvelia
 			{
 				// This list is fixed and does not read any settings. Its order sets the order in
 				// which the loops above call modules.
-				var results =
-					new List<IModule>() {
-						new DeviceAccount(),
-						new CustomAccount(),
-						new EmailAccount(),
-						new FacebookAccount()
-					};
-
-				return results;
+				return new List<IModule>() {
+					new DeviceAccount(),
+					new CustomAccount(),
+					new EmailAccount(),
+					new FacebookAccount()
+				};
 			}
 		}
 	}
