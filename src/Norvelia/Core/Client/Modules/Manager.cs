@@ -592,9 +592,9 @@ namespace Norvelia.Core.Client.Modules
 
 				if ( LoadedModules.ContainsKey( module ) )
 				{
-					foreach ( IModule instance in LoadedModules[ module ] )
+					foreach ( IModule loadedModule in LoadedModules[ module ] )
 					{
-						instance.OnLoad();
+						loadedModule.OnLoad();
 					}	
 				}
 			}
