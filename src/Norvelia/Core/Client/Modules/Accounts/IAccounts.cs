@@ -9,10 +9,6 @@ namespace Norvelia.Core.Client.Modules.Accounts
     /// </summary>
     public interface IAccounts : IModule
     {
-        /// <summary>
-        /// Logout reports a ResponseTypes value rather than the authentication model that the other
-        /// calls pass back.
-        /// </summary>
         Norvelia.Core.Shared.Models.AuthenticationMethods Type { get; }
 
         // creates a user
@@ -28,6 +24,10 @@ namespace Norvelia.Core.Client.Modules.Accounts
         void Unbind(AuthenticationModel info, Action<Norvelia.Accounts.AuthenticationResponseModel> responseHandler);
 
         // Logout of the current account
+        /// <summary>
+        /// Logout reports a ResponseTypes value rather than the authentication model that the other
+        /// calls pass back.
+        /// </summary>
         void Logout(Action<Norvelia.Manager.ResponseTypes> responseHandler);
     }
 }
