@@ -167,21 +167,21 @@ public class HUD : BaseMenu
         }
 
         // Prepare the challenge for the level
-        if (cachedLevel.Challenge == 0 || cachedLevel.Challenge == 9 || cachedLevel.Challenge == 11)
+        if (cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.None || cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.Training || cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.Butterflies)
         {
             Challenge_Text.gameObject.SetActive(false);
             Challenge_Star.gameObject.SetActive(false);
             Challenge_Failed.gameObject.SetActive(false);
             Challenge_Complete.gameObject.SetActive(false);
 
-            if (cachedLevel.Challenge == 11)
+            if (cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.Butterflies)
                 Challenge_Butterfly.enabled = true;
 
-            if (cachedLevel.Challenge == 9)
+            if (cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.Training)
                 Challenge_Progress.gameObject.SetActive(false);
             return;
         }
-        else if (cachedLevel.Challenge == 10)
+        else if (cachedLevel.Challenge == (int)CritterEscape.ChallengeTypes.Bonus)
         {
             Challenge_Text.gameObject.SetActive(false);
             Challenge_Crystal.enabled = true;
@@ -294,12 +294,12 @@ public class HUD : BaseMenu
         // Update the Challenge text
         if (cachedChallenge != null && cachedLevel != null)
         {
-            switch (cachedChallenge.Id)
+            switch ((CritterEscape.ChallengeTypes)cachedChallenge.Id)
             {
-                case 1:
+                case CritterEscape.ChallengeTypes.Greedy:
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.PickupsCollected, CritterEscape.TotalPickups);
                     break;
-                case 2:
+                case CritterEscape.ChallengeTypes.Speedy:
                     // Seconds left = ChallengeValue minus time since start, not counting paused
                     // time. The end time freezes the clock once the level ends. Example: value 60,
                     // start 10, paused 5, now 40 gives 60-(40-15)=35, shown "0:35"; 7 is shown
@@ -308,23 +308,23 @@ public class HUD : BaseMenu
                     if (value >= 0)
                         Challenge_Progress.text = string.Format("0:{0}{1}", value >= 10 ? string.Empty : "0", value);
                     break;
-                case 4:
+                case CritterEscape.ChallengeTypes.Bully:
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.EnemiesDefeated, CritterEscape.TotalEnemies);
                     break;
-                case 6:
+                case CritterEscape.ChallengeTypes.Heroic:
                     // Shows net rescues (rescued minus lost) against trapped.
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.RescuedCritters - CritterEscape.LostCritters, CritterEscape.TrappedCritters);
                     break;
-                case 7:
+                case CritterEscape.ChallengeTypes.Showoff:
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.TimesSeenByEnemies, CritterEscape.TotalEnemies);
                     break;
-                case 8:
+                case CritterEscape.ChallengeTypes.Clever:
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.EnemiesDefeated, CritterEscape.TotalEnemies);
                     break;
-                case 10:
+                case CritterEscape.ChallengeTypes.Bonus:
                     Challenge_Progress.text = string.Format("{0}/{1}", CritterEscape.BonusCrystalsCollected, CritterEscape.BonusCrystalsTotal);
                     break;
-                case 11:
+                case CritterEscape.ChallengeTypes.Butterflies:
                     Challenge_Progress.text = string.Format("{0}", Player.Data.TotalButterfliesCollected);
                     break;
             }
