@@ -548,7 +548,7 @@ public class HUDEnemyPointer : MonoBehaviour
     private void Awake()
     {
         // Screen size is read once, so later resolution changes are not picked up.
-        ScreenRect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+        ScreenRect = new Rect(0f, 0f, Screen.width, Screen.height);
     }
 
     private void Update()
