@@ -70,9 +70,9 @@ public class HUD : BaseMenu
     {
         get
         {
-            Vector2 screenPos;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, Input.mousePosition, GetComponent<Canvas>().worldCamera, out screenPos);
-            return screenPos;
+            Vector2 localPoint;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)transform, Input.mousePosition, GetComponent<Canvas>().worldCamera, out localPoint);
+            return localPoint;
         }
     }
 
