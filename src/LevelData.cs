@@ -26,7 +26,7 @@ public class LevelData
     { 
         get
         {
-            return (Progress & 0x01) == 0x01;
+            return (Progress & (int)LevelProgress.Completed) == (int)LevelProgress.Completed;
         }
     }
 
@@ -38,7 +38,7 @@ public class LevelData
     {
         get 
         {
-            return (Progress & 0x02) == 0x02; 
+            return (Progress & (int)LevelProgress.CrystalFound) == (int)LevelProgress.CrystalFound; 
         }
     }
 
@@ -50,7 +50,7 @@ public class LevelData
     {
         get
         {
-            return (Progress & 0x04) == 0x04;
+            return (Progress & (int)LevelProgress.ChallengeCompleted) == (int)LevelProgress.ChallengeCompleted;
         }
     }
 }
