@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Norvelia.Core.Shared.Models.Client;
 
 /// <summary>
 /// Static holder for the player's progress, split into two save files: general data ("data") and
@@ -131,12 +132,12 @@ public static class Player
             _data = new PlayerData
             {
                 ActiveCostume = 0,
-                CurrentLanguage = 1,
+                CurrentLanguage = (int)Languages.English,
                 CurrentLevel = 0,
                 HasBeenReviewed = false,
                 Items = new List<int>(),
                 ReviewRequestCounter = 0,
-                ControlScheme = 0,
+                ControlScheme = (int)CritterEscape.ControlSchemes.PathDrawing,
                 TotalButterfliesCollected = 0,
                 TotalLevelsCompleted = 0,
                 TotalChallengesCompleted = 0,

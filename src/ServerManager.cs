@@ -369,9 +369,9 @@ public class ServerManager : MonoBehaviour {
     /// Loads the language information for the game (and any translations found within the game)
     /// </summary>
     private void OnInit_LoadLanguages() {
-        // Language 1 is the default when nothing has been saved. The chosen id is stored only
+        // English is the default when nothing has been saved. The chosen id is stored only
         // after SetLanguage answers, whatever the result.
-        Languages lang = (Languages)PlayerPrefs.GetInt("lang", 1);
+        Languages lang = (Languages)PlayerPrefs.GetInt("lang", (int)Languages.English);
         Localization.GetLanguageInfo(lang, (LanguageModel info) => {
             if (info != null) {
                 Localization.SetLanguage((Languages)info.Id, (bool success) => {
