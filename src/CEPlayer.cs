@@ -2030,7 +2030,7 @@ public class CEPlayer : CECharacter
         CostumeMetadata costume = CritterEscape.Costumes[id];
 
         // Theme overrides
-        if(costume.BonusType == 1 /*LEGENDARY*/){
+        if(costume.BonusType == (int)CostumeBonusTypes.Music){
             if(id == 0) {
                 CritterEscape.SetThemeToBase();
             } else {
@@ -2103,7 +2103,7 @@ public class CEPlayer : CECharacter
         CostumeMetadata costume = CritterEscape.Costumes[id];
 
         // Theme overrides
-        if(costume.BonusType == 1 /*LEGENDARY*/){
+        if(costume.BonusType == (int)CostumeBonusTypes.Music){
             CritterEscape.SetThemeToBase();
         }
 
