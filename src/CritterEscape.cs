@@ -655,7 +655,7 @@ public class CritterEscape : MonoBehaviour
             }
 
             ++Player.Data.TotalLevelsCompleted;
-            Player.SetCurrentLevelProgress( 1 );
+            Player.SetCurrentLevelProgress( (int)LevelProgress.Completed );
             Player.Save();
 
             float timeToWait    = 1f;
