@@ -1780,7 +1780,7 @@ public class CEPlayer : CECharacter
 			
 			// Footsteps only sound above an effective speed of 0.7; the gap shrinks as speed
 			// rises, e.g. RunSpeed 10 at speed 20 halves it.
-			if(((Speed + BonusSpeed) * SpeedMod > 0.7f))
+			if((Speed + BonusSpeed) * SpeedMod > 0.7f)
 			{
 				footstepTimeMod = RunSpeed / (Speed + BonusSpeed);
 				

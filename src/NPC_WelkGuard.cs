@@ -73,7 +73,7 @@ public class NPC_WelkGuard : CEEnemy
 			float distance;
 			//Check for Bossman
 			distance = (CachedTransform.position - Player.Object.CachedTransform.position).sqrMagnitude;
-			if((Player.Object.HulkMode || Player.Object.MightyMuckActive))
+			if(Player.Object.HulkMode || Player.Object.MightyMuckActive)
 			{
 				// AttackRange is compared against the squared distance. The return stops the rest
 				// of the tick once the guard is defeated.
