@@ -333,7 +333,6 @@ public class NPC_Guardamaton : CEEnemy
 			ActionDelay(3.0f);
 			GetComponent<Animation>().Play("melee_attack1");
 		
-			CECharacter attackTarget = target;
 			// Damage lands 0.3 seconds after the swing starts; a stun or death in that time
 			// cancels the hit.
 			yield return new WaitForSeconds(0.3f); // time delay for attack
@@ -342,18 +341,18 @@ public class NPC_Guardamaton : CEEnemy
 			{
 				// A target destroyed during the wait compares equal to null, so no hit or effect
 				// is spawned.
-				if (attackTarget != null)
+				if (target != null)
 				{
-					if (attackTarget.gameObject == Player.Object.gameObject)
+					if (target.gameObject == Player.Object.gameObject)
 					{
 						Player.Object.SetSplattered();
 					}
 					else
 					{
-						attackTarget.Die();
+						target.Die();
 					}
-					GameObject tempObj = Instantiate(pAttack, attackTarget.CachedTransform.position + Vector3.up * attackTarget.CC.center.y, Quaternion.identity);
-					tempObj.transform.parent = attackTarget.CachedTransform;
+					GameObject tempObj = Instantiate(pAttack, target.CachedTransform.position + Vector3.up * target.CC.center.y, Quaternion.identity);
+					tempObj.transform.parent = target.CachedTransform;
 				}
 			}
 		}

@@ -442,10 +442,9 @@ public class NPC_WelkGuard : CEEnemy
 				float distance = (CachedTransform.position - Player.Object.CachedTransform.position).sqrMagnitude;
 				if(distance < (40 * 40))
 				{
-					float mod = 1f;
 					// The step interval scales by RunSpeed / Speed, so while running it is 0.15 *
 					// 1.5 = 0.225 s and slower walking spaces steps further apart.
-					mod = RunSpeed / Speed;
+					float mod = RunSpeed / Speed;
 
 					if(!IsIdle && CritterEscape.GameplayActive)
 					{

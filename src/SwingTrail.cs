@@ -77,11 +77,8 @@ public class SwingTrail : MonoBehaviour
 		// Read after the loop so vertices are local to that final pose.
 		Matrix4x4 worldToLocal = _Transform.worldToLocalMatrix;
 
-	    Vector3[] leftEdge = null;
-	    Vector3[] rightEdge = null;
-
-        leftEdge = new Vector3[sections.Count];
-        rightEdge = new Vector3[sections.Count];
+        Vector3[] leftEdge = new Vector3[sections.Count];
+        Vector3[] rightEdge = new Vector3[sections.Count];
         for (int i = 0; i < sections.Count; i++)
         {
             // These are the strip's two edges, one unit to either side of the point, so the strip
