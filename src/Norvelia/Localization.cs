@@ -122,48 +122,45 @@ namespace Norvelia
                 responseHandler = responseHandler ?? delegate { };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    if (responseHandler != null)
+                    if (!success)
                     {
-                        if (!success)
+                        responseHandler(false);
+                    }
+                    else
+                    {
+                        // Process the data for client to use
+                        var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
+                        // The new table is live and OnLanguageLoaded has fired before the
+                        // save; a failed save still reports false even though the language
+                        // switched.
+                        loadedStrings = new Dictionary<int, string>();
+                        foreach (var str in data.Strings)
                         {
-                            responseHandler(false);
+                            loadedStrings.Add(str.Id, str.String);
                         }
-                        else
+
+                        // Store reference to the current language
+                        CurrentLanguage = language;
+
+                        // Notify the system that a new language has been loaded
+                        if (OnLanguageLoaded != null)
                         {
-                            // Process the data for client to use
-                            var data = Core.Client.Modules.Manager.Deserialize<LocalizedAppStringsModel>(response);
-                            // The new table is live and OnLanguageLoaded has fired before the
-                            // save; a failed save still reports false even though the language
-                            // switched.
-                            loadedStrings = new Dictionary<int, string>();
-                            foreach (var str in data.Strings)
-                            {
-                                loadedStrings.Add(str.Id, str.String);
-                            }
-
-                            // Store reference to the current language
-                            CurrentLanguage = language;
-
-                            // Notify the system that a new language has been loaded
-                            if (OnLanguageLoaded != null)
-                            {
-                                OnLanguageLoaded();
-                            }
-
-                            // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool saved)
-                            {
-                                if (!saved)
-                                {
-                                    Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
-                                    responseHandler(false);
-                                }
-                                else
-                                {
-                                    responseHandler(true);
-                                }
-                            });
+                            OnLanguageLoaded();
                         }
+
+                        // Save to disc for client to load next session
+                        Data.Utils.SaveLocal<LocalizedAppStringsModel>(string.Format("lexicon{0}", language.ToString()), data, delegate (string container, bool saved)
+                        {
+                            if (!saved)
+                            {
+                                Debug.LogErrorFormat("Failed to save local copy for language [{0}].", language.ToString());
+                                responseHandler(false);
+                            }
+                            else
+                            {
+                                responseHandler(true);
+                            }
+                        });
                     }
                 });
             }
@@ -210,38 +207,35 @@ namespace Norvelia
                 responseHandler = responseHandler ?? delegate { };
                 Core.Client.Modules.Manager.SendWebOp(op, delegate (bool success, string response)
                 {
-                    if (responseHandler != null)
+                    if (!success)
                     {
-                        if (!success)
+                        responseHandler(false);
+                    }
+                    else
+                    {
+                        // Process the data for client to use
+                        var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
+                        // The list is rebuilt from scratch on each download; a duplicate Id
+                        // makes Add throw.
+                        LanguageInfo = new Dictionary<Languages, LanguageModel>();
+                        foreach (var info in data)
                         {
-                            responseHandler(false);
+                            LanguageInfo.Add((Languages)info.Id, info);
                         }
-                        else
-                        {
-                            // Process the data for client to use
-                            var data = Core.Client.Modules.Manager.Deserialize<List<LanguageModel>>(response);
-                            // The list is rebuilt from scratch on each download; a duplicate Id
-                            // makes Add throw.
-                            LanguageInfo = new Dictionary<Languages, LanguageModel>();
-                            foreach (var info in data)
-                            {
-                                LanguageInfo.Add((Languages)info.Id, info);
-                            }
 
-                            // Save to disc for client to load next session
-                            Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool saved)
+                        // Save to disc for client to load next session
+                        Data.Utils.SaveLocal<List<LanguageModel>>("langinfo", data, delegate (string container, bool saved)
+                        {
+                            if (!saved)
                             {
-                                if (!saved)
-                                {
-                                    Debug.LogErrorFormat("Failed to save local copy for language info.");
-                                    responseHandler(false);
-                                }
-                                else
-                                {
-                                    responseHandler(true);
-                                }
-                            });
-                        }
+                                Debug.LogErrorFormat("Failed to save local copy for language info.");
+                                responseHandler(false);
+                            }
+                            else
+                            {
+                                responseHandler(true);
+                            }
+                        });
                     }
                 });
             }

@@ -337,18 +337,15 @@ namespace Norvelia.Core.Client.Modules.Data
             responseHandler = responseHandler ?? delegate { };
             Manager.SendWebOp(packet, (success, response) =>
             {
-                if (responseHandler != null)
+                if (success == false)
                 {
-                    if (success == false)
-                    {
-                        responseHandler(defaults);
-                    }
-                    else
-                    {
-                        // A failed call leaves the old cache in place.
-                        CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
-                        responseHandler(CachedVersions);
-                    }
+                    responseHandler(defaults);
+                }
+                else
+                {
+                    // A failed call leaves the old cache in place.
+                    CachedVersions = Manager.Deserialize<List<ContainerModel>>(response);
+                    responseHandler(CachedVersions);
                 }
             });
         }
